@@ -162,11 +162,11 @@ public abstract class Ballbase : MonoBehaviour
             if (star >= MBCfg.cellPixel.Count)
             {
                 Debug.LogError("cell pixel out of range");
-                return MBCfg.cellPixel[0];
+                return (float)MBCfg.cellPixel[0];
             }
             else
             {                
-                return MBCfg.cellPixel[star];
+                return (float)MBCfg.cellPixel[star];
             }
         }
     }
@@ -418,6 +418,7 @@ public abstract class Ballbase : MonoBehaviour
         mEffectUnUseArr.Clear();
         mEffectUseArr.Clear();
         GetSkillModule().Destroy();
+        m_ModuleStatus.Init(this);
 	}
 
     protected MBHud SpwanHud()

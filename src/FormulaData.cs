@@ -1,5 +1,4 @@
 using UnityEngine;
-using XLS;
 
 #pragma warning disable 162
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using MB;
 using UniLua;
-using MessageLooper;
 
 /// <summary>
 /// UI接口

@@ -6,22 +6,6 @@ using System.Security.Cryptography;
 using System.IO;
 using UnityEngine;
 
-public enum UPDATE_STATUS
-{
-    UPDATE_STATUS_INIT = 0,
-    UPDATE_STATUS_CHECK,
-    UPDATE_STATUS_LoadingServerConfig,
-    UPDATE_STATUS_LoadingZip,
-    UPDATE_STATUS_OVER,
-    UPDATE_DOWNLOAD_APK,
-    UPDATE_INSTALL_APK,
-    UPDATE_STATUS_NONE,
-    UPDATE_CHECK_JALVEDOR_CONFIG,
-    LOADRES_SYNC,
-    UPDATE_CLICK_START,
-    UPDATE_DOWNLOAD_OVER
-};
-
 //-------------------------------------------------------------------------------------
 public class GamePro_Update : IGameState
 {

@@ -3,15 +3,8 @@ using System.Text;
 
 using BattleDll;
 using MB;
-using MY;
-using MyCommon;
 using msg;
 using MySync;
-
-using NS_STREAM_PKT;
-using NS_SERVER_MESSAGE_TYPE;
-using NS_SERVER_MESSAGE_CODE;
-using NS_SERVER_BLOCK_TO_CLIENT_PROTOCOL;
 
 using System;
 using System.Security.Cryptography;

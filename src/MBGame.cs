@@ -1624,8 +1624,8 @@ public class MBGame : MonoBehaviour
         for (int i = 0, iMax = battleData.Count; i < iMax; i++)
         {
             BallMapData ball = battleData[i] as BallMapData;
-            if (ball.type == (int)BallObjDef.BALL_MONSTERELE ||
-                ball.type == (int)BallObjDef.BALL_MONSTERBOSS)
+            if (ball.type == (int)BallObjDef.Elite ||
+                ball.type == (int)BallObjDef.Boss)
             {
                 return true;
             }
@@ -1637,7 +1637,7 @@ public class MBGame : MonoBehaviour
         for (int i = 0, iMax = battleData.Count; i < iMax; i++)
         {
             BallMapData ball = battleData[i] as BallMapData;
-            if (ball.type == (int)BallObjDef.BALL_MONSTERBOSS)
+            if (ball.type == (int)BallObjDef.Boss)
             {
                 return true;
             }

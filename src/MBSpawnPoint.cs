@@ -97,8 +97,9 @@ public class MBBuff : MonoBehaviour
         if (null != mbBuff)
         {
             mbBuff.Init(eType, vPos);
-            // The tag and the sound apply only when a buff was actually created.
-            go.tag = GameDef.BallTag.BUFF.ToString();
+            // The tag (on the root and on the collider PlayerBall tests) and the sound apply only
+            // when a buff was actually created.
+            mbBuff.myCollider.tag = go.tag = GameDef.BallTag.BUFF.ToString();
             GameProcedure.PlaySound("battle_fruit1");
         }
 

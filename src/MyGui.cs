@@ -543,7 +543,7 @@ public class MyGui
     /// <summary>
     /// Sets only functionCSharp; a functionLua already on the same UIMessage is left as is.
     /// </summary>
-    public static void RegCSharp(GameObject obj, string luaCSharp, int trigger)
+    public static void RegCSharp(GameObject obj, string luaCSharp, int trigger = (int)UIMessage.Trigger.OnClick)
     {
         if (!obj)
         {

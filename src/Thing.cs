@@ -171,17 +171,3 @@ public abstract class Thing
 
     #endregion
 }
-
-
-// 道具/装备类型
-public enum ThingType
-{
-    eTT_Invalid = 0,
-
-    // 类型
-    eTT_Item,               // 1.道具
-    eTT_Equipment,          // 2.装备
-
-    // 结束
-    eTT_End
-}

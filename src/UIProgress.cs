@@ -9,6 +9,10 @@ public class UIProgress
 {
 	public const int PROGRESS_LOGINMAIN = 1;
 	public const int PROGRESS_DOWNAPK = 2;
+	public static class TYPE
+	{
+		public const int TYPE_ENTER = PROGRESS_LOGINMAIN;
+	}
 	public const float TIPCHECKTIME = 3.0f;
 	UILabel mLabelProgress;
 	UILabel mLabelTips;

@@ -2,8 +2,6 @@ using System.Text;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Main;
-using GF.Unity.Common.NewResourceSystem;
 
 /// <summary>
 /// Server selection screen: slot 0 shows the last server played, slots 1..MAX_PAGE_NUM show either

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Main;
 public class  UIStarter : MonoBehaviour
 {
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Main;
 
 /// <summary>
 /// Closes registered tip popups when a touch lands outside them. It is a lazy singleton, so the

@@ -476,6 +476,7 @@ public enum eServerKind
 {
 	SERVER_KIND_NORMAL = 0,//正常服务器
 	SERVER_KIND_INTRO,//体验服务器
+	SERVER_KIND_DB = SERVER_KIND_NORMAL,
 }
 
 // 任务类型
@@ -526,6 +527,13 @@ public enum DropType
 public enum MESSAGEBOX_TYPE
 {
 	MESSAGEBOX_TYPE_NONE = 0,
+}
+
+public enum BUTTON_TRANSLATE_ETC
+{
+	BUTTON_MAINTAINANCE_ETC = CMessageBox.SERVER_MAINTAIN,
+	BUTTON_VERSIONUPDATE_ETC = CMessageBox.SERVER_UPDATE,
+	BUTTON_OK_ETC = CMessageBox.SERVER_UPDATE_NET_ERROR,
 }
 
 internal enum ConfirmType

@@ -1114,7 +1114,7 @@ namespace MB
             if (MBGame.Instance().IsMultiPlayer())
             {
                 msg.MsgBattle battleMsg = new msg.MsgBattle();
-                battleMsg.CreateSyncMsg(msg.MsgSkill.axmSkillType.axmPreFire, m_Owner.id, GetIndex());
+                battleMsg.CreateSyncMsg((int)msg.MsgSkill.axmSkillType.axmPreFire, m_Owner.id, GetIndex());
                 battleMsg.AppendParam(nRotate);
                 battleMsg.SendMsg();	
             }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using ESKILLSYNCTYPE = msg.MsgSkill.axmSkillType;
 
 namespace MB
 {

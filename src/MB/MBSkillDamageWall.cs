@@ -1,12 +1,5 @@
 using UnityEngine;
-
-enum WALLDIR
-{
-    Left = 0,
-    Up,
-    Right,
-    Down
-}
+using ESKILLSYNCTYPE = msg.MsgSkill.axmSkillType;
 
 namespace MB
 {

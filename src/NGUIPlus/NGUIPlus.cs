@@ -414,7 +414,7 @@ namespace NGUIPlus
     /// </summary>
     public static void LoadPrefabFinish()
     {
-      OnLoadPrefabXmlFinish(GTools.ToArray<GameObject>(mObjContainer));
+      OnLoadPrefabXmlFinish(NGUITools.ToArray<GameObject>(mObjContainer));
     }
 
     /// <summary>
