@@ -326,7 +326,7 @@ public class UIPlayTween : MonoBehaviour
 public class UIToggle : MonoBehaviour
 {
     static List<UIToggle> list = new List<UIToggle>();
-    public static UIToggle current;
+    static UIToggle current;
     public int group;
     public UIWidget activeSprite;
     public bool startsActive;

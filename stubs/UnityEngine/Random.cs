@@ -5,9 +5,7 @@ namespace UnityEngine
     {
         static readonly System.Random rnd = new System.Random();
 
-        public static float value => rnd.Next(0x1000001) / 16777216f;
-
         public static int Range(int min, int max) => min + (int)(rnd.NextDouble() * ((long)max - min));
-        public static float Range(float min, float max) => min + (max - min) * value;
+        public static float Range(float min, float max) => min + (max - min) * (rnd.Next(0x1000001) / 16777216f);
     }
 }

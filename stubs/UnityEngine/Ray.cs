@@ -3,13 +3,11 @@ namespace UnityEngine
 {
     public struct Ray
     {
-        public Vector3 origin;
-        Vector3 dir;
+        public Vector3 origin, direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; dir = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
 
-        public Vector3 direction { get { return dir; } set { dir = value.normalized; } }
-        public Vector3 GetPoint(float distance) => origin + dir * distance;
+        public Vector3 GetPoint(float distance) => origin + direction * distance;
     }
 
     public struct Plane
@@ -27,14 +25,10 @@ namespace UnityEngine
         public Vector3 point, normal;
         public float distance;
         public Collider collider;
-
-        public Transform transform => collider != null ? collider.transform : null;
     }
 
     public struct RaycastHit2D
     {
-        public Collider2D collider;
-
-        public Transform transform => collider != null ? collider.transform : null;
+        public Transform transform;
     }
 }
