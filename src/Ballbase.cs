@@ -786,9 +786,7 @@ public abstract class Ballbase : MonoBehaviour
         // isCoroutineIng keeps IsActionIng true until the queued event finishes. The counts appear
         // to be frame lengths that BallEvent runs from PerEndFrame.
         isCoroutineIng = true;
-        // mEventParam is one shared table that is cleared and re-added, so a second queued event
-        // reuses the same instance as the first.
-        mEventParam.Clear();
+        mEventParam = new Hashtable(16);
         mEventParam.Add("name", "EscapeAction");
         mEventParam.Add("start", MBGame.PerEndFrame);
         mEventParam.Add("last1", 30);
@@ -799,7 +797,7 @@ public abstract class Ballbase : MonoBehaviour
     {        
         isCoroutineIng = true;
 
-        mEventParam.Clear();
+        mEventParam = new Hashtable(16);
         mEventParam.Add("name", "DeadAction");
         mEventParam.Add("start", MBGame.PerEndFrame);
         if (this.IsElite())

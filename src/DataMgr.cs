@@ -132,6 +132,7 @@ public class DataMgr
     /// </summary>
     private bool ReLoadUserDataXml()
     {
+        m_lastHash = null;
         ArrayList root = XMLHandler.LoadPersistentXmL("/StreamingAssets/xml/data/AllData");
 
         if (root.Count <= 0)
@@ -392,6 +393,7 @@ public class DataMgr
 
         Dictionary<int, Hashtable> hashMap = m_mapInfo[strFileName];
         hashMap.Remove(nID);
+        m_lastHash = null;
     }
 
     public void SetLocalData(string strFileName, int nID, string strKey, string strValue)

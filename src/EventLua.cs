@@ -50,10 +50,9 @@ public class EventLua : MonoBehaviour
     }
     void OnDestroy()
     {                
-        if (functionLua != null && eventtype == "OnDestroy" && mTimer != null && mTimer.IsActive())
+        if (functionLua != null && eventtype == "OnDestroy")
         {         
             LuaSystem.Instance().RunScript(functionLua);
-            mTimer.Clear();
         }
     }
 

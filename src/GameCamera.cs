@@ -147,7 +147,7 @@ public class GameCamera : MonoBehaviour
 						vTemp.y = 15;
 						mFocalPoint.position = vTemp;
 						height = 15;
-				    	Vector3 vTempAngle = new Vector3(21 ,transform.eulerAngles.y,transform.rotation.z);
+				    	Vector3 vTempAngle = new Vector3(21 ,transform.eulerAngles.y,transform.eulerAngles.z);
 			        	Camera.main.transform.eulerAngles = vTempAngle;
 				    }
 				    else{
@@ -156,7 +156,7 @@ public class GameCamera : MonoBehaviour
 						vTemp.y = MAX_DISTANCE;
 						mFocalPoint.position = vTemp;
 						height = MAX_DISTANCE;
-				    	Vector3 vTempAngle = new Vector3(30 ,transform.eulerAngles.y,transform.rotation.z);
+				    	Vector3 vTempAngle = new Vector3(30 ,transform.eulerAngles.y,transform.eulerAngles.z);
 			        	Camera.main.transform.eulerAngles = vTempAngle;				    						    	
 				    }
                 }

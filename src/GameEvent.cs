@@ -37,9 +37,6 @@ public class GameEvent
     {
         try
         {
-            // Nothing need to do.
-            if (m_listCmd.Count <= 0)
-                return;
             // Do time out.
             if (mTimerToNext.IsTimeOut() == true)
             {
@@ -48,6 +45,9 @@ public class GameEvent
                     mObjStep.OnEnd(this);
                     mObjStep = null;
                 }
+                // Nothing need to do.
+                if (m_listCmd.Count <= 0)
+                    return;
                 mCurEvent = m_listCmd[0];
                 m_listCmd.RemoveAt(0);
                 mObjStep = EventStep.CreateStep(GetStringKeyValue("Event"));

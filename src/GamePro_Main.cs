@@ -80,6 +80,7 @@ public class GamePro_Main : IGameState
                     msg.CreateLoginMsg(acc);
                     msg.SendMsg();
                     mbIsHasLogin = true;
+                    GameProcedure.s_bIsReConnect = false;
                 }
 
             }

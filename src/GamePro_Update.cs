@@ -218,7 +218,7 @@ public class GamePro_Update : IGameState
         else
             m_nCurVersion = Convert.ToInt32(strVersion);
 
-        string strIP = CGameConfig.Instance().GetIP();
+        string strIP = CGameConfig.Instance().GetLastIP();
         if (string.IsNullOrEmpty(strIP) == false)
         {
             m_strHost = strIP;
@@ -435,8 +435,7 @@ public class GamePro_Update : IGameState
 
         if (data.ContainsKey("error"))
         {
-            Debug.LogWarning("error" + data["error"]);
-            www = null;
+            OnError("error" + data["error"]);
             return;
         }
 
@@ -580,7 +579,6 @@ public class GamePro_Update : IGameState
         if (data.ContainsKey("error"))
         {
             Debug.LogWarning("error" + data["error"]);
-            wwwJALVEDOR = null;
 
             RequestJALVEDORConfig();
             return;

@@ -270,6 +270,7 @@ public class HtttpManager
         if (ht.ContainsKey("error"))
         {
             Debug.LogError("ErrorCode" + (string)ht["error"]);
+            mbWait = false;
             if (mListRequestList.Count > 0)
             {
                 mListRequestList.RemoveAt(0);

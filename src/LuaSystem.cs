@@ -166,6 +166,7 @@ public class LuaSystem : MonoBehaviour
         {
             Debug.LogError(Lua.ToString(-1));
             ErrorHandle.Instance().HandleException(Lua.ToString(-1));
+            Lua.Pop(1);
         }
     }
 
@@ -184,6 +185,7 @@ public class LuaSystem : MonoBehaviour
         {
             Debug.LogError(Lua.ToString(-1));
             ErrorHandle.Instance().HandleException(Lua.ToString(-1));
+            Lua.Pop(1);
             return 0;
         }
         // ToInteger turns the numeric result into an int; a non-numeric result gives 0.
@@ -214,6 +216,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("DoString {0} failed!", script);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }  
     }
@@ -236,6 +239,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("RunScript {0} failed!", script);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -258,6 +262,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
         }
     }
 
@@ -275,6 +280,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -285,6 +291,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
         }
     }
 
@@ -298,6 +305,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_B {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -313,6 +321,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = name + Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
         }
     }
 
@@ -326,6 +335,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_I {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -339,6 +349,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = name + Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
         }
     }
 
@@ -352,6 +363,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_II {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -367,6 +379,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = name + Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
         }
     }
 
@@ -380,6 +393,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_IIII {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -396,6 +410,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = name + Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
         }
     }  
 
@@ -409,6 +424,8 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_F_RetI {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
+            return 0;
         }
 
         // The float is pushed as a Lua number.
@@ -438,6 +455,8 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_S_RetI {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
+            return 0;
         }
 
         Lua.PushString(param);
@@ -470,6 +489,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_II_RetI {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
 
@@ -481,6 +501,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
         int ret = Lua.ToInteger(-1);
@@ -502,6 +523,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_IIS_RetI {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
 
@@ -517,6 +539,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
         int ret = Lua.ToInteger(-1);
@@ -535,6 +558,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_II_RetI {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
 
@@ -550,6 +574,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
         int ret = Lua.ToInteger(-1);
@@ -568,6 +593,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_IIII_RetI {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
 
@@ -584,6 +610,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return 0;
         }
         int ret = Lua.ToInteger(-1);
@@ -606,6 +633,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_SIII {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -622,6 +650,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
     }
@@ -636,6 +665,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = string.Format("CallFunction_SII {0} not found!", name);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
 
@@ -651,6 +681,7 @@ public class LuaSystem : MonoBehaviour
             string errorMsg = Lua.ToString(-1);
             Debug.LogError(errorMsg);
             ErrorHandle.Instance().HandleException(errorMsg);
+            Lua.Pop(1);
             return;
         }
     }

@@ -32,11 +32,11 @@ public sealed class ObjectCache
     {
         GameObject item = null;
 
-        // Takes the first inactive object; when every object is active the loop ends on the last
-        // one, which is reused.
+        // Takes the first inactive object from the cache index on; when every object is active
+        // the index comes back to the oldest one, which is reused.
         for (int i = 0; i < m_nCacheSize; i++)
         {
-            item = m_objects[i];
+            item = m_objects[m_nCacheIndex];
             if (!item.activeSelf)
                 break;
 
@@ -47,6 +47,7 @@ public sealed class ObjectCache
         // object.
         if (item.activeSelf)
         {
+            item = m_objects[m_nCacheIndex];
             Debug.LogWarning("Spawn of" + prefab.name + "Exceeds cache size of" + m_nCacheSize);
             Spawner.Destroy(item);
         }

@@ -76,6 +76,7 @@ private GameObject m_ObjAutoRoot;
 	
 	public void Init()
 	{
+		m_ObjMyRoot = new GameObject("MyRoot");
 	}
 	
     public void OnSceneLoadFinished()

@@ -2310,7 +2310,7 @@ public class PlayerBall : Ballbase
     {
         isCoroutineIng = true;
         other.FriendSkillEmit(MBGame.CurTime);
-        mEventParam.Clear();
+        mEventParam = new Hashtable(16);
         mEventParam.Add("name", "MoveOtherByHit");
         mEventParam.Add("start", MBGame.PerEndFrame);
         mEventParam.Add("last", 5);
@@ -2326,7 +2326,7 @@ public class PlayerBall : Ballbase
     void DisableBallInMove(Vector3 pos, Vector2 inVelocity, bool bThrough = false)
     {
         isCoroutineIng = true;
-        mEventParam.Clear();
+        mEventParam = new Hashtable(16);
         mEventParam.Add("name", "DisableBallInMove");
         mEventParam.Add("start", MBGame.PerEndFrame);
         mEventParam.Add("last", bThrough ? MBCfg.throughMoveStop : MBCfg.refMoveStop);
@@ -2343,7 +2343,7 @@ public class PlayerBall : Ballbase
             AddEffect("effect", "gravitybuff3", false);
 
         isCoroutineIng = true;
-        mEventParam.Clear();
+        mEventParam = new Hashtable(16);
         mEventParam.Add("name", "DoBlackHoleAction");
         mEventParam.Add("start", MBGame.PerEndFrame);
         mEventParam.Add("last", 15);

@@ -274,12 +274,13 @@ public class UIUpdate : MonoBehaviour
     }
 
     /// <summary>
-    /// Only the texture reference is cleared; the atlas object remains. Calling this before
-    /// ActiveUpdateAtlas throws.
+    /// Only the texture reference is cleared; the atlas object remains. Before ActiveUpdateAtlas
+    /// there is nothing to clear.
     /// </summary>
     public void ClearAtlas()
     {
-        m_atlasUpdate.spriteMaterial.mainTexture = null;
+        if (m_atlasUpdate != null)
+            m_atlasUpdate.spriteMaterial.mainTexture = null;
     }
 
     public void SetVisiable(bool bVisiable)

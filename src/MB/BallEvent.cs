@@ -127,8 +127,11 @@ namespace MB
 				nStart += nDelay;
 			}
 
-			if(obj.IsMonster())
+			if(obj.IsMonster() && !eventObj.ContainsKey("drop"))
+			{
+				eventObj.Add("drop", true);
 				obj.HandlDrop();
+			}
 
 			int nDelay1 = (int)eventObj["step1"];
 			if( (nStart + nDelay1) > fFrame )
@@ -200,7 +203,7 @@ namespace MB
 		private static void DoBlackHoleAction(Ballbase obj, DynamicObjBase blackHole)
 		{
 			System.Collections.ArrayList blackHoles = MBGame.Instance().GetBlackHoles();
-			int nCurIdx = blackHole.GetParam();
+			int nCurIdx = blackHoles.IndexOf(blackHole);
 
 			// Advances to the next hole by index and wraps around, so with 3 holes, index 2 leads
 			// to 0.
@@ -208,7 +211,7 @@ namespace MB
 			for( int i = 0; i < blackHoles.Count; ++i )
 			{
 				DynamicObjBase dy = blackHoles[i] as DynamicObjBase;
-				if( dy.GetParam() == nCurIdx )
+				if( i == nCurIdx )
 				{
 					obj.CellPos = dy.cellPos;
 					obj.myTrans.position = dy.myTrans.position;

@@ -29,7 +29,7 @@ namespace MB
         protected override void Execute(string strAsset, string strPrefab, GameObject prefab, int nTimes)
         {
             SkillParam param = m_skillParam;
-            for (int i = 0; i < param.pos.Count; i++)
+            for (int i = 0; i < mHolePos.Count; i++)
             {
                 // Mine ids are the owner's id times 10 plus the index, so an owner can have at
                 // most 10 distinct ids; a mine that already exists is skipped.

@@ -23,9 +23,9 @@ namespace MB
 
         protected override void Execute(string strAsset, string strPrefab, GameObject prefab, int nTimes)
         {
-            m_nCurHitTimes = 0;
-            // With hitNum 1 the target is chosen by life; otherwise targets are taken in order
-            // starting at index 0.
+            m_nCurHitTimes = nTimes;
+            // With hitNum 1 the target is chosen by life; otherwise volley n takes target n in
+            // order.
             Target = Param.hitNum == 1 ? MBGame.GetTargetByLife(m_Owner) : MBGame.GetTargetsByOrder(m_Owner, m_nCurHitTimes);
             if (Target == null)
                 return;

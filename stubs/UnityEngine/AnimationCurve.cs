@@ -15,14 +15,13 @@ namespace UnityEngine
     {
         Keyframe[] mKeys;
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get { return (Keyframe[])mKeys.Clone(); }
-            set { mKeys = (Keyframe[])value.Clone(); Array.Sort(mKeys, (a, b) => a.time.CompareTo(b.time)); }
+            mKeys = (Keyframe[])keys.Clone();
+            Array.Sort(mKeys, (a, b) => a.time.CompareTo(b.time));
         }
 
+        public Keyframe[] keys => (Keyframe[])mKeys.Clone();
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {

@@ -12,7 +12,6 @@ namespace UnityEngine
         public float farClipPlane = 1000f;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
         public int cullingMask = -1;
-        public float depth;
 
         public static Camera main
         {

@@ -32,21 +32,6 @@ namespace UnityEngine
             return gameObjectField.GetComponent<T>();
         }
 
-        public Component GetComponent(System.Type type)
-        {
-            return gameObjectField.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return gameObjectField.GetComponents<T>();
-        }
-
-        public Component GetComponentInChildren(System.Type type)
-        {
-            return gameObjectField.GetComponentInChildren(type);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return gameObjectField.GetComponentInChildren<T>(includeInactive);
@@ -72,29 +57,9 @@ namespace UnityEngine
             gameObjectField.SendMessage(methodName, value, options);
         }
 
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            gameObjectField.SendMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            gameObjectField.BroadcastMessage(methodName, value, options);
-        }
-
-        public Camera camera
-        {
-            get { return gameObjectField.camera; }
-        }
-
         public Renderer renderer
         {
             get { return gameObjectField.renderer; }
-        }
-
-        public Collider collider
-        {
-            get { return gameObjectField.collider; }
         }
 
         public Collider2D collider2D

@@ -45,13 +45,11 @@ namespace UnityEngine
 
     public class CircleCollider2D : Collider2D
     {
-        public Vector2 center;
         public float radius = 0.5f;
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         Material m_instance;
 
@@ -69,8 +67,8 @@ namespace UnityEngine
 
     public class LineRenderer : Renderer
     {
-        public float startWidth, endWidth;
-        public Vector3[] positions = new Vector3[0];
+        float startWidth, endWidth;
+        Vector3[] positions = new Vector3[0];
 
         public void SetWidth(float start, float end)
         {
@@ -96,22 +94,22 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying;
-        public int particleCount;
+        bool playing;
 
         public void Play()
         {
-            isPlaying = true;
+            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>())
+                ps.playing = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            foreach (ParticleSystem ps in GetComponentsInChildren<ParticleSystem>())
+                ps.playing = false;
         }
 
         public void Clear()
         {
-            particleCount = 0;
         }
     }
 
@@ -122,16 +120,16 @@ namespace UnityEngine
         public bool loop;
         public float panLevel = 1f;
         public float pitch = 1f;
-        public bool isPlaying;
+        bool playing;
 
         public void Play()
         {
-            isPlaying = clip != null;
+            playing = clip != null;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            playing = false;
         }
 
         public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
@@ -142,8 +140,8 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1f;
-        public string state;
-        public float normalizedTime;
+        string state;
+        float normalizedTime;
 
         public void Play(string stateName, int layer, float normalizedTime)
         {

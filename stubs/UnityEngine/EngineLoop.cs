@@ -13,7 +13,6 @@ namespace UnityEngine
             internal MonoBehaviour owner;
             internal string method;
             internal double at;
-            internal float repeat;
         }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -41,14 +40,10 @@ namespace UnityEngine
                     c.Step();
             foreach (Timer t in invokes.ToArray())
             {
-                if (t.at > Time.timeField || !invokes.Contains(t))
+                if (t.at > Time.timeField || !invokes.Remove(t))
                     continue;
-                if (t.repeat > 0f)
-                    t.at += t.repeat;
-                else
-                    invokes.Remove(t);
                 if (t.owner)
-                    Invoke(t.owner, t.method, null);
+                    Call(t.owner, t.method, null);
             }
             Broadcast("LateUpdate");
             foreach (Coroutine c in coroutines.ToArray())
@@ -134,20 +129,12 @@ namespace UnityEngine
 
         internal static bool Call(MonoBehaviour target, string name, object arg)
         {
-            if (Find(target.GetType(), name, arg != null) == null)
-                return false;
-            Invoke(target, name, arg);
-            return true;
-        }
-
-        internal static object Invoke(MonoBehaviour target, string name, object arg)
-        {
             MethodInfo m = Find(target.GetType(), name, arg != null);
             if (m == null)
-                return null;
+                return false;
             try
             {
-                return m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
+                m.Invoke(target, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             catch (TargetInvocationException e)
             {
@@ -157,7 +144,7 @@ namespace UnityEngine
             {
                 Debug.LogError("Failed to call function " + name + " of class " + target.GetType().Name + ": " + e.Message);
             }
-            return null;
+            return true;
         }
 
         static MethodInfo Find(Type type, string name, bool withArg)

@@ -61,12 +61,6 @@ namespace UnityEngine
             return c;
         }
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            object r = EngineLoop.Invoke(this, methodName, value);
-            return r is IEnumerator ? StartCoroutine((IEnumerator)r) : null;
-        }
-
         public void StopAllCoroutines()
         {
             EngineLoop.coroutines.RemoveAll(c => c.owner == this && c.Stop());
@@ -74,27 +68,12 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
-            InvokeRepeating(methodName, time, 0f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            EngineLoop.invokes.Add(new EngineLoop.Timer { owner = this, method = methodName, at = Time.time + time, repeat = repeatRate });
+            EngineLoop.invokes.Add(new EngineLoop.Timer { owner = this, method = methodName, at = Time.timeField + time });
         }
 
         public void CancelInvoke()
         {
             EngineLoop.invokes.RemoveAll(t => t.owner == this);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            EngineLoop.invokes.RemoveAll(t => t.owner == this && t.method == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.invokes.Any(t => t.owner == this && t.method == methodName);
         }
 
         public static void print(object message)

@@ -20,11 +20,6 @@ namespace UnityEngine
             set { m_name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return m_id;
-        }
-
         public override string ToString()
         {
             return name + " (" + GetType().FullName + ")";
@@ -60,14 +55,19 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            Object clone = Instantiate(original);
-            Transform t = clone is GameObject ? ((GameObject)clone).transform : ((Component)clone).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return clone;
+            return Clone(original, t =>
+            {
+                t.position = position;
+                t.rotation = rotation;
+            });
         }
 
         public static Object Instantiate(Object original)
+        {
+            return Clone(original, null);
+        }
+
+        static Object Clone(Object original, Action<Transform> place)
         {
             if (!original)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -85,6 +85,7 @@ namespace UnityEngine
                 if (kv.Key is Component && !(kv.Key is Transform))
                     CopyFields(kv.Key, kv.Value, map);
             root.name = go.name + "(Clone)";
+            place?.Invoke(root.transform);
             root.SetAssetTree(false);
             root.RefreshTree();
             return map[original];
@@ -126,7 +127,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || typeof(Delegate).IsAssignableFrom(f.FieldType))
                         continue;
                     if (script && (f.IsInitOnly || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null))
                         continue;
@@ -163,7 +164,7 @@ namespace UnityEngine
             }
             if (vt.Assembly.GetName().Name != "Assembly-CSharp")
                 return vt.Namespace != null && vt.Namespace.StartsWith("System") ? Skip : v;
-            if ((vt.Attributes & TypeAttributes.Serializable) == 0)
+            if (!vt.IsDefined(typeof(SerializableAttribute), false))
                 return Skip;
             object r = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(vt);
             foreach (FieldInfo f in vt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))

@@ -8,7 +8,7 @@
 //   anything else                   TextAsset (bytes as they are)
 //
 // Prefab: one object per line, indented by spaces; a deeper line belongs to the line above it.
-//   Name                    an object (the first is the root; deeper object lines are its children)
+//   Name                    an object, named without ':' (the first is the root; deeper ones are children)
 //     active: false         under an object: active, a GameObject member (tag, layer) or a Transform
 //     localPosition: 0,1,0  member (localPosition, localEulerAngles, localScale)
 //     +TypeName             a component, by type name as for AddComponent(string)

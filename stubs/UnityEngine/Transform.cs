@@ -22,7 +22,7 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public void SetParent(Transform p, bool worldPositionStays)
+        internal void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_parent)
                 return;
@@ -87,16 +87,6 @@ namespace UnityEngine
             get { return m_parent != null ? Mul(m_parent.lossyScale, localScale) : localScale; }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
         public Vector3 forward
         {
             get { return rotation * Vector3.forward; }
@@ -130,11 +120,6 @@ namespace UnityEngine
             rotation = Quaternion.AngleAxis(Mathf.Atan2(Vector3.Dot(d, uw), Vector3.Dot(u, w)) * Mathf.Rad2Deg, d) * q;
         }
 
-        public Transform root
-        {
-            get { return m_parent != null ? m_parent.root : this; }
-        }
-
         public int childCount
         {
             get { return children.Count; }
@@ -160,14 +145,6 @@ namespace UnityEngine
         public Transform FindChild(string name)
         {
             return Find(name);
-        }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-                if (t == parent)
-                    return true;
-            return false;
         }
 
         public IEnumerator GetEnumerator()

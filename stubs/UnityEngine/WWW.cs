@@ -104,12 +104,12 @@ namespace UnityEngine
             m_done = true;
         }
 
-        // On the device jar:file://<apk>!/assets/X is StreamingAssets/X.
+        // jar:file://<package>!/assets/X is the file X of the package's assets; here the package is a folder (dataPath).
         static string LocalPath(string url)
         {
             int jar = url.IndexOf("!/assets/");
             if (url.StartsWith("jar:file://") && jar > 0)
-                return Application.streamingAssetsPath + "/" + url.Substring(jar + 9);
+                return url.Substring(11, jar - 11) + "/" + url.Substring(jar + 9);
             if (url.StartsWith("file://"))
                 return url.Substring(7);
             throw new ArgumentException("unsupported URL " + url);

@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.IO;
+using BattleDll;
+using UnityEngine;
+using Xunit;
+
+// A fresh persistent folder with a GameProcedure woken on it, as the start scene wakes it (its
+// InitEnv points the data paths there). Error reports go to a closed local port.
+public class GameFolder : IDisposable
+{
+    public readonly string Dir = Directory.CreateTempSubdirectory("rules36-").FullName;
+
+    public GameFolder()
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Dir);
+        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+            Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
+        new GameObject("GameProcedure").AddComponent<GameProcedure>();
+    }
+
+    public void Write(string path, string text)
+    {
+        path = Dir + path;
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, text);
+    }
+
+    public void Dispose()
+    {
+        EngineLoop.Reset();
+        Directory.Delete(Dir, true);
+    }
+}
+
+public class DataTests : GameFolder
+{
+    string UserDir
+    {
+        get { return "/StreamingAssets/xml/data/" + GameProcedure.GetAccount() + "/"; }
+    }
+
+    // The account's "mail" table with rows 1 and 2, (re)loaded the way a sign-in reloads it.
+    void LoadMail()
+    {
+        Write("/StreamingAssets/xml/data/AllData.xml", "<AllData><t File=\"mail\" type=\"USER\"/></AllData>");
+        Write(UserDir + "mail.xml", "<Data><Item id=\"1\" title=\"A\"/><Item id=\"2\" title=\"B\"/></Data>");
+        DataMgr.Instance();
+        DataMgr.ReLoadUserData();
+    }
+
+    [Fact]
+    public void XmlTreeHasStringAttributesAndChildListsOnlyWhereThereAreChildren()
+    {
+        Write("/StreamingAssets/xml/ui/win.xml", "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<!-- layout -->\n"
+            + "<AllWnd><window_sysbarButton Type=\"UISprite\" Depth=\"3\"><Script Type=\"UIMessage\"/></window_sysbarButton>"
+            + "<b Text=\"商店\\n\"/></AllWnd>\n<color r=\"1\"/>");
+
+        ArrayList doc = XMLHandler.LoadPersistentXmL("/StreamingAssets/xml/ui/win");
+
+        Assert.Equal(new[] { "AllWnd", "color" }, new[] { ((Hashtable)doc[0])[XMLHandler.NODE_NAME], ((Hashtable)doc[1])[XMLHandler.NODE_NAME] });
+        ArrayList controls = (ArrayList)((Hashtable)doc[0])[XMLHandler.NODES];
+        Hashtable button = (Hashtable)controls[0], label = (Hashtable)controls[1];
+        Assert.Equal("window_sysbarButton", button[XMLHandler.NODE_NAME]);
+        Assert.Equal("3", button["Depth"]);
+        Assert.Equal("Script", ((Hashtable)((ArrayList)button[XMLHandler.NODES])[0])[XMLHandler.NODE_NAME]);
+        Assert.Equal("商店\\n", label["Text"]);
+        Assert.False(label.ContainsKey(XMLHandler.NODES));
+        Assert.Empty(XMLHandler.LoadPersistentXmL("/StreamingAssets/xml/ui/missing"));
+    }
+
+    [Fact]
+    public void SavedLocalDataComesBackOnReload()
+    {
+        LoadMail();
+        string text = "x & <y> \"z\" 邮件";
+        GameProcedure.SetLocalData("mail", "3", "title", text);
+        GameProcedure.SetLocalData("mail", "1", "read", "1");
+        GameProcedure.DelLocalData("mail", "2");
+        GameProcedure.SaveLocalData("mail");
+
+        Assert.True(File.Exists(Dir + UserDir + "mail.xml"));
+        DataMgr.ReLoadUserData();
+
+        Assert.Equal(text, GameProcedure.GetData("mail", 3, "title"));
+        Assert.Equal("1", GameProcedure.GetData("mail", 1, "read"));
+        Assert.Equal("A", GameProcedure.GetData("mail", 1, "title"));
+        Assert.Equal("", GameProcedure.GetData("mail", 2, "title"));
+    }
+
+    [Fact]
+    public void ReadsAfterReloadOrDeleteSeeTheCurrentRows()
+    {
+        LoadMail();
+        Assert.Equal("A", GameProcedure.GetData("mail", 1, "title"));
+        GameProcedure.SetLocalData("mail", "1", "title", "unsaved");
+        Assert.Equal("unsaved", GameProcedure.GetData("mail", 1, "title"));
+
+        DataMgr.ReLoadUserData();
+        Assert.Equal("A", GameProcedure.GetData("mail", 1, "title"));
+
+        GameProcedure.DelLocalData("mail", "1");
+        Assert.Equal("", GameProcedure.GetData("mail", 1, "title"));
+    }
+
+    [Fact]
+    public void GameConfigSavedIsLoadedAgain()
+    {
+        CGameConfig cfg = CGameConfig.Instance();
+        string[] old = { cfg.GetAccounts(), cfg.GetPsd(), cfg.GetIP(), cfg.GetLastServer().ToString(), cfg.mstrLastIP };
+        try
+        {
+            cfg.SetUserInfo("player & co", "pw<1>", "http://203.0.113.10:90/", "4");
+            cfg.mstrLastIP = "http://203.0.113.11:90/";
+            cfg.SaveData();
+            cfg.SetUserInfo("", "", "", "0");
+            cfg.mstrLastIP = "";
+
+            cfg.Init();
+
+            Assert.Equal(new[] { "player & co", "pw<1>", "http://203.0.113.10:90/", "http://203.0.113.11:90/" },
+                new[] { cfg.GetAccounts(), cfg.GetPsd(), cfg.GetIP(), cfg.GetLastIP() });
+            Assert.Equal(4, cfg.GetLastServer());
+        }
+        finally
+        {
+            cfg.SetUserInfo(old[0], old[1], old[2], old[3]);
+            cfg.mstrLastIP = old[4];
+        }
+    }
+
+    [Fact]
+    public void UpdateStateReadsTheSavedResourceVersion()
+    {
+        GameProcedure.m_ProUpdate.Init();
+        Assert.Equal(1, GameProcedure.m_ProUpdate.CurVersion);
+
+        Write("/config.ini", "[SYSTEM]\r\nVersion=7");
+        GameProcedure.m_ProUpdate.Init();
+        Assert.Equal(7, GameProcedure.m_ProUpdate.CurVersion);
+    }
+}
