@@ -435,7 +435,9 @@ public class GamePro_Update : IGameState
 
         if (data.ContainsKey("error"))
         {
-            OnError("error" + data["error"]);
+            Debug.LogWarning("error" + data["error"]);
+            SetStatus(UPDATE_STATUS.UPDATE_STATUS_NONE);
+            CMessageBox.Instance().ShowBox("Notice", "Connection failed! Please check your network status and try again.", (int)BUTTON_TRANSLATE_ETC.BUTTON_OK_ETC, MESSAGEBOX_TYPE.MESSAGEBOX_TYPE_NONE);
             return;
         }
 

@@ -14,11 +14,14 @@ static class Battle
 {
     public static MBGame Game;
     static int s_id;
+    static string s_persistent, s_oldPersistent;
 
     public static MBGame Setup()
     {
         EngineLoop.Reset();
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Directory.CreateTempSubdirectory().FullName);
+        s_oldPersistent = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_PATH");
+        s_persistent = Directory.CreateTempSubdirectory().FullName;
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", s_persistent);
         Set(typeof(Singleton<MBBuffMgr>), "s_Instance", null);
         new GameObject("GameProcedure").AddComponent<GameProcedure>();
         new GameObject("WWWLoader").AddComponent<WWWLoader>();
@@ -36,6 +39,13 @@ static class Battle
         Game.colliderUp = Wall("up");
         Game.colliderDown = Wall("down");
         return Game;
+    }
+
+    public static void TearDown()
+    {
+        EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", s_oldPersistent);
+        Directory.Delete(s_persistent, true);
     }
 
     public static Type Internal(string name)
@@ -137,8 +147,13 @@ static class Battle
 }
 
 // The cell-space rules the battle's movement rests on, through the calls PlayerBall makes.
-public class BattleRulesTests
+public class BattleRulesTests : IDisposable
 {
+    public void Dispose()
+    {
+        Battle.TearDown();
+    }
+
     [Fact]
     public void SweepStopsAtTheMonsterSurfaceAndTheBallBouncesBack()
     {
@@ -179,7 +194,8 @@ public class BattleRulesTests
         Battle.Near(new Vector2(-120, 60), ball.velocity);
         Assert.Equal(10 - 0.51f, ball.CellPos.x, 3);
 
-        // Moving away from the wall it touches, the wall is no hit.
+        // Moving away from a wall it is already in, the wall is no hit.
+        ball.CellPos.x = 9.6f;
         Assert.Empty(ball.GetEnterTrriger());
     }
 

@@ -10,12 +10,14 @@ using Xunit;
 public class GameFolder : IDisposable
 {
     public readonly string Dir = Directory.CreateTempSubdirectory("rules36-").FullName;
+    readonly string oldPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_PATH");
+    readonly string oldProxy = Environment.GetEnvironmentVariable("http_proxy");
 
     public GameFolder()
     {
         EngineLoop.Reset();
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", Dir);
-        if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("http_proxy")))
+        if (string.IsNullOrEmpty(oldProxy))
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:9");
         new GameObject("GameProcedure").AddComponent<GameProcedure>();
     }
@@ -30,6 +32,8 @@ public class GameFolder : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_PATH", oldPath);
+        Environment.SetEnvironmentVariable("http_proxy", oldProxy);
         Directory.Delete(Dir, true);
     }
 }
