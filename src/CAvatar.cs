@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// The model shown while a character is created; one at a time.
+// The model shown while a character is created (a prefab under Resources); one at a time.
 public class CAvatar
 {
     GameObject mObjModel;
@@ -8,7 +8,11 @@ public class CAvatar
     public GameObject CreateModel(string strName)
     {
         Destroy();
-        mObjModel = TK2DExport.CreateModel(strName);
+        GameObject prefab = Resources.Load(strName, typeof(GameObject)) as GameObject;
+        if (prefab != null)
+        {
+            mObjModel = (GameObject)Object.Instantiate(prefab);
+        }
         return mObjModel;
     }
 

@@ -49,8 +49,9 @@ public class GamePro_CharCreate : IGameState
 
     public override void Exit()
     {
-        // The preview model is destroyed on exit so it does not stay in the scene.
+        // The preview model is destroyed and the window hidden on exit so they do not stay in the scene.
         m_Avatar.Destroy();
+        UIRoleCreate.Instance().SetVisiable(false);
         Debug.Log("Exit GamePro_CharCreate");
     }
 
@@ -64,6 +65,7 @@ public class GamePro_CharCreate : IGameState
 
     public bool CreateRole()
     {
+        GameProcedure.CreateRole(m_strName);
         return true;
     }
 
@@ -74,6 +76,8 @@ public class GamePro_CharCreate : IGameState
         if ((Time.realtimeSinceStartup - mfLastSendTime) < 0.5f) return;
 
         mfLastSendTime = Time.realtimeSinceStartup;
+        SetRandomName("Player" + Random.Range(1000, 10000));
+        GameProcedure.ProcessUIEvent(UI_CMD.UI_CMD_RANDOMNAME, 0, 0);
     }
 
     public void ChangeToRoleSel()

@@ -66,6 +66,7 @@ public class GamePro_CharSel : IGameState
             return;
 
         m_nCurEnterIndex = nIndex;
+        GameProcedure.m_ProEnterScene.EnterScene(Application.loadedLevel, 0, 0);
     }
 
     #endregion

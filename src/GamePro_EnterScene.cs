@@ -54,6 +54,7 @@ public class GamePro_EnterScene : IGameState
         m_fPosX = x;
         m_fPosZ = z;
 
+        GameProcedure.Instance().ChangeState(this);
         WorldManager.Instance().EnterScene(nSceneID);
         
         // Y is fixed at 0; only X and Z are passed to the world manager.

@@ -119,6 +119,11 @@ public class GamePro_Login : IGameState
                     }
                 }
                 break;
+            case LOGIN_STATUS.LOGIN_STATUS_CONNECTED_OK:
+                {
+                    ChangeToCharacterCreate();
+                }
+                break;
             case LOGIN_STATUS.LOGIN_STATUS_DISCONNECT:
                 {
                 }

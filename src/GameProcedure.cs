@@ -224,6 +224,9 @@ public class GameProcedure : MonoBehaviour{
 		NGUILoader.Instance().LoadUI(true);
 
 		UIProgress.Instance().Init();
+		UILogo.Instance().Init();
+		UIServer.Instance().Init();
+		UIRoleCreate.Instance().Init();
 
 		return true;
     }

@@ -182,6 +182,7 @@ public class MBGame : MonoBehaviour
     {
         if (IsLoadingResFail)
         {
+            IsWaitBattleRes = false;
             LuaSystem.Instance().CallFunction("OnEnterBattleFail");
         }
         else if (IsWaitBattleRes)

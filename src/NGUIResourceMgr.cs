@@ -202,8 +202,8 @@ public class NGUIResourceMgr
         string strPath;
         strPath = "jar:file://" + Application.dataPath + "!/assets/bundle/";
 
-        // Cleared before the atlas bundle is requested. The loader callback sets it again, and
-        // IsDone reports it.
+        // Cleared before the atlas bundle is requested. The UI XML sync that its loader callback
+        // starts sets it again, and IsDone reports it.
         mbDone = false;
         WWWLoader.Instance().LoadRes(strPath + "atlas_a.bun", "atlas_a", EventDelegateAtlas);
 
@@ -256,18 +256,19 @@ public class NGUIResourceMgr
     public void EventDelegate(AssetBundle bundle)
     {
         LoadUIPrefab();
-
-        mbDone = true;
     }
 
     /// <summary>
-    /// Both bundle callbacks ignore the bundle and do the same thing: start the UI data sync and
-    /// mark loading done.
+    /// Both bundle callbacks ignore the bundle and do the same thing: start the UI data sync, which
+    /// marks loading done (OnUIXmlLoaded) once the prefab and delay XML are in.
     /// </summary>
     public void EventDelegateAtlas(AssetBundle bundle)
     {
         LoadUIPrefab();
+    }
 
+    public void OnUIXmlLoaded()
+    {
         mbDone = true;
     }
 
@@ -471,9 +472,8 @@ public class NGUIResourceMgr
             return Instance().m_mapAtlas[strName];
         }
         UIAtlas atlas = WWWLoader.Instance().GetResource<UIAtlas>("atlas", strName);
-        // A failed lookup is cached as null. Later calls then take the branch above and
-        // dereference the null entry.
-        Instance().m_mapAtlas[strName] = atlas;
+        if (atlas != null)
+            Instance().m_mapAtlas[strName] = atlas;
         return atlas;
     }
 

@@ -1,17 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 
 /// <summary>
-/// The TCP link to the battle server. A message is framed as a 4-byte big-endian length and that
-/// many bytes of UTF-8 JSON (msg.MsgBattle).
+/// The TCP link to the battle server. A message is framed, both ways, as a 4-byte big-endian length
+/// and that many bytes of UTF-8 JSON (msg.MsgBattle).
 /// </summary>
 public class NetManager
 {
     private static NetManager s_Instance;
     private TcpClient mClient;
+    private List<byte> mRecv = new List<byte>();
+    private byte[] mBuffer = new byte[4096];
 
     public static NetManager Instance()
     {
@@ -42,6 +45,7 @@ public class NetManager
         if (mClient != null)
             mClient.Close();
         mClient = null;
+        mRecv.Clear();
     }
 
     public void SendMsg(string strMsg)
@@ -64,13 +68,37 @@ public class NetManager
         }
     }
 
-    // Called every frame; nothing to do without a link. A link the server closed ends the room.
+    // Called every frame; nothing to do without a link. Each whole message that came goes to
+    // msg.MsgBattle.Process (which may end or renew the link); then a link the server closed ends the room.
     public void Process()
     {
-        if (mClient == null)
+        TcpClient client = mClient;
+        if (client == null)
             return;
-        Socket socket = mClient.Client;
-        if (socket.Poll(0, SelectMode.SelectRead) && socket.Available == 0)
+        bool bClosed = false;
+        try
+        {
+            while (!bClosed && client.Client.Poll(0, SelectMode.SelectRead))
+            {
+                int nRead = client.Client.Receive(mBuffer);
+                mRecv.AddRange(new ArraySegment<byte>(mBuffer, 0, nRead));
+                bClosed = nRead == 0;
+            }
+        }
+        catch (SocketException)
+        {
+            bClosed = true;
+        }
+        while (client == mClient && mRecv.Count >= 4)
+        {
+            int nLength = mRecv[0] << 24 | mRecv[1] << 16 | mRecv[2] << 8 | mRecv[3];
+            if (mRecv.Count < 4 + nLength)
+                break;
+            string strMsg = Encoding.UTF8.GetString(mRecv.GetRange(4, nLength).ToArray());
+            mRecv.RemoveRange(0, 4 + nLength);
+            msg.MsgBattle.Process(strMsg);
+        }
+        if (bClosed && client == mClient)
         {
             Close();
             MBGame.Instance().Offline();

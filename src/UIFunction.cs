@@ -38,6 +38,9 @@ public class UIFunction
         FunctionDefinder.Define("ExitMap", MBGame.ExitMap);
         FunctionDefinder.Define("BeginBattle", MBGame.BeginBattle);
         FunctionDefinder.Define_I("UIBattle_OnClick", MBUIBattle.Instance.OnClick);
+        FunctionDefinder.Define("UIBattle_OnPressed", MBGame.OnPressed);
+        FunctionDefinder.Define("UIBattle_OnDrag", MBGame.OnDrag);
+        FunctionDefinder.Define("UIBattle_OnUnPressed", MBGame.OnUnPressed);
 
         FunctionDefinder.Define("OnBattleRookieOK", UIBattleRookie.Instance.OnOK);
     }

@@ -127,7 +127,8 @@ public class UILogo : MonoBehaviour
             return;
         }
 
-        // The address must be set before DoLogin, which uses it.
+        // The address must be set before DoLogin, which uses it; the login state handles the reply.
+        GameProcedure.Instance().ChangeState(GameProcedure.m_ProLogin);
         GameProcedure.m_ProLogin.SetIPPort(ip, nPort);
         GameProcedure.m_ProLogin.DoLogin(m_Input_Accounts.text, m_Input_Password.text);
     }

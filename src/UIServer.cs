@@ -138,6 +138,11 @@ internal class UIServer : MonoBehaviour
         UIScrollView scroll = m_ListPanel.GetComponent<UIScrollView>();
 
         m_ServerListCheck.Clear();
+        // The pages of an earlier Show are removed, so each page is listed once.
+        while (grid.transform.childCount > 0)
+        {
+            DestroyImmediate(grid.transform.GetChild(0).gameObject);
+        }
 
         int nServerCount = CServerInfo.Instance().MaxServerId;
         // Zero-based index of the last page, for example 17 servers gives (17-1)/8 = 2, so pages

@@ -382,16 +382,18 @@ public class WWWLoader : MonoBehaviour
                 mListToBeLoad.RemoveAt(i);
         }
 
-        // Acts only when the last pending download ends. A battle wait finishes on success;
-        // otherwise Lua is told to clear its wait.
+        if (!bSucc && MBGame.Instance().IsWaitBattleRes)
+        {
+            MBGame.Instance().IsLoadingResFail = true;
+        }
+
+        // Acts only when the last pending download ends. A battle wait finishes (failed if any of
+        // its downloads failed); otherwise Lua is told to clear its wait.
         if (mListToBeLoad.Count <= 0)
         {
             if (MBGame.Instance().IsWaitBattleRes)
             {
-                if (bSucc)
-                {
-                    MBGame.Instance().OnDownLoadFinished();
-                }
+                MBGame.Instance().OnDownLoadFinished();
             }
             else
             {
@@ -418,11 +420,6 @@ public class WWWLoader : MonoBehaviour
 		{
             Debug.LogError(reswww.error);
             OnDownLoadingFinished(asset, false);
-            // Set after OnDownLoadingFinished, which never calls OnDownLoadFinished on failure.
-            if (MBGame.Instance().IsWaitBattleRes)
-            {
-                MBGame.Instance().IsLoadingResFail = true;
-            }
 		}
 		else if (reswww != null && reswww.assetBundle != null)
 		{

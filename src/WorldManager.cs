@@ -167,6 +167,7 @@ public class WorldManager
 		NGUIResourceMgr.Instance().LoadInMain();
 		// Must come before SendClientReady, which requires m_bRelLoadMap.
 		SetRelLoadMap(true);
+		GameProcedure.Instance().Progress = 100;
 		SendClientReady();
 		ResetMainPos();
         GameProcedure.ProcessLogicEvent(LOGIC_EVENT.LOGIC_EVENT_ON_SCENELOADFINISHED, (int)m_nCurSceneID, 0);   
@@ -198,6 +199,7 @@ public class WorldManager
 	
 	public void EnterScene(int nSceneID)
 	{
+		m_nCurSceneID = nSceneID;
 		OnBeforeLoad();
 		GameProcedure.Instance().Progress = 10;
 		UIProgress.Instance().Show(UIProgress.TYPE.TYPE_ENTER, true);
@@ -215,8 +217,6 @@ public class WorldManager
                 OnAfterLoad();
             }
         }
-
-		m_nCurSceneID = nSceneID;
 	}
 
 

@@ -6,7 +6,7 @@ using MB;
 /// <summary>
 /// The buff pick-ups on the board. Weights and drop rates come from game.xml (buff, and buff1 when
 /// HP is low). syncFlag holds the turn until the buffs are agreed: always in single player; in
-/// multiplayer the server relays them after every shot.
+/// multiplayer the room owner rolls, and the server relays the roll and then the owner's OK.
 /// </summary>
 public class MBBuffMgr : Singleton<MBBuffMgr>
 {
@@ -47,11 +47,11 @@ public class MBBuffMgr : Singleton<MBBuffMgr>
 
     /// <summary>
     /// A buff appears with a chance of nDropRate percent, its type picked by weight, on a random
-    /// cell with nothing within one cell.
+    /// cell with nothing within one cell. In multiplayer only the room owner rolls and sends it.
     /// </summary>
     private void PreBorn(int nDropRate, int[] rates)
     {
-        if (MBGame.Instance().IsMultiPlayer() || Random.Range(0, 100) >= nDropRate)
+        if ((MBGame.Instance().IsMultiPlayer() && !MBGame.Instance().IsRoomOwner()) || Random.Range(0, 100) >= nDropRate)
             return;
 
         int total = 0;
@@ -74,7 +74,14 @@ public class MBBuffMgr : Singleton<MBBuffMgr>
             Vector3 pos = new Vector3(Random.Range(1, 10), Random.Range(2, 12), 0);
             if (MBGame.Instance().GetObjInRange(null, pos, 1f).Count == 0)
             {
-                CreateBuff(nType, pos);
+                if (MBGame.Instance().IsMultiPlayer())
+                {
+                    msg.MsgBattle MsgBattle = new msg.MsgBattle();
+                    MsgBattle.CreateBuff(nType, pos);
+                    MsgBattle.SendMsg();
+                }
+                else
+                    CreateBuff(nType, pos);
                 return;
             }
         }

@@ -35,6 +35,7 @@ namespace MySync
                     DateTime startTime = DateTime.Now;
 					LoadPrefabsXml();
 					LoadDelayUIXmlData();
+					Loom.QueueOnMainThread(NGUIResourceMgr.Instance().OnUIXmlLoaded);
                     UnityEngine.Debug.Log("SyncUnityData: " + (DateTime.Now - startTime)); });
 		}
 

@@ -1,5 +1,7 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Text.Json;
+using UnityEngine;
 
 namespace msg
 {
@@ -33,7 +35,7 @@ namespace msg
 
     /// <summary>
     /// A message of the battle socket: a "type" and its fields as one JSON object, sent through
-    /// NetManager.
+    /// NetManager; Process hands a received one to the battle.
     /// </summary>
     public class MsgBattle
     {
@@ -113,9 +115,97 @@ namespace msg
             mParams.Add(nParam);
         }
 
+        // The room owner's roll of a buff pick-up on a cell.
+        public void CreateBuff(int nType, Vector3 cellPos)
+        {
+            Create("buff");
+            mData["buff"] = nType;
+            mData["x"] = cellPos.x;
+            mData["y"] = cellPos.y;
+        }
+
         public void SendMsg()
         {
             NetManager.Instance().SendMsg(JsonSerializer.Serialize(mData));
+        }
+
+        static readonly JsonSerializerOptions s_Fields = new JsonSerializerOptions { IncludeFields = true };
+
+        // What the server sends: the messages above echoed or relayed, and its own "team" (the seats, on
+        // the owner's begin), "timeout" (no shot in time) and "exit" (a player left or lost the link).
+        public static void Process(string strJson)
+        {
+            JsonElement m = JsonDocument.Parse(strJson).RootElement;
+            MBGame game = MBGame.Instance();
+            switch (m.GetProperty("type").GetString())
+            {
+                case "joinroom":
+                    LuaSystem.Instance().CallFunction_SII("GLBattleRoomJoin", m.GetProperty("name").GetString(), m.GetProperty("count").GetInt32(),
+                        m.GetProperty("owner").GetInt64() == HtttpManager.Instance().idUser ? 1 : 0);
+                    break;
+                case "team":
+                    BattleSoldier[] team = m.GetProperty("team").Deserialize<BattleSoldier[]>(s_Fields);
+                    game.ClearTeamData();
+                    for (int i = 0; i < team.Length; i++)
+                    {
+                        game.SaveTeamSoldier(team[i], i);
+                    }
+                    game.SaveTeamSoldierFlag();
+                    LuaSystem.Instance().CallFunction_I("GLBattleRoomBegin", m.GetProperty("idmap").GetInt32());
+                    break;
+                case "playerok":
+                    // The owner rolls the buff before saying OK, so the roll (if any) has come.
+                    long idUser = m.GetProperty("iduser").GetInt64();
+                    if (idUser == game.idRoomOwner)
+                    {
+                        MBBuffMgr.Instance.syncFlag = true;
+                    }
+                    game.SavePlayerOK(idUser, false);
+                    break;
+                case "player":
+                    ushort usAngle = m.GetProperty("angle").GetUInt16();
+                    if (m.GetProperty("sub").GetInt32() == 2)
+                    {
+                        game.CurActivePlayer.RotateArrow(usAngle);
+                    }
+                    else
+                    {
+                        game.CurActivePlayer.ShapedCharged = m.GetProperty("charge").GetSingle();
+                        game.CurActivePlayer.BeginFight(usAngle, m.GetProperty("offskill").GetInt32() != 0);
+                    }
+                    break;
+                case "subaction":
+                    game.CurActivePlayer.CancelRotateArrow();
+                    break;
+                case "sync":
+                    game.SavePreBornSkill(m.GetProperty("idball").GetInt32(), m.GetProperty("index").GetInt32(), m.GetProperty("params").Deserialize<int[]>());
+                    game.CheckMonsterOKAndGo(false);
+                    break;
+                case "weak":
+                    ArrayList weak = new ArrayList();
+                    foreach (string strIndex in m.GetProperty("weak").GetString().Split(','))
+                    {
+                        weak.Add(int.Parse(strIndex));
+                    }
+                    game.BornWeak(weak);
+                    game.CheckMonsterOKAndGo(false);
+                    break;
+                case "buff":
+                    MBBuffMgr.Instance.CreateBuff(m.GetProperty("buff").GetInt32(), new Vector3(m.GetProperty("x").GetSingle(), m.GetProperty("y").GetSingle(), 0));
+                    break;
+                case "action":
+                    if (m.GetProperty("action").GetInt32() == (int)OP_ACTION.OP_PASS)
+                    {
+                        game.Win();
+                    }
+                    break;
+                case "timeout":
+                    game.TimeOut();
+                    break;
+                case "exit":
+                    game.PlayerExit(m.GetProperty("iduser").GetInt64());
+                    break;
+            }
         }
     }
 }

@@ -11,10 +11,12 @@ namespace com.unity3d.player
         public static UnityPlayerActivity currentActivity = new UnityPlayerActivity();
     }
 
-    // The activity on a device with no store, forum, chat or web services: sign-in gives a local player,
-    // billing completes no purchase.
+    // The activity on a device with no store: sign-in gives a local player, billing completes no purchase,
+    // the publisher's pages open in the browser.
     public class UnityPlayerActivity
     {
+        const string LivechatURL = "http://livechat.example/mobile/livesupport.php?gid=YOUR_GAME_ID&username=&game_info=&uid=";
+
         // Pay items the store reports; a device stand-in has none unless a test adds them.
         public static readonly List<string> payItems = new List<string>();
 
@@ -115,7 +117,8 @@ namespace com.unity3d.player
 
         public void StartWebView(string url, string title)
         {
-            Debug.Log("device: web view " + title + " " + url);
+            Debug.Log("device: web view " + title);
+            Application.OpenURL(url);
         }
 
         public bool isWebViewDone()
@@ -125,27 +128,27 @@ namespace com.unity3d.player
 
         public void OpenUrl(string url)
         {
-            Debug.Log("device: open " + url);
+            Application.OpenURL(url);
         }
 
         public string GetForumURL()
         {
-            return "";
+            return "http://forum.publisher.example/";
         }
 
         public string GetLivechatURL()
         {
-            return "";
+            return LivechatURL + GetUID();
         }
 
         public string GetPaymentLivechatURL()
         {
-            return "";
+            return LivechatURL + GetUID() + "&topic=payment";
         }
 
         public string GetServiceURL()
         {
-            return "";
+            return "http://www.publisher.example/service/";
         }
 
         // What Android answers to apps for the MAC address since version 6.
@@ -177,7 +180,7 @@ namespace com.unity3d.player
 
         public static void LauchNavator(string url)
         {
-            Debug.Log("device: browser " + url);
+            Application.OpenURL(url);
         }
     }
 }

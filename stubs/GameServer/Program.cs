@@ -43,6 +43,7 @@ static class Program
         Root = args.Length > 1 ? Path.GetFullPath(args[1]) : FindRoot();
         Self = "http://127.0.0.1:" + Port + "/";
         BuildPackage();
+        Room.Listen();
         TcpListener listener = new TcpListener(IPAddress.Loopback, Port);
         listener.Start();
         Console.WriteLine("listening on " + Self + " root=" + Root + " updatekey=" + UpdateKey);
@@ -434,7 +435,10 @@ static class Program
                 reply["Action"] = "2";
                 reply["idmap"] = enterMap.ToString();
                 reply["cutmoney"] = (2 + enterMap).ToString();
-                reply["dropnum"] = "0";
+                // The map's first monster (server id 1) drops coins, its second an egg of ball 1001.
+                reply["dropnum"] = "2";
+                reply["drop1"] = new Dictionary<string, object> { ["id"] = "1", ["money"] = (5 * Math.Max(enterMap, 1)).ToString(), ["item"] = "0" };
+                reply["drop2"] = new Dictionary<string, object> { ["id"] = "2", ["money"] = "0", ["item"] = "1001001" };
                 reply["cutnum"] = "3";
                 for (int i = 1; i <= 3; i++)
                 {
@@ -442,6 +446,8 @@ static class Program
                 }
                 Console.WriteLine("enter map account=" + acc.Name + " idmap=" + enterMap + " cutmoney=" + reply["cutmoney"]);
                 return reply;
+            case "5/1":
+                return Room.Ask(acc, Get(q, "idmap"), Get(q, "balls"), reply);
             case "3/4":
                 int.TryParse(Get(q, "idmap"), out int winMap);
                 int.TryParse(Get(q, "moneycut"), out int moneyCut);

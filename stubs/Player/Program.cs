@@ -13,7 +13,7 @@ using UnityEngine;
 static class Program
 {
     const double FrameTime = 1.0 / 30;
-    const string Usage = "commands: tap NAME | press NAME X Y | drag NAME X Y | release NAME X Y | key NAME | wait SECONDS | show | quit";
+    const string Usage = "commands: tap NAME | press NAME X Y | drag NAME X Y | release NAME X Y | key NAME | wait SECONDS | lua CHUNK | show | quit";
     static readonly BlockingCollection<string> s_input = new BlockingCollection<string>();
     static readonly Stopwatch s_clock = Stopwatch.StartNew();
     static double s_waitUntil;
@@ -105,6 +105,14 @@ static class Program
                     break;
                 case "key":
                     Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                    break;
+                case "lua":
+                    if (LuaSystem.Instance() == null)
+                    {
+                        Console.WriteLine("Lua is not running yet");
+                        break;
+                    }
+                    LuaSystem.Instance().RunScript(line.Trim().Substring(3));
                     break;
                 case "wait":
                     s_waitUntil = s_clock.Elapsed.TotalSeconds + double.Parse(w[1], CultureInfo.InvariantCulture);

@@ -59,6 +59,12 @@ namespace UnityEngine
             quitRequested = true;
         }
 
+        // No browser here (and no request may leave the machine): the page to open is logged.
+        public static void OpenURL(string url)
+        {
+            Debug.Log("Application.OpenURL " + url);
+        }
+
         // No scenes are shipped: a level load keeps the objects there are and only records the level.
         public static int loadedLevel { get; private set; }
 

@@ -15,6 +15,8 @@ MSGTYPE = { LOGIN = 1 }
 -- Actions of the login message (LOGINCMD).
 LOGIN = { LOGINGS = 2, CREATEROLE = 21 }
 CMsgLogin = {}
+require 'logic.room'
+require 'logic.ui'
 
 function GetMsgClass(msgType)
     if msgType == MSGTYPE.LOGIN then
@@ -56,6 +58,12 @@ end
 -- A reply of the game server, after its C# handler: the login reply opens the main scene through the
 -- progress window, whose end calls OnLoadFinish.
 function ProcessHttpMsg(msgType)
+    if msgType == MSGTYPE.ROOM then
+        return ProcessRoomMsg()
+    end
+    if msgType == MSGTYPE.MAIL then
+        return UI.ProcessMailMsg()
+    end
     if msgType ~= MSGTYPE.LOGIN then
         return
     end
@@ -78,6 +86,7 @@ function OnLoadFinish()
     MyGui.ShowCtrl('window_main', true)
     MyGui.GetLabel('Label_main_user').text = 'ID ' .. HtttpManager.Instance().strUID
     GameProcedure.AddTimeCheckWnd('window_main')
+    UI.OnMainShown()
 end
 
 function OnExitMainState()
@@ -98,6 +107,10 @@ function OnQuit()
     Debug.Log('Lua: OnQuit')
     GameProcedure.Quit()
 end
+
+require 'logic.battle'
+
+require 'logic.misc'
 
 local main = {}
 

@@ -3,6 +3,11 @@ local DataMgr = luanet.import_type('DataMgr')
 
 local team = { { id = 1001, lv = 1 }, { id = 1002, lv = 1 }, { id = 1003, lv = 1 } }
 
+-- The team in seat order: the battle and the room take their balls from it.
+function GetUserTeam()
+    return team
+end
+
 -- Number of monsters in the player's team.
 function LoadUserMonster()
     return #team
