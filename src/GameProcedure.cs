@@ -929,8 +929,7 @@ public class GameProcedure : MonoBehaviour{
 	}
 	
 	/// <summary>
-	/// Every UTF-8 byte is escaped, and bytes below 0x10 produce a single hex digit, so "\n"
-	/// becomes "%a" rather than "%0a".
+	/// Every UTF-8 byte is escaped as two hex digits, so "\n" becomes "%0a".
 	/// </summary>
 	public static string UrlEncode(string str)
 	{
@@ -938,7 +937,7 @@ public class GameProcedure : MonoBehaviour{
 		byte[] byStr = System.Text.Encoding.UTF8.GetBytes(str);
 		for (int i = 0; i < byStr.Length; i++)
 		{
-			sb.Append(@"%" + Convert.ToString(byStr[i], 16));
+			sb.Append(@"%" + byStr[i].ToString("x2"));
 		}
 		
 		return (sb.ToString());

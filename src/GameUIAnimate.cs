@@ -164,16 +164,16 @@ internal class GameUIAnimateImpl : MonoBehaviour
 
     public void SetParam(UIAtlas atlas, float startTime, string spriteName, string onFinished, AnimateParam param)
     {
-        // Returning early leaves mParam unset.
+        mfStartTime = startTime;
+        mParam = param;
+        mOnFinished = onFinished;
+
+        // Without an atlas the animation runs with no sprite and still ends.
         if (atlas==null)
         {
             Debug.LogWarning("GameUIAnimateImpl Atlas NULL!!");
             return;
         }
-
-        mfStartTime = startTime;
-        mParam = param;
-        mOnFinished = onFinished;
 
         // The sprite is created only once, so a second SetParam keeps the first atlas and sprite
         // name.

@@ -494,7 +494,7 @@ public class MBGame : MonoBehaviour
     /// <summary>
     /// Spawns a player ball in seat nIndex at column nIndex*2 + 2, which gives 2, 4, 6 and 8.
     /// Multiplayer takes the row from the server (posY/100); single player picks a random row of
-    /// 2.0 or 2.25. The ball starts inactive and Begin enables it.
+    /// 2.0, 2.25 or 2.5. The ball starts inactive and Begin enables it.
     /// </summary>
     public void Add(msg.BattleSoldier info, int nIndex)
     {
@@ -1060,7 +1060,7 @@ public class MBGame : MonoBehaviour
         if (IsAllPlayerOK() && MBBuffMgr.Instance.syncFlag)
         {
             GameStart = true;
-            StartCoroutine(PlayerEmit(false));
+            StartCoroutine(PlayerEmit(Round == 0 && SubRound == 0));
         }
     }
 
@@ -2150,7 +2150,8 @@ public class MBGame : MonoBehaviour
 
     /// <summary>
     /// When the owner leaves, only a notice is shown. When another player leaves, their seats,
-    /// ready flag and balls pass to the owner. If everyone is already ready, the next shot starts.
+    /// ready flag and balls pass to the owner. If the room waited only for that player, the next
+    /// shot starts.
     /// </summary>
     public void PlayerExit(long idPlayer)
     {
@@ -2161,6 +2162,7 @@ public class MBGame : MonoBehaviour
         else
         {
             LuaSystem.Instance().CallFunction_SII("GLBattleOtherPlayerExit", GetPlayerNameByID(idPlayer), 0, 0);
+            bool bWaitOK = !IsAllPlayerOK();
             ResetTeamSoldier(idPlayer);
             UpdatePlayerOKList(idPlayer);
             for (int i = 0; i < m_listPlayers.Count; i++)
@@ -2173,7 +2175,7 @@ public class MBGame : MonoBehaviour
             }
             MBUIBattle.Instance.UpdateAllName();
 
-            if (!isPlayerTurn && IsAllPlayerOK() && MBBuffMgr.Instance.syncFlag)
+            if (bWaitOK && !isPlayerTurn && IsAllPlayerOK() && MBBuffMgr.Instance.syncFlag)
             {
                 GameStart = true;
                 StartCoroutine(PlayerEmit(false));

@@ -494,6 +494,13 @@ public class NGUIResourceMgr
 
     static public GameObject GetPrefab(string strName)
     {
+        // The prefabs built from xml/prefab come first, then the "atlas" bundle.
+        GameObject[] prefabs = Instance().mUIPrefabs;
+        for (int i = 0; prefabs != null && i < prefabs.Length; ++i)
+        {
+            if (prefabs[i] && prefabs[i].name == strName)
+                return prefabs[i];
+        }
         return WWWLoader.Instance().GetResource<GameObject>("atlas", strName);
     }
 

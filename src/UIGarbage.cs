@@ -82,9 +82,7 @@ public class UIGarbage : MonoBehaviour
     //! 销毁控件
     public static void DestroyCtrl(string _name, GameObject _obj)
     {
-        // This reads mInst directly, so it relies on Instance having been created by an earlier
-        // call.
-        _obj.transform.parent = mInst.cachedTransform;
+        _obj.transform.parent = Instance.cachedTransform;
         _obj.SetActive(false);
 
         Instance.Add(_name, _obj);

@@ -129,6 +129,11 @@ public class UITipsScript
             return false;
         }
 
+        // Taken from this object's UI root when the tips window was not there at Init.
+        if (Instance().mfPixelSizeAdjustment == 0)
+        {
+            Instance().mfPixelSizeAdjustment = MyGui.GetPixelSizeAdjustment(gameObject);
+        }
         Vector3 v3Pos = gameObject.transform.localPosition;
         v3Pos /= Instance().mfPixelSizeAdjustment;
 

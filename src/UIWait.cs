@@ -20,7 +20,6 @@ public class UIWait : MonoBehaviour
 
 
         waitTitle = gameObject.GetComponentInChildren<UILabel>();
-        waitStr = GameMessage.GetString("onwaiting");
 
         waitBg = gameObject.GetComponentInChildren<UISprite>();
 
@@ -120,6 +119,8 @@ public class UIWait : MonoBehaviour
             // start time.
             if (GameProcedure.Instance().IsInGameState())
             {
+                // Read here: the messages come with the update package, after this object starts.
+                waitStr = GameMessage.GetString("onwaiting");
                 bStart = true;
                 fStartTime = Time.realtimeSinceStartup;
             }

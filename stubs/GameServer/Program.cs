@@ -212,7 +212,7 @@ static class Program
         if (lower.EndsWith("/update/logerror.php"))
         {
             Console.WriteLine("logerror account=" + Get(q, "account") + " ver=" + Get(q, "ver") + " log=" + Get(q, "log").Replace("\r", "").Replace("\n", " | "));
-            return new Dictionary<string, object> { ["result"] = "ok" };
+            return new Dictionary<string, object> { ["result"] = Env("GAME_SERVER_LOGERROR_RESULT", "ok") };
         }
         if (lower.EndsWith("/" + Platform + "/queryserverlist.php"))
         {
@@ -435,7 +435,7 @@ static class Program
                 reply["Action"] = "2";
                 reply["idmap"] = enterMap.ToString();
                 reply["cutmoney"] = (2 + enterMap).ToString();
-                // The map's first monster (server id 1) drops coins, its second an egg of ball 1001.
+                // The map's monster with server id 1 drops coins, the one with id 2 an egg of ball 1001.
                 reply["dropnum"] = "2";
                 reply["drop1"] = new Dictionary<string, object> { ["id"] = "1", ["money"] = (5 * Math.Max(enterMap, 1)).ToString(), ["item"] = "0" };
                 reply["drop2"] = new Dictionary<string, object> { ["id"] = "2", ["money"] = "0", ["item"] = "1001001" };

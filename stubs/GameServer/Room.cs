@@ -244,7 +244,7 @@ class Room
         Send(new Dictionary<string, object> { ["type"] = "team", ["idmap"] = m_map, ["team"] = team });
     }
 
-    // Every player ready: the next player aims; without a shot in time the room is told so.
+    // Every player ready: the next seat aims; without a shot in time the room is told so.
     void StartTurnIfAllOK()
     {
         if (!m_started || m_members.Count == 0 || m_members.Any(x => !m_ok.Contains(x.Uid)))
@@ -254,6 +254,7 @@ class Room
         m_ok.Clear();
         m_aiming = true;
         int turn = ++m_turn;
+        Console.WriteLine("room " + m_id + " turn " + turn + " seat " + (turn - 1) % Seats);
         Task.Delay(TurnSeconds * 1000).ContinueWith(t =>
         {
             lock (s_lock)

@@ -67,7 +67,13 @@ namespace UnityEngine
         public Quaternion rotation
         {
             get { return m_parent != null ? m_parent.rotation * localRotation : localRotation; }
-            set { localRotation = m_parent != null ? Quaternion.Inverse(m_parent.rotation) * value : value; }
+            set
+            {
+                // Unity keeps rotations unit length: a Quaternion assigned here is normalized first.
+                float n = Mathf.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+                value = n > 0f ? new Quaternion(value.x / n, value.y / n, value.z / n, value.w / n) : Quaternion.identity;
+                localRotation = m_parent != null ? Quaternion.Inverse(m_parent.rotation) * value : value;
+            }
         }
 
         public Vector3 eulerAngles

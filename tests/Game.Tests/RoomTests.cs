@@ -115,6 +115,40 @@ public class RoomTests
         other.WaitFor("Lua: entered map 1");
     }
 
+    // A straight shot up (the arrow points against the drag), once the turn's banner (2 s) is over.
+    static readonly string[] ShotUp = { "wait 2.5", "press touch_battle 360 1000", "drag touch_battle 360 700", "drag touch_battle 360 400", "release touch_battle 360 400" };
+    const string LogSeat0 = "lua luanet.import_type('UnityEngine.Debug').Log('seat 0 at ' .. tostring(luanet.import_type('MBGame').Instance():GetPlayerByIndex(0).CellPos))";
+
+    // Map 1 is a monster over seat 0 (the owner's first ball), then a boss over seat 1 (the other's): the owner's
+    // shot plays out the same in both games, the other shoots next, and the owner's pass wins the map for both.
+    [Fact]
+    public void EachShotIsPlayedInBothGamesAndThePassWinsForBoth()
+    {
+        using (StartRun run = new StartRun())
+        using (Game owner = new Game(run))
+        using (Game other = new Game(run))
+        {
+            JoinAndBegin(run, owner, other);
+            run.WaitForServer("room 1 turn 1 seat 0");
+            owner.Send(ShotUp);
+            run.WaitForServer("room 1 shot uid=" + owner.Uid + " angle=90");
+            run.WaitForServer("room 1 turn 2 seat 1");
+            owner.Send(LogSeat0);
+            other.Send(LogSeat0);
+            string seat0 = owner.WaitFor("seat 0 at (");
+            Assert.Equal(seat0, other.WaitFor("seat 0 at ("));
+            Assert.DoesNotContain("seat 0 at (2.0, 2.", seat0);
+            other.Send(ShotUp);
+            run.WaitForServer("room 1 shot uid=" + other.Uid + " angle=90");
+            run.WaitForServer("room 1 pass");
+            foreach (Game game in new[] { owner, other })
+            {
+                game.WaitFor("Lua: battle result win");
+                game.WaitFor("Lua: map 1 won, money +");
+            }
+        }
+    }
+
     // Closing the owner's game during the battle: the other is told and leaves the battle.
     [Fact]
     public void TheOwnersExitIsReportedToTheOther()

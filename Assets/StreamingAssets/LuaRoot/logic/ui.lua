@@ -77,13 +77,19 @@ function UI.ProcessMailMsg()
     if LuaNetHttp.GetIntKeyValue('Action') ~= MAIL.LIST then
         return
     end
-    UI.mails = {}
+    local ids = {}
     for i = 1, LuaNetHttp.GetIntKeyValue('num') do
         LuaNetHttp.SetLevel(tostring(i))
-        UI.mails[i] = LuaNetHttp.GetIntKeyValue('id')
+        ids[i] = LuaNetHttp.GetIntKeyValue('id')
         LuaNetHttp.SetLastLevel()
     end
-    Debug.Log('Lua: ' .. #UI.mails .. ' mail(s)')
+    Debug.Log('Lua: ' .. #ids .. ' mail(s)')
+    UI.ShowMail(ids)
+end
+
+-- The mail window lists these rows of table "mail" in its recycled list.
+function UI.ShowMail(ids)
+    UI.mails = ids
     if not MyGui.GetCtrlEx('window_mail') then
         MyGui.LoadUIFile('window_mail')
     end

@@ -1,0 +1,64 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// Jobs 9-13 as a player meets them: the Player against the server stand-in (see StartRun); a map is entered from
+// the main window and its balls are aimed by press, drag and release on the battle area.
+public class BattlePlayTests
+{
+    // Press on the field, drag 5 world units (500 px) down and let go: the ball flies straight up.
+    static readonly string[] ShootUp = { "press touch_battle 360 1000", "drag touch_battle 360 500", "release touch_battle 360 500" };
+
+    static string[] Then(params object[] lines)
+    {
+        return lines.SelectMany(l => l as string[] ?? new[] { (string)l }).ToArray();
+    }
+
+    // The output of the n-th "show" (from 1).
+    static string Shown(string log, int n)
+    {
+        string[] parts = log.Split("> show");
+        return parts[n].Substring(0, parts[n].IndexOf("\n> "));
+    }
+
+    [Fact]
+    public void Map1IsWonByAimedShotsMap2IsLostRevivedAndLeft()
+    {
+        using (StartRun run = new StartRun())
+        {
+            run.StartPlayer();
+            run.WaitForPlayer("Lua: logged in");
+            // Map 1: the first battle's tutorial; a shot kills wave 1's monster (coins), the next the boss of
+            // wave 2 (an egg); the boss tutorial, the coin shower, the result and the win report.
+            run.Send("wait 1", "tap Button_main_map");
+            run.WaitForPlayer("Lua: entered map 1");
+            run.Send(Then("wait 7", "tap Button_ok_battlerookie", ShootUp, "wait 11", ShootUp, "wait 4", "tap Button_ok_battlerookie"));
+            run.WaitForPlayer("Lua: battle result win");
+            Assert.Contains("idmap=1 moneycut=0 speedpass=1", run.WaitForServer("win account="));
+            run.WaitForPlayer("Lua: map 1 won, money +20");
+            // Map 2: one shot, then its boss's quake takes the team's HP; revive, then leave from the menu.
+            run.Send("show", "tap Button_menu_battle", "tap Button_main_map2");
+            run.WaitForPlayer("Lua: entered map 2");
+            run.Send(Then("wait 9", ShootUp));
+            run.WaitForPlayer("Lua: battle result fail");
+            run.Send("show", "tap Button_reborn_battle", "wait 2", "show", "tap Button_menu_battle", "show");
+            string log = run.Quit();
+
+            Assert.Contains("battle asset red_1.bun", run.ServerLog);
+            Assert.Contains("enter map account=", run.ServerLog);
+            string won = Shown(log, 1);
+            Assert.Contains("Label5_h_battle \"STAGE  2\"", won);
+            Assert.Contains("Label4_h_battle \"5\"", won);
+            Assert.Contains("Label3_h_battle \"1\"", won);
+            Assert.Contains("Label_result_battle \"Stage clear\"", won);
+            Assert.Contains("Label_m_battle \"0/310\"", Shown(log, 2));
+            Assert.Contains("Label_result_battle \"Defeated\"", Shown(log, 2));
+            Assert.Contains("Label_m_battle \"310/310\"", Shown(log, 3));
+            Assert.DoesNotContain("result_battle", Shown(log, 3));
+            Assert.Contains("window_main", Shown(log, 4));
+            Assert.DoesNotContain("window_battle", Shown(log, 4));
+            Assert.True(log.LastIndexOf("Lua: left the battle") > log.IndexOf("Lua: battle result fail"));
+            Assert.True(File.Exists(Path.Combine(run.Persistent, "StreamingAssets/xml/user/replay/map0002.xml")));
+        }
+    }
+}
