@@ -202,7 +202,7 @@ public class MBBuffHP : MBBuff
             }
         }
         {
-            // No cap is applied here, so hp can go past maxHp.
+            // The hp setter caps the heal at maxHp.
             ObjPlayer.hp = ObjPlayer.hp + addHp;
         }
     }

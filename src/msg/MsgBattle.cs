@@ -132,7 +132,8 @@ namespace msg
         static readonly JsonSerializerOptions s_Fields = new JsonSerializerOptions { IncludeFields = true };
 
         // What the server sends: the messages above echoed or relayed, and its own "team" (the seats, on
-        // the owner's begin), "timeout" (no shot in time) and "exit" (a player left or lost the link).
+        // the owner's begin), "timeout" (no shot in time) and "exit" (a player left or lost the link; before
+        // the battle only a notice).
         public static void Process(string strJson)
         {
             JsonElement m = JsonDocument.Parse(strJson).RootElement;
@@ -203,7 +204,14 @@ namespace msg
                     game.TimeOut();
                     break;
                 case "exit":
-                    game.PlayerExit(m.GetProperty("iduser").GetInt64());
+                    if (MBGame.IsInMap)
+                    {
+                        game.PlayerExit(m.GetProperty("iduser").GetInt64());
+                    }
+                    else
+                    {
+                        LuaSystem.Instance().CallFunction_SII("GLBattleOtherPlayerExit", m.GetProperty("name").GetString(), 0, 0);
+                    }
                     break;
             }
         }

@@ -280,7 +280,7 @@ class Room
         Console.WriteLine("room " + m_id + " exit uid=" + me.Uid + " members=" + m_members.Count);
         if (!m_passed)
         {
-            Send(new Dictionary<string, object> { ["type"] = "exit", ["iduser"] = me.Uid });
+            Send(new Dictionary<string, object> { ["type"] = "exit", ["iduser"] = me.Uid, ["name"] = me.Name });
         }
         if (m_members.Count == 0 && m_started)
         {

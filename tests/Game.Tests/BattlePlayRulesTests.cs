@@ -8,18 +8,23 @@ using UnityEngine;
 using Xunit;
 
 // The battle on the repository's own data, as the main state sets it up: the tables, xml/data (skills, game,
-// map 1), the effect and atlas bundles, main.lua and window_battle (Battle gives the scene objects). Balls
-// come from MBGame.Add.
+// map 1), the effect and atlas bundles, main.lua and window_battle (Battle gives the scene objects, here with
+// the start scene's battle camera). Balls come from MBGame.Add.
 static class RealBattle
 {
     public static MBGame Setup()
     {
         MBGame game = Battle.Setup();
         Battle.Set(typeof(MBGame), "GameStart", false);
+        Camera cam = GameObject.Find("BattleCamera").GetComponent<Camera>();
+        cam.orthographicSize = 6.4f;
+        Battle.Call(Battle.Internal("MB.IMBMap"), "Init", cam, GameObject.Find("MBRoot"), GameObject.Find("MBEffectRoot"));
         BattleDll.BattleSpace.EnvPath = Application.dataPath;
         Battle.Set(typeof(DataMgr), "s_Instance", null);
         object cfg = Singleton("MB.MBCfg");
+        Singleton("Rookie");
         new GameObject("Anchor_Center").tag = "UIAnchor";
+        new GameObject("Front_NormalCenter").tag = "UIAnchor";
         NGUILoader.Instance().InitAnchor();
         new GameObject("UICamera").AddComponent<Camera>().gameObject.AddComponent<UICamera>();
         EngineLoop.LoadScene(() => new GameObject("GameStarterPrefab").AddComponent<LuaSystem>());
@@ -210,5 +215,32 @@ public class BattlePlayRulesTests : IDisposable
         Assert.False(player.GetStatusModule().TestStatus(2));
         Assert.False(player.TestEffect("attackup"));
         Assert.Equal(damage, MBDamageFormula.CalcDamage(player, monster));
+    }
+
+    // Slip mended: a failed last download left the battle waiting, and Lua was never told.
+    [Fact]
+    public void AFailedLastDownloadEndsTheWaitWithOnEnterBattleFail()
+    {
+        MBGame game = RealBattle.Setup();
+        game.IsWaitBattleRes = true;
+
+        WWWLoader.Instance().OnDownLoadingFinished("red", false);
+
+        Assert.True(game.IsLoadingResFail);
+        Assert.False(game.IsWaitBattleRes);
+    }
+
+    // Slip mended: the battle's first turn counted a turn off the special skills' cool-down before any
+    // was played (cool-down 2 showed 1).
+    [Fact]
+    public void TheFirstTurnShowsTheWholeCoolDownOfTheSpecialSkill()
+    {
+        MBGame game = RealBattle.Setup();
+        RealBattle.Player(0);
+        game.maxHp = game.hp = 100;
+
+        game.SavePlayerOK(HtttpManager.Instance().idUser, true);
+
+        Assert.Equal("2", MyGui.GetLabel("Label_h_battle1").text);
     }
 }

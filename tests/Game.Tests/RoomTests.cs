@@ -64,16 +64,16 @@ public class RoomTests
             m_player.StandardInput.Flush();
         }
 
-        // The line that holds text, once the Player wrote it (after the from-th such line).
-        public string WaitFor(string text, int from = 0)
+        // The first line that holds text, once the Player wrote it.
+        public string WaitFor(string text)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (clock.Elapsed.TotalSeconds < 30)
             {
-                MatchCollection lines = Regex.Matches(Log, "^.*" + Regex.Escape(text) + ".*$", RegexOptions.Multiline);
-                if (lines.Count > from)
+                Match line = Regex.Match(Log, "^.*" + Regex.Escape(text) + ".*$", RegexOptions.Multiline);
+                if (line.Success)
                 {
-                    return lines[from].Value.TrimEnd('\r');
+                    return line.Value.TrimEnd('\r');
                 }
                 Thread.Sleep(50);
             }

@@ -112,12 +112,12 @@ public class UiGameTests
                 "lua local t = MyGui.GetCtrl('Label_main_title').transform; print('at', t.localPosition.y, MyGui.GetCtrl('Label_main_user').transform.localScale.x, "
                     + "MyGui.GetWidget('Button_main_map').alpha, MyGui.GetCtrl('card_a').transform.localPosition.x, "
                     + "luanet.import_type('GameHandler').GetMusicHandler():GetCurrentID(), luanet.import_type('GameHandler').GetMusicHandler():GetCurrentVolume(), "
-                    + "luanet.import_type('NGUITools').soundVolume, MyGui.GetCtrl('Button_main_mail').transform.localPosition.y, MyGui.GetCtrl('Button_main_music').transform.localPosition.y)",
+                    + "tostring(GameProcedure.isSoundPlaying()), MyGui.GetCtrl('Button_main_mail').transform.localPosition.y, MyGui.GetCtrl('Button_main_music').transform.localPosition.y)",
                 "show", "lua UIWait.Instance():StartWait()", "wait 1.6", "show", "lua ClearWait()", "show");
             string log = run.Quit();
             Assert.Contains("Label_wait \"Please wait", Shown(log)[2]);
             Assert.DoesNotContain("window_wait", Shown(log)[1] + Shown(log)[3]);
-            Assert.Contains("at\t300.0\t2.0\t0.0\t0.0\t3\t0.0\t0.0\t100.0\t300.0", log);
+            Assert.Contains("at\t300.0\t2.0\t0.0\t0.0\t3\t0.0\tfalse\t100.0\t300.0", log);
             Assert.Contains("event done", log);
             Assert.Contains("Label_main_title \"60\"", Shown(log)[1]);
             Assert.DoesNotContain("Button_main_notice", Shown(log)[1]);

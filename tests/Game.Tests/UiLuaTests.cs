@@ -13,7 +13,6 @@ using Xunit;
 public class UiLuaTests : GameFolder
 {
     readonly LuaSystem lua;
-    readonly GameObject cam;
 
     public UiLuaTests()
     {
@@ -28,12 +27,11 @@ public class UiLuaTests : GameFolder
             + "LuaNetHttp.SetLevel('1') Log(LuaNetHttp.GetStringKeyValue('title')) LuaNetHttp.SetLastLevel() Log(LuaNetHttp.GetIntKeyValue('num')) end\n"
             + "local function noop() end\nreturn { awake = noop, start = noop, fixed_update = noop }");
         LuaSystem made = null;
-        GameObject camera = null;
         EngineLoop.LoadScene(() =>
         {
             GameObject root = new GameObject("UI Root");
             root.AddComponent<UIRoot>();
-            camera = Child(root, "Camera");
+            GameObject camera = Child(root, "Camera");
             camera.layer = 8;
             Camera c = camera.AddComponent<Camera>();
             c.orthographic = true;
@@ -48,7 +46,6 @@ public class UiLuaTests : GameFolder
             made.LuaScriptFile = Dir + "/main.lua";
         });
         lua = made;
-        cam = camera;
         NGUILoader.Instance().InitAnchor();
         NGUIResourceMgr.Instance().LoadResource();
         Frames(() => NGUIResourceMgr.Instance().IsDone());
