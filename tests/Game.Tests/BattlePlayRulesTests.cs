@@ -19,7 +19,16 @@ static class RealBattle
         Camera cam = GameObject.Find("BattleCamera").GetComponent<Camera>();
         cam.orthographicSize = 6.4f;
         Battle.Call(Battle.Internal("MB.IMBMap"), "Init", cam, GameObject.Find("MBRoot"), GameObject.Find("MBEffectRoot"));
-        BattleDll.BattleSpace.EnvPath = Application.dataPath;
+        // The data is read from a copy in the test's persistent folder, as after an update, so that what the
+        // game saves there (the game config) leaves the repository's files alone.
+        string xml = Application.streamingAssetsPath + "/xml";
+        foreach (string file in System.IO.Directory.GetFiles(xml, "*", System.IO.SearchOption.AllDirectories))
+        {
+            string copy = Application.persistentDataPath + "/StreamingAssets/xml/" + System.IO.Path.GetRelativePath(xml, file);
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
+            System.IO.File.Copy(file, copy, true);
+        }
+        BattleDll.BattleSpace.EnvPath = Application.persistentDataPath;
         Battle.Set(typeof(DataMgr), "s_Instance", null);
         object cfg = Singleton("MB.MBCfg");
         Singleton("Rookie");
