@@ -13,7 +13,7 @@ using UnityEngine;
 static class Program
 {
     const double FrameTime = 1.0 / 30;
-    const string Usage = "commands: tap NAME | press NAME X Y | drag NAME X Y | release NAME X Y | key NAME | wait SECONDS | lua CHUNK | show | quit";
+    const string Usage = "commands: tap NAME | press NAME X Y | drag NAME X Y | release NAME X Y | key NAME | focus on|off | wait SECONDS | lua CHUNK | show | quit";
     static readonly BlockingCollection<string> s_input = new BlockingCollection<string>();
     static readonly Stopwatch s_clock = Stopwatch.StartNew();
     static double s_waitUntil;
@@ -113,6 +113,11 @@ static class Program
                         break;
                     }
                     LuaSystem.Instance().RunScript(line.Trim().Substring(3));
+                    break;
+                case "focus":
+                    // The player leaves the game (off) or comes back to it (on), as with the device's home button.
+                    EngineLoop.SendToAll("OnApplicationPause", w[1] == "off");
+                    EngineLoop.SendToAll("OnApplicationFocus", w[1] == "on");
                     break;
                 case "wait":
                     s_waitUntil = s_clock.Elapsed.TotalSeconds + double.Parse(w[1], CultureInfo.InvariantCulture);

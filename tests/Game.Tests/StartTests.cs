@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -51,7 +52,8 @@ public class StartTests
 
     // Jobs 3 and 4: the device signs a local player in; the main state logs that account in to the game
     // server (session and sign checked there, the team from Lua's monster bag), keeps the session and user id of
-    // the reply and shows the main UI; Escape there goes to Lua's OnQuit.
+    // the reply and shows the main UI; when the game gets the focus, Lua keeps the session alive; Escape there goes to Lua's
+    // OnQuit.
     [Fact]
     public void SignInReachesMainWithTheSessionOfTheServer()
     {
@@ -64,7 +66,11 @@ public class StartTests
             Assert.Equal(account, login.Groups[1].Value);
             Assert.Equal("Lua: logged in as user " + login.Groups[2].Value + ", session " + login.Groups[3].Value, lua);
             Assert.Equal("3 3 3", login.Groups[4].Value + " " + login.Groups[5].Value + " " + login.Groups[6].Value);
-            run.Send("wait 0.3", "show", "key Escape");
+            run.Send("wait 0.3", "show", "focus on");
+            Stopwatch clock = Stopwatch.StartNew();
+            Assert.StartsWith("keepalive account=" + account, run.WaitForServer("keepalive account="));
+            Assert.InRange(clock.Elapsed.TotalSeconds, 0, 5); // before the first timed keep-alive (10 s)
+            run.Send("key Escape");
             string log = run.Quit();
             Assert.Contains("state MAIN_STATE", log);
             Assert.Contains("Label_main_user \"ID " + login.Groups[2].Value + "\"", Shown(log));
