@@ -29,13 +29,15 @@ public class BattlePlayTests
             run.StartPlayer();
             run.WaitForPlayer("Lua: logged in");
             // Map 1: the first battle's tutorial; a shot kills wave 1's monster (coins), the next the boss of
-            // wave 2 (an egg); the boss tutorial, the coin shower, the result and the win report.
+            // wave 2 (an egg); the boss tutorial, the coin shower (a touch on its first coin, windrops row 1, collects
+            // cutmoney 3), the result and the win report.
             run.Send("wait 1", "tap Button_main_map");
             run.WaitForPlayer("Lua: entered map 1");
-            run.Send(Then("wait 7", "tap Button_ok_battlerookie", ShootUp, "wait 11", ShootUp, "wait 4", "tap Button_ok_battlerookie"));
+            run.Send(Then("wait 7", "tap Button_ok_battlerookie", ShootUp, "wait 11", ShootUp, "wait 4", "tap Button_ok_battlerookie",
+                "wait 1", "press - 371 766", "release - 371 766"));
             run.WaitForPlayer("Lua: battle result win");
-            Assert.Contains("idmap=1 moneycut=0 speedpass=1", run.WaitForServer("win account="));
-            run.WaitForPlayer("Lua: map 1 won, money +20");
+            Assert.Contains("idmap=1 moneycut=3 speedpass=1", run.WaitForServer("win account="));
+            run.WaitForPlayer("Lua: map 1 won, money +23");
             // Map 2: one shot, then its boss's quake takes the team's HP; revive, then leave from the menu.
             run.Send("show", "tap Button_menu_battle", "tap Button_main_map2");
             run.WaitForPlayer("Lua: entered map 2");

@@ -113,7 +113,7 @@ public class UiGameTests
                     + "MyGui.GetWidget('Button_main_map').alpha, MyGui.GetCtrl('card_a').transform.localPosition.x, "
                     + "luanet.import_type('GameHandler').GetMusicHandler():GetCurrentID(), luanet.import_type('GameHandler').GetMusicHandler():GetCurrentVolume(), "
                     + "tostring(GameProcedure.isSoundPlaying()), MyGui.GetCtrl('Button_main_mail').transform.localPosition.y, MyGui.GetCtrl('Button_main_music').transform.localPosition.y)",
-                "show", "lua UIWait.Instance():StartWait()", "wait 1.6", "show", "lua ClearWait()", "show");
+                "show", "lua UIWait.Instance():StartWait()", "wait 2.5", "show", "lua ClearWait()", "show");
             string log = run.Quit();
             Assert.Contains("Label_wait \"Please wait", Shown(log)[2]);
             Assert.DoesNotContain("window_wait", Shown(log)[1] + Shown(log)[3]);
