@@ -50,7 +50,7 @@ public class BattlePlayTests
             Assert.Contains("enter map account=", run.ServerLog);
             string won = Shown(log, 1);
             Assert.Contains("Label5_h_battle \"STAGE  2\"", won);
-            Assert.Contains("Label4_h_battle \"5\"", won);
+            Assert.Contains("Label4_h_battle \"8\"", won);
             Assert.Contains("Label3_h_battle \"1\"", won);
             Assert.Contains("Label_result_battle \"Stage clear\"", won);
             Assert.Contains("Label_m_battle \"0/310\"", Shown(log, 2));
