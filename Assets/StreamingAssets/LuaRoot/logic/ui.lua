@@ -23,6 +23,7 @@ UITipsScript = luanet.import_type('UITipsScript')
 GameUIAnimate = luanet.import_type('GameUIAnimate')
 UIGarbage = luanet.import_type('UIGarbage')
 CMsgMailHttp = luanet.import_type('msg.CMsgMailHttp')
+UILogicRookie = luanet.import_type('UILogicRookie')
 
 UI = {}
 MSGTYPE.MAIL = 4
@@ -42,6 +43,12 @@ end
 -- Button_gonggao_ok: its SendMessage target (Hide) has already hidden the board; the C# CloseWnd comes next.
 function UI.OnNoticeRead()
     Debug.Log('Lua: notice read, board ' .. (MyGui.GetCtrl('window_gonggao').activeSelf and 'open' or 'hidden'))
+end
+
+-- The beginner guide (UILogicRookie.OnOpen(id)): its label runs the current target's Lua and then this,
+-- which moves to the next node or closes the guide after the last.
+function GuideClick()
+    UILogicRookie.OnClick()
 end
 
 -- Button_main_music: the confirm dialog asks, its answer (UI.OnConfirm) switches the music.
