@@ -14,13 +14,6 @@ public class BattlePlayTests
         return lines.SelectMany(l => l as string[] ?? new[] { (string)l }).ToArray();
     }
 
-    // The output of the n-th "show" (from 1).
-    static string Shown(string log, int n)
-    {
-        string[] parts = log.Split("> show");
-        return parts[n].Substring(0, parts[n].IndexOf("\n> "));
-    }
-
     [Fact]
     public void Map1IsWonByAimedShotsMap2IsLostRevivedAndLeft()
     {
@@ -48,17 +41,17 @@ public class BattlePlayTests
 
             Assert.Contains("battle asset red_1.bun", run.ServerLog);
             Assert.Contains("enter map account=", run.ServerLog);
-            string won = Shown(log, 1);
+            string won = StartRun.Shows(log)[1];
             Assert.Contains("Label5_h_battle \"STAGE  2\"", won);
             Assert.Contains("Label4_h_battle \"8\"", won);
             Assert.Contains("Label3_h_battle \"1\"", won);
             Assert.Contains("Label_result_battle \"Stage clear\"", won);
-            Assert.Contains("Label_m_battle \"0/310\"", Shown(log, 2));
-            Assert.Contains("Label_result_battle \"Defeated\"", Shown(log, 2));
-            Assert.Contains("Label_m_battle \"310/310\"", Shown(log, 3));
-            Assert.DoesNotContain("result_battle", Shown(log, 3));
-            Assert.Contains("window_main", Shown(log, 4));
-            Assert.DoesNotContain("window_battle", Shown(log, 4));
+            Assert.Contains("Label_m_battle \"0/310\"", StartRun.Shows(log)[2]);
+            Assert.Contains("Label_result_battle \"Defeated\"", StartRun.Shows(log)[2]);
+            Assert.Contains("Label_m_battle \"310/310\"", StartRun.Shows(log)[3]);
+            Assert.DoesNotContain("result_battle", StartRun.Shows(log)[3]);
+            Assert.Contains("window_main", StartRun.Shows(log)[4]);
+            Assert.DoesNotContain("window_battle", StartRun.Shows(log)[4]);
             Assert.True(log.LastIndexOf("Lua: left the battle") > log.IndexOf("Lua: battle result fail"));
             Assert.True(File.Exists(Path.Combine(run.Persistent, "StreamingAssets/xml/user/replay/map0002.xml")));
         }

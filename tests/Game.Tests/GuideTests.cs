@@ -9,13 +9,11 @@ public class GuideTests
     [Fact]
     public void GuideShowsEachNodeRunsItsLuaAndClosesAfterTheLast()
     {
-        using (StartRun run = new StartRun())
+        using (StartRun run = StartRun.InMain())
         {
-            run.StartPlayer();
-            run.WaitForPlayer("OnProgressFinished");
             run.Send("lua UILogicRookie.OnOpen(1)", "show", "tap helplabel_rookie", "show", "tap helplabel_rookie", "show");
             string log = run.Quit();
-            string[] shown = Regex.Split(log, "> show\r?\n").Select(s => s.Split("\n> ")[0]).ToArray();
+            string[] shown = StartRun.Shows(log);
             Assert.Matches("Button_main_notice \"Notice\"\\s+window_rookie\\s+helplabel_rookie\\s+Label_rookie \"Tap Notice to read the news.\"", shown[1]);
             Assert.Contains("text_gonggao \"Welcome.\"", shown[2]);
             Assert.Matches("Button_gonggao_ok \"OK\"\\s+window_rookie\\s+helplabel_rookie\\s+Label_rookie \"Tap OK when you have read it.\"", shown[2]);

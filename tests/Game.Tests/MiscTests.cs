@@ -8,15 +8,6 @@ public class MiscTests
 {
     const string Game = "lua G = luanet.import_type('GameProcedure') ";
 
-    // The Player in the main state, logged in and with its main window up.
-    static StartRun Started(params string[] serverSettings)
-    {
-        StartRun run = new StartRun(serverSettings);
-        run.StartPlayer();
-        run.WaitForPlayer("OnProgressFinished");
-        return run;
-    }
-
     static string[] Shown(string log)
     {
         return Regex.Split(log, "> show\r?\n");
@@ -32,7 +23,7 @@ public class MiscTests
     [Fact]
     public void EnterSceneShowsProgressLoadsTheSceneAndReturnsToMain()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send(Game + "G.m_ProEnterScene:EnterScene(2, 0, 0)", "show", "wait 0.3",
                 "lua print('scene', luanet.import_type('WorldManager').Instance():GetCurSceneID(), G.Instance():GetCurState())", "show");
@@ -51,7 +42,7 @@ public class MiscTests
     [Fact]
     public void ServerListLoginReachesCharacterCreation()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send(Game + "G.ProcessUIEvent(luanet.import_type('UI_CMD').UI_CMD_LOGOVISIABLE, 1, 0)", "show",
                 "tap btn1_group1_Login", "wait 1", "tap btn_back_server", "tap btn1_group1_Login", "wait 1",
@@ -74,7 +65,7 @@ public class MiscTests
     [Fact]
     public void CharacterCreationSendsTheRoleAndSelectEntersTheGame()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             const string name = "lua luanet.import_type('MyGui').GetLabel('RoleCreate_Label_Name').text = ";
             run.Send(Game + "G.m_ProLogin:ChangeToCharacterCreate()", "wait 0.2",
@@ -108,7 +99,7 @@ public class MiscTests
     [Fact]
     public void PurchaseNeverCompletesAndPagesOpenInTheBrowser()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send(Game + "G.Charge(100) G.FreshPayItem() print('payitems', G.GetPayItemNum())",
                 "lua G.OpenForumURL() G.OpenLCURL() G.OpenTermsOfServiceURL()");
@@ -126,7 +117,7 @@ public class MiscTests
     [Fact]
     public void ErrorReportIsUploadedAndOnlyGrowingStepsAreSent()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send("lua luanet.import_type('ErrorHandle').Instance():HandleException('boom one')", "wait 0.5",
                 "lua luanet.import_type('ErrorHandle').Instance():HandleException('boom two')", "wait 0.5",
@@ -143,7 +134,7 @@ public class MiscTests
     [Fact]
     public void ErrorReportStopsAfterAReplyOtherThanOk()
     {
-        using (StartRun run = Started("GAME_SERVER_LOGERROR_RESULT=busy"))
+        using (StartRun run = StartRun.InMain("GAME_SERVER_LOGERROR_RESULT=busy"))
         {
             run.Send("lua luanet.import_type('ErrorHandle').Instance():HandleException('boom one')", "wait 1",
                 "lua luanet.import_type('ErrorHandle').Instance():HandleException('boom two')", "wait 1");

@@ -36,6 +36,21 @@ sealed class StartRun : IDisposable
         }
     }
 
+    // The Player in the main state, logged in and with its main window up.
+    public static StartRun InMain(params string[] serverSettings)
+    {
+        StartRun run = new StartRun(serverSettings);
+        run.StartPlayer();
+        run.WaitForPlayer("OnProgressFinished");
+        return run;
+    }
+
+    // What each "show" printed, up to the next command, in order (index 1 is the first).
+    public static string[] Shows(string log)
+    {
+        return System.Text.RegularExpressions.Regex.Split(log, "> show\r?\n").Select(s => s.Split("\n> ")[0]).ToArray();
+    }
+
     public StartRun(params string[] serverSettings)
     {
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);

@@ -7,33 +7,19 @@ using Xunit;
 // run through LuaSystem as the UI's Lua strings are, against the server stand-in (see StartRun).
 public class UiGameTests
 {
-    static StartRun Started()
-    {
-        StartRun run = new StartRun();
-        run.StartPlayer();
-        run.WaitForPlayer("OnProgressFinished");
-        return run;
-    }
-
-    // What each "show" printed, in order (index 1 is the first).
-    static string[] Shown(string log)
-    {
-        return Regex.Split(log, "> show\r?\n").Select(s => s.Split("\n> ")[0]).ToArray();
-    }
-
     // Job 5: the notice board opens with the publisher's bulletin (OpenWnd) and closes by OK (its SendMessage
     // target hides it before its Lua runs, then CloseWnd) or by X (ShowWnd); the music button's confirm dialog
     // closes on No (OnCancel) and on Yes (OnOK), whose Lua switches the music off.
     [Fact]
     public void TapsOpenAndCloseTheNoticeBoardAndTheConfirmDialog()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send("tap Button_main_notice", "show", "tap Button_gonggao_ok", "show", "tap Button_main_notice", "tap Button_gonggao_close",
                 "show", "tap Button_main_music", "show", "tap Button_MessageConfirm_no1", "show", "tap Button_main_music",
                 "tap Button_MessageConfirm_yes3", "show");
             string log = run.Quit();
-            string[] shown = Shown(log);
+            string[] shown = StartRun.Shows(log);
             Assert.Contains("text_gonggao \"Welcome.\"", shown[1]);
             Assert.Contains("Lua: notice read, board hidden", log);
             Assert.DoesNotContain("window_gonggao", shown[2] + shown[3]);
@@ -53,7 +39,7 @@ public class UiGameTests
     [Fact]
     public void MailListFillsTableMailAndARoleIsCreated()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send("tap Button_main_mail", "lua GameProcedure.CreateRole('Hero')");
             run.WaitForPlayer("Lua: role creation");
@@ -64,11 +50,11 @@ public class UiGameTests
             Assert.Contains("mail list account=" + account + " num=1", run.ServerLog);
             Assert.Contains("Lua: 1 mail(s)", log);
             Assert.Contains("title=\"Welcome\"", File.ReadAllText(Path.Combine(run.Persistent, "StreamingAssets/xml/data", account, "mail.xml")));
-            Assert.Contains("mail_item(Clone) \"Welcome\"", Shown(log)[1]);
+            Assert.Contains("mail_item(Clone) \"Welcome\"", StartRun.Shows(log)[1]);
             Assert.Contains("createrole account=" + account + " rolename=Hero", run.ServerLog);
             Assert.Contains("Lua: role creation success", log);
-            Assert.Contains("window_mail", Shown(log)[2]);
-            Assert.DoesNotContain("window_mail", Shown(log)[3]);
+            Assert.Contains("window_mail", StartRun.Shows(log)[2]);
+            Assert.DoesNotContain("window_mail", StartRun.Shows(log)[3]);
         }
     }
 
@@ -77,7 +63,7 @@ public class UiGameTests
     [Fact]
     public void SavedRowAndConfigComeBackAfterARestart()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send("lua GameProcedure.SetLocalData('mail', '7', 'title', 'Kept'); GameProcedure.SaveLocalData('mail')",
                 "lua local c = CGameConfig.Instance(); c:SetUserInfo(c:GetAccounts(), c:GetPsd(), c:GetIP(), '3'); c:SaveData()");
@@ -95,7 +81,7 @@ public class UiGameTests
     [Fact]
     public void TweensTimedEventNoticeMusicAndCarouselFromLua()
     {
-        using (StartRun run = Started())
+        using (StartRun run = StartRun.InMain())
         {
             run.Send("lua GameProcedure.MoveTo(MyGui.GetCtrl('Label_main_title'), Vector3(0, 300, 0), 0.3, true); "
                     + "GameProcedure.ScaleTo(MyGui.GetCtrl('Label_main_user'), Vector3(2, 2, 1), 0.3); "
@@ -115,15 +101,15 @@ public class UiGameTests
                     + "tostring(GameProcedure.isSoundPlaying()), MyGui.GetCtrl('Button_main_mail').transform.localPosition.y, MyGui.GetCtrl('Button_main_music').transform.localPosition.y)",
                 "show", "lua UIWait.Instance():StartWait()", "wait 2.5", "show", "lua ClearWait()", "show");
             string log = run.Quit();
-            Assert.Contains("Label_wait \"Please wait", Shown(log)[2]);
-            Assert.DoesNotContain("window_wait", Shown(log)[1] + Shown(log)[3]);
+            Assert.Contains("Label_wait \"Please wait", StartRun.Shows(log)[2]);
+            Assert.DoesNotContain("window_wait", StartRun.Shows(log)[1] + StartRun.Shows(log)[3]);
             Assert.Contains("at\t300.0\t2.0\t0.0\t0.0\t3\t0.0\tfalse\t100.0\t300.0", log);
             Assert.Contains("event done", log);
-            Assert.Contains("Label_main_title \"60\"", Shown(log)[1]);
-            Assert.DoesNotContain("Button_main_notice", Shown(log)[1]);
-            Assert.Contains("\"Hello\"", Shown(log)[1]);
+            Assert.Contains("Label_main_title \"60\"", StartRun.Shows(log)[1]);
+            Assert.DoesNotContain("Button_main_notice", StartRun.Shows(log)[1]);
+            Assert.Contains("\"Hello\"", StartRun.Shows(log)[1]);
             Assert.Contains("Lua: chose card_a", log);
-            Assert.Contains("Label_cards \"card_a\"", Shown(log)[1]);
+            Assert.Contains("Label_cards \"card_a\"", StartRun.Shows(log)[1]);
         }
     }
 }
