@@ -414,8 +414,7 @@ public class DataMgr
         {
             Hashtable tableAdd = new Hashtable();
             tableAdd.Add(XMLHandler.NODE_NAME, "Item");
-            // The new row stores id as an int, while loaded rows hold strings.
-            tableAdd["id"] = nID;
+            tableAdd["id"] = nID.ToString();
             hashMap[nID] = tableAdd;
         }
 

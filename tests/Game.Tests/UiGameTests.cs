@@ -58,16 +58,19 @@ public class UiGameTests
         }
     }
 
-    // Job 8: a row set and saved from Lua, and the game config saved, are there again after a restart; message
-    // strings come from xml/message.
+    // Job 8: rows set from Lua are handed to Lua as a mail list; saved, and with the game config saved, they are
+    // there again after a restart; message strings come from xml/message.
     [Fact]
     public void SavedRowAndConfigComeBackAfterARestart()
     {
         using (StartRun run = StartRun.InMain())
         {
-            run.Send("lua GameProcedure.SetLocalData('mail', '7', 'title', 'Kept'); GameProcedure.SaveLocalData('mail')",
+            run.Send("lua GameProcedure.SetLocalData('mail', '7', 'title', 'Kept'); GameProcedure.SetLocalData('mail', '8', 'title', 'Second'); GameProcedure.SaveLocalData('mail')",
+                "lua GameProcedure.GetLocalData('mail', 4, 1)",
                 "lua local c = CGameConfig.Instance(); c:SetUserInfo(c:GetAccounts(), c:GetPsd(), c:GetIP(), '3'); c:SaveData()");
-            run.Quit();
+            string log = run.Quit();
+            Assert.Contains("Lua: 2 mail(s)", log);
+            Assert.DoesNotContain("HandleHttpMsg failed", log);
             run.StartPlayer();
             run.WaitForPlayer("OnProgressFinished");
             run.Send("lua print('row', GameProcedure.GetData('mail', 7, 'title'), CGameConfig.Instance():GetLastServer(), GameMessage.GetString('onwaiting'))");
