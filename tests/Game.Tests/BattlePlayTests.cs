@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
 using Xunit;
 
 // Jobs 9-13 as a player meets them: the Player against the server stand-in (see StartRun); a map is entered from
@@ -31,10 +33,12 @@ public class BattlePlayTests
             run.WaitForPlayer("Lua: battle result win");
             Assert.Contains("idmap=1 moneycut=3 speedpass=1", run.WaitForServer("win account="));
             run.WaitForPlayer("Lua: map 1 won, money +23");
-            // Map 2: one shot, then its boss's quake takes the team's HP; revive, then leave from the menu.
+            // Map 2: two actions recorded from Lua in the battle, one shot, then its boss's quake takes the team's HP; revive, then
+            // leave from the menu, which saves the replay.
             run.Send("show", "tap Button_menu_battle", "tap Button_main_map2");
             run.WaitForPlayer("Lua: entered map 2");
-            run.Send(Then("wait 9", ShootUp));
+            run.Send(Then("wait 9", "lua local G, A = luanet.import_type('MBGame'), luanet.import_type('MB.ReplayAction'); G.SaveReplayNode(A.POS, 5); "
+                + "G.SaveReplayNode(A.HIT, 7, 8, 'x'); print('replay at', G.Instance().Round, G.Instance().SubRound)", ShootUp));
             run.WaitForPlayer("Lua: battle result fail");
             run.Send("show", "tap Button_reborn_battle", "wait 2", "show", "tap Button_menu_battle", "show");
             string log = run.Quit();
@@ -53,7 +57,11 @@ public class BattlePlayTests
             Assert.Contains("window_main", StartRun.Shows(log)[4]);
             Assert.DoesNotContain("window_battle", StartRun.Shows(log)[4]);
             Assert.True(log.LastIndexOf("Lua: left the battle") > log.IndexOf("Lua: battle result fail"));
-            Assert.True(File.Exists(Path.Combine(run.Persistent, "StreamingAssets/xml/user/replay/map0002.xml")));
+            string at = Regex.Match(log, "replay at\t(\\d+)\t(\\d+)").Result("$1 $2");
+            XElement replay = XElement.Load(Path.Combine(run.Persistent, "StreamingAssets/xml/user/replay/map0002.xml"));
+            Assert.Equal("2", (string)replay.Attribute("map"));
+            Assert.Equal(new[] { "5 " + at + " 5 0 ", "8 " + at + " 7 8 x" }, replay.Elements("node").Select(n => string.Join(" ",
+                new[] { "action", "round", "subround", "param1", "param2", "param3" }.Select(a => (string)n.Attribute(a)))));
         }
     }
 }
