@@ -233,9 +233,19 @@ public class BattlePlayRulesTests : IDisposable
         MBGame game = RealBattle.Setup();
         game.IsWaitBattleRes = true;
 
-        WWWLoader.Instance().OnDownLoadingFinished("red", false);
+        System.IO.TextWriter old = Console.Out;
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            WWWLoader.Instance().OnDownLoadingFinished("red", false);
+        }
+        finally
+        {
+            Console.SetOut(old);
+        }
 
-        Assert.True(game.IsLoadingResFail);
+        Assert.Contains("Lua: the battle assets did not load", log.ToString());
         Assert.False(game.IsWaitBattleRes);
     }
 

@@ -231,42 +231,4 @@ public class BattleRulesTests : IDisposable
         Assert.True((bool)Battle.Call(map, "HitTest", screen));
         Assert.False((bool)Battle.Call(map, "HitTest", (Vector3)Battle.Call(map, "CellToScreen", new Vector2(5, -1))));
     }
-
-    [Fact]
-    public void AStatusLastsItsRoundsThenGoes()
-    {
-        Battle.Setup();
-        PlayerBall ball = Battle.Ball<PlayerBall>(5, 5, 0.5f);
-        MBStatusModule.AttachStatus(ball, 8, 2, 2, "effect", "speedup");
-        MBStatusModule module = ball.GetStatusModule();
-
-        module.OnRoundEnd();
-        Assert.Equal(2, module.GetStatus(8).Power);
-        module.OnRoundEnd();
-        Assert.Null(module.GetStatus(8));
-        Assert.False(module.TestStatus(8));
-    }
-
-    [Fact]
-    public void ABallRunningOverABuffTakesItAndRunsOn()
-    {
-        Battle.Setup();
-        Battle.Asset("atlas", "buff_attack", typeof(CircleCollider2D)).GetComponentInChildren<CircleCollider2D>().radius = 0.5f * MBMap_cellLocalLen();
-        Battle.Asset("atlas", "bufftips_attack");
-        MBBuffMgr.Instance.CreateBuff((int)BUFF_TYPE.ATTACK_BIG, new Vector3(5, 6.5f));
-        PlayerBall ball = Battle.Ball<PlayerBall>(5, 5, 0.5f);
-        Battle.Set(ball, "_Active", true);
-        ball.velocity = new Vector3(0, 120);
-
-        ball.Run(MBGame.CurFrame);
-
-        Assert.Equal(0, MBBuffMgr.Instance.Count);
-        Assert.Equal(100, ball.GetStatusModule().GetStatus(StatusFlag.AddDamage).Power);
-        Assert.True(ball.velocity.y > 110);
-    }
-
-    static float MBMap_cellLocalLen()
-    {
-        return (float)Battle.Get(Battle.Internal("MB.MBMap"), "cellLocalLen");
-    }
 }

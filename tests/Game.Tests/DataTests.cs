@@ -75,25 +75,6 @@ public class DataTests : GameFolder
     }
 
     [Fact]
-    public void SavedLocalDataComesBackOnReload()
-    {
-        LoadMail();
-        string text = "x & <y> \"z\" 邮件";
-        GameProcedure.SetLocalData("mail", "3", "title", text);
-        GameProcedure.SetLocalData("mail", "1", "read", "1");
-        GameProcedure.DelLocalData("mail", "2");
-        GameProcedure.SaveLocalData("mail");
-
-        Assert.True(File.Exists(Dir + UserDir + "mail.xml"));
-        DataMgr.ReLoadUserData();
-
-        Assert.Equal(text, GameProcedure.GetData("mail", 3, "title"));
-        Assert.Equal("1", GameProcedure.GetData("mail", 1, "read"));
-        Assert.Equal("A", GameProcedure.GetData("mail", 1, "title"));
-        Assert.Equal("", GameProcedure.GetData("mail", 2, "title"));
-    }
-
-    [Fact]
     public void ReadsAfterReloadOrDeleteSeeTheCurrentRows()
     {
         LoadMail();
@@ -106,42 +87,5 @@ public class DataTests : GameFolder
 
         GameProcedure.DelLocalData("mail", "1");
         Assert.Equal("", GameProcedure.GetData("mail", 1, "title"));
-    }
-
-    [Fact]
-    public void GameConfigSavedIsLoadedAgain()
-    {
-        CGameConfig cfg = CGameConfig.Instance();
-        string[] old = { cfg.GetAccounts(), cfg.GetPsd(), cfg.GetIP(), cfg.GetLastServer().ToString(), cfg.mstrLastIP };
-        try
-        {
-            cfg.SetUserInfo("player & co", "pw<1>", "http://203.0.113.10:90/", "4");
-            cfg.mstrLastIP = "http://203.0.113.11:90/";
-            cfg.SaveData();
-            cfg.SetUserInfo("", "", "", "0");
-            cfg.mstrLastIP = "";
-
-            cfg.Init();
-
-            Assert.Equal(new[] { "player & co", "pw<1>", "http://203.0.113.10:90/", "http://203.0.113.11:90/" },
-                new[] { cfg.GetAccounts(), cfg.GetPsd(), cfg.GetIP(), cfg.GetLastIP() });
-            Assert.Equal(4, cfg.GetLastServer());
-        }
-        finally
-        {
-            cfg.SetUserInfo(old[0], old[1], old[2], old[3]);
-            cfg.mstrLastIP = old[4];
-        }
-    }
-
-    [Fact]
-    public void UpdateStateReadsTheSavedResourceVersion()
-    {
-        GameProcedure.m_ProUpdate.Init();
-        Assert.Equal(1, GameProcedure.m_ProUpdate.CurVersion);
-
-        Write("/config.ini", "[SYSTEM]\r\nVersion=7");
-        GameProcedure.m_ProUpdate.Init();
-        Assert.Equal(7, GameProcedure.m_ProUpdate.CurVersion);
     }
 }

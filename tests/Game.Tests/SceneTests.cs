@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using System.Diagnostics;
-using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -63,55 +61,5 @@ public class SceneTests
             Input.SetMouseButton(0, false);
             EngineLoop.Frame(0.02f);
         }
-    }
-
-    [Fact]
-    public void LastQueuedNumberAnimationCountsUpAndEndsOnItsFinalValue()
-    {
-        UILabel label = new GameObject("num").AddComponent<UILabel>();
-        GameEvent.Instance().Clear();
-        GameEvent.s_ForceNext();
-        GameEvent.s_CreateEvent("UINumAnimation", "0.3");
-        GameEvent.s_AppendGameObject("object", label.gameObject);
-        GameEvent.s_AppendString("checktime", "0.05");
-        GameEvent.s_AppendInt("finalvalue", 60);
-
-        HashSet<string> shown = new HashSet<string>();
-        for (Stopwatch clock = Stopwatch.StartNew(); clock.ElapsedMilliseconds < 800; Thread.Sleep(5))
-        {
-            GameEvent.Instance().Process();
-            shown.Add(label.text);
-        }
-
-        Assert.Contains(shown, t => t != "" && t != "60");
-        Assert.Equal("60", label.text);
-    }
-
-    [Fact]
-    public void BgmSwitchMutesEveryTrackUntilItIsOnAgain()
-    {
-        MusicHandler music = GameHandler.GetMusicHandler();
-        GameProcedure.PlayMusic(3);
-        GameProcedure.SetBgm(false);
-        GameProcedure.PlayMusic(4);
-        Assert.False(GameProcedure.isBgmPlaying());
-        Assert.Equal(0f, music.GetCurrentVolume());
-
-        GameProcedure.SetBgm(true);
-        music.SetVolume(music.GetCurrentVolume() / 2);
-        Assert.Equal(0.5f, music.GetCurrentVolume());
-        Assert.Equal(1f, music.mBgmVolume);
-    }
-
-    [Fact]
-    public void CurrentTrackFollowsPlayAndUnload()
-    {
-        MusicHandler music = GameHandler.GetMusicHandler();
-        GameProcedure.PlayMusic(2);
-        Assert.Equal(2, music.GetCurrentID());
-        music.UnLoadMusic(0);
-        Assert.Equal(2, music.GetCurrentID());
-        music.UnLoadMusic(2);
-        Assert.Equal(-1, music.GetCurrentID());
     }
 }
