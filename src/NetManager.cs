@@ -81,7 +81,10 @@ public class NetManager
             while (!bClosed && client.Client.Poll(0, SelectMode.SelectRead))
             {
                 int nRead = client.Client.Receive(mBuffer);
-                mRecv.AddRange(new ArraySegment<byte>(mBuffer, 0, nRead));
+                for (int i = 0; i < nRead; i++)
+                {
+                    mRecv.Add(mBuffer[i]);
+                }
                 bClosed = nRead == 0;
             }
         }

@@ -1,6 +1,6 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text.Json;
 using UnityEngine;
 
 namespace msg
@@ -46,7 +46,7 @@ namespace msg
             OP_BEGINBATTLE,
         }
 
-        private Dictionary<string, object> mData = new Dictionary<string, object>();
+        private Hashtable mData = new Hashtable();
         private List<int> mParams = new List<int>();
 
         private void Create(string strType)
@@ -126,37 +126,46 @@ namespace msg
 
         public void SendMsg()
         {
-            NetManager.Instance().SendMsg(JsonSerializer.Serialize(mData));
+            NetManager.Instance().SendMsg(NGUIJson.jsonEncode(mData));
         }
-
-        static readonly JsonSerializerOptions s_Fields = new JsonSerializerOptions { IncludeFields = true };
 
         // What the server sends: the messages above echoed or relayed, and its own "team" (the seats, on
         // the owner's begin), "timeout" (no shot in time) and "exit" (a player left or lost the link; before
         // the battle only a notice).
         public static void Process(string strJson)
         {
-            JsonElement m = JsonDocument.Parse(strJson).RootElement;
+            Hashtable m = (Hashtable)NGUIJson.jsonDecode(strJson);
             MBGame game = MBGame.Instance();
-            switch (m.GetProperty("type").GetString())
+            switch (m["type"] as string)
             {
                 case "joinroom":
-                    LuaSystem.Instance().CallFunction_SII("GLBattleRoomJoin", m.GetProperty("name").GetString(), m.GetProperty("count").GetInt32(),
-                        m.GetProperty("owner").GetInt64() == HtttpManager.Instance().idUser ? 1 : 0);
+                    LuaSystem.Instance().CallFunction_SII("GLBattleRoomJoin", m["name"] as string, Convert.ToInt32(m["count"]),
+                        Convert.ToInt64(m["owner"]) == HtttpManager.Instance().idUser ? 1 : 0);
                     break;
                 case "team":
-                    BattleSoldier[] team = m.GetProperty("team").Deserialize<BattleSoldier[]>(s_Fields);
+                    ArrayList team = (ArrayList)m["team"];
                     game.ClearTeamData();
-                    for (int i = 0; i < team.Length; i++)
+                    for (int i = 0; i < team.Count; i++)
                     {
-                        game.SaveTeamSoldier(team[i], i);
+                        Hashtable seat = (Hashtable)team[i];
+                        BattleSoldier soldier = new BattleSoldier();
+                        soldier.iduser = Convert.ToInt64(seat["iduser"]);
+                        soldier.id = Convert.ToInt32(seat["id"]);
+                        soldier.idItemType = Convert.ToInt32(seat["idItemType"]);
+                        soldier.posY = Convert.ToInt32(seat["posY"]);
+                        soldier.strName = seat["strName"] as string;
+                        soldier.nLuckValue = Convert.ToInt32(seat["nLuckValue"]);
+                        soldier.nLifeValue = Convert.ToInt32(seat["nLifeValue"]);
+                        soldier.nAttackValue = Convert.ToInt32(seat["nAttackValue"]);
+                        soldier.nSpeedValue = Convert.ToInt32(seat["nSpeedValue"]);
+                        game.SaveTeamSoldier(soldier, i);
                     }
                     game.SaveTeamSoldierFlag();
-                    LuaSystem.Instance().CallFunction_I("GLBattleRoomBegin", m.GetProperty("idmap").GetInt32());
+                    LuaSystem.Instance().CallFunction_I("GLBattleRoomBegin", Convert.ToInt32(m["idmap"]));
                     break;
                 case "playerok":
                     // The owner rolls the buff before saying OK, so the roll (if any) has come.
-                    long idUser = m.GetProperty("iduser").GetInt64();
+                    long idUser = Convert.ToInt64(m["iduser"]);
                     if (idUser == game.idRoomOwner)
                     {
                         MBBuffMgr.Instance.syncFlag = true;
@@ -164,27 +173,33 @@ namespace msg
                     game.SavePlayerOK(idUser, false);
                     break;
                 case "player":
-                    ushort usAngle = m.GetProperty("angle").GetUInt16();
-                    if (m.GetProperty("sub").GetInt32() == 2)
+                    ushort usAngle = Convert.ToUInt16(m["angle"]);
+                    if (Convert.ToInt32(m["sub"]) == 2)
                     {
                         game.CurActivePlayer.RotateArrow(usAngle);
                     }
                     else
                     {
-                        game.CurActivePlayer.ShapedCharged = m.GetProperty("charge").GetSingle();
-                        game.CurActivePlayer.BeginFight(usAngle, m.GetProperty("offskill").GetInt32() != 0);
+                        game.CurActivePlayer.ShapedCharged = Convert.ToSingle(m["charge"]);
+                        game.CurActivePlayer.BeginFight(usAngle, Convert.ToInt32(m["offskill"]) != 0);
                     }
                     break;
                 case "subaction":
                     game.CurActivePlayer.CancelRotateArrow();
                     break;
                 case "sync":
-                    game.SavePreBornSkill(m.GetProperty("idball").GetInt32(), m.GetProperty("index").GetInt32(), m.GetProperty("params").Deserialize<int[]>());
+                    ArrayList syncParams = (ArrayList)m["params"];
+                    int[] values = new int[syncParams.Count];
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        values[i] = Convert.ToInt32(syncParams[i]);
+                    }
+                    game.SavePreBornSkill(Convert.ToInt32(m["idball"]), Convert.ToInt32(m["index"]), values);
                     game.CheckMonsterOKAndGo(false);
                     break;
                 case "weak":
                     ArrayList weak = new ArrayList();
-                    foreach (string strIndex in m.GetProperty("weak").GetString().Split(','))
+                    foreach (string strIndex in (m["weak"] as string).Split(','))
                     {
                         weak.Add(int.Parse(strIndex));
                     }
@@ -192,10 +207,10 @@ namespace msg
                     game.CheckMonsterOKAndGo(false);
                     break;
                 case "buff":
-                    MBBuffMgr.Instance.CreateBuff(m.GetProperty("buff").GetInt32(), new Vector3(m.GetProperty("x").GetSingle(), m.GetProperty("y").GetSingle(), 0));
+                    MBBuffMgr.Instance.CreateBuff(Convert.ToInt32(m["buff"]), new Vector3(Convert.ToSingle(m["x"]), Convert.ToSingle(m["y"]), 0));
                     break;
                 case "action":
-                    if (m.GetProperty("action").GetInt32() == (int)OP_ACTION.OP_PASS)
+                    if (Convert.ToInt32(m["action"]) == (int)OP_ACTION.OP_PASS)
                     {
                         game.Win();
                     }
@@ -206,11 +221,11 @@ namespace msg
                 case "exit":
                     if (MBGame.IsInMap)
                     {
-                        game.PlayerExit(m.GetProperty("iduser").GetInt64());
+                        game.PlayerExit(Convert.ToInt64(m["iduser"]));
                     }
                     else
                     {
-                        LuaSystem.Instance().CallFunction_SII("GLBattleOtherPlayerExit", m.GetProperty("name").GetString(), 0, 0);
+                        LuaSystem.Instance().CallFunction_SII("GLBattleOtherPlayerExit", m["name"] as string, 0, 0);
                     }
                     break;
             }

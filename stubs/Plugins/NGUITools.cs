@@ -470,9 +470,70 @@ public class RealTime : MonoBehaviour
     }
 }
 
-// JSON text to Hashtable (objects), ArrayList (arrays), double (numbers), string, bool or null.
+// JSON text to Hashtable (objects), ArrayList (arrays), double (numbers), string, bool or null, and back.
 public static class NGUIJson
 {
+    public static string jsonEncode(object json)
+    {
+        StringBuilder sb = new StringBuilder();
+        Encode(json, sb);
+        return sb.ToString();
+    }
+
+    static void Encode(object value, StringBuilder sb)
+    {
+        if (value == null)
+        {
+            sb.Append("null");
+        }
+        else if (value is bool)
+        {
+            sb.Append((bool)value ? "true" : "false");
+        }
+        else if (value is string)
+        {
+            sb.Append('"');
+            foreach (char c in (string)value)
+            {
+                if (c == '"' || c == '\\')
+                    sb.Append('\\').Append(c);
+                else if (c < ' ')
+                    sb.Append("\\u").Append(((int)c).ToString("x4"));
+                else
+                    sb.Append(c);
+            }
+            sb.Append('"');
+        }
+        else if (value is IDictionary)
+        {
+            string sep = "{";
+            foreach (DictionaryEntry entry in (IDictionary)value)
+            {
+                sb.Append(sep);
+                Encode(entry.Key.ToString(), sb);
+                sb.Append(':');
+                Encode(entry.Value, sb);
+                sep = ",";
+            }
+            sb.Append(sep == "{" ? "{}" : "}");
+        }
+        else if (value is IEnumerable)
+        {
+            string sep = "[";
+            foreach (object item in (IEnumerable)value)
+            {
+                sb.Append(sep);
+                Encode(item, sb);
+                sep = ",";
+            }
+            sb.Append(sep == "[" ? "[]" : "]");
+        }
+        else
+        {
+            sb.Append(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
+        }
+    }
+
     public static object jsonDecode(string json)
     {
         int i = 0;
