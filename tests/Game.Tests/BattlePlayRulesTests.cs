@@ -233,19 +233,9 @@ public class BattlePlayRulesTests : IDisposable
         MBGame game = RealBattle.Setup();
         game.IsWaitBattleRes = true;
 
-        System.IO.TextWriter old = Console.Out;
-        System.IO.StringWriter log = new System.IO.StringWriter();
-        Console.SetOut(log);
-        try
-        {
-            WWWLoader.Instance().OnDownLoadingFinished("red", false);
-        }
-        finally
-        {
-            Console.SetOut(old);
-        }
+        string log = LuaTests.Quietly(() => WWWLoader.Instance().OnDownLoadingFinished("red", false));
 
-        Assert.Contains("Lua: the battle assets did not load", log.ToString());
+        Assert.Contains("Lua: the battle assets did not load", log);
         Assert.False(game.IsWaitBattleRes);
     }
 

@@ -26,7 +26,7 @@ public class LuaTests : GameFolder
     }
 
     // Runs with the log captured; returns it.
-    static string Quietly(Action action)
+    internal static string Quietly(Action action)
     {
         TextWriter old = Console.Out;
         StringWriter log = new StringWriter();
