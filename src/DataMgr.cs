@@ -363,8 +363,7 @@ public class DataMgr
 
             Dictionary<int, Hashtable> hashMap = m_mapInfo[strFileName];
 
-            // Hashtable.Add throws if ht already has a node name, which lands in the catch.
-            ht.Add(XMLHandler.NODE_NAME, "Item");
+            ht[XMLHandler.NODE_NAME] = "Item";
             if (!hashMap.ContainsKey(nID))
             {
                 hashMap[nID] = ht;

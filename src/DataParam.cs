@@ -151,7 +151,7 @@ public class Import
         if (idx != -1)
         {
             // Example: "RGBA(1,0,0,1)" becomes "(1,0,0,1)" here and "1,0,0,1" after the trim.
-            strVal = str.Substring(headColor.Length);
+            strVal = str.Substring(idx + headColor.Length);
         }
         else
         {

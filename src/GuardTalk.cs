@@ -23,6 +23,8 @@ public class GuardTalk : MonoBehaviour
 	
 	void Start()
 	{
+		if (!Application.isPlaying)
+			return;
 		// Hides the bubble four seconds after it is enabled.
 		TimerDisapper t = gameObject.AddComponent<TimerDisapper>();
 		t.SetDisapperTime(4);
