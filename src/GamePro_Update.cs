@@ -525,8 +525,8 @@ public class GamePro_Update : IGameState
         m_nAllPackageNum = m_listToBeDownload.Count;
         if (m_listToBeDownload.Count > 0 && GameProcedure.s_bIsReConnect == false)
         {
-            StartDownloading();
             SetStatus(UPDATE_STATUS.UPDATE_STATUS_LoadingZip);
+            StartDownloading();
             SetTip("加载资源...");
         }
         else
@@ -537,12 +537,23 @@ public class GamePro_Update : IGameState
 
     public bool IsNeedJALVEDORNewAppVersion()
     {
-        return IsNeedForceJALVEDORNewAppVersion() || (!mbSkipUpdate && mJALVEDORUpdateInfo.isUpdate == true && string.Compare(GamePro_Update.APP_VERSION, mJALVEDORUpdateInfo.version_prompt) < 0);
+        return IsNeedForceJALVEDORNewAppVersion() || (!mbSkipUpdate && mJALVEDORUpdateInfo.isUpdate == true && CompareVersion(GamePro_Update.APP_VERSION, mJALVEDORUpdateInfo.version_prompt) < 0);
     }
 
     public bool IsNeedForceJALVEDORNewAppVersion()
     {
-        return mJALVEDORUpdateInfo.isUpdate == true && string.Compare(GamePro_Update.APP_VERSION, mJALVEDORUpdateInfo.forceUpdateVersion) < 0;
+        return mJALVEDORUpdateInfo.isUpdate == true && CompareVersion(GamePro_Update.APP_VERSION, mJALVEDORUpdateInfo.forceUpdateVersion) < 0;
+    }
+
+    // Versions compare part by part as numbers ("v1.0.10" is above "v1.0.6"); anything else compares as text.
+    static int CompareVersion(string strA, string strB)
+    {
+        Version a, b;
+        if (Version.TryParse(strA.TrimStart('v'), out a) && Version.TryParse(strB.TrimStart('v'), out b))
+        {
+            return a.CompareTo(b);
+        }
+        return string.Compare(strA, strB);
     }
 
     public void CheckLoadingJALVEDORConfig()
@@ -558,7 +569,7 @@ public class GamePro_Update : IGameState
             return;
         }
 
-        byte[] bytes = wwwJALVEDOR.bytes;
+        byte[] bytes = mbJALVEDORUpdateCache ? new byte[0] : wwwJALVEDOR.bytes;
         Hashtable data = (Hashtable)NGUIJson.jsonDecode(System.Text.Encoding.UTF8.GetString(bytes));
         if (mbJALVEDORUpdateCache)
         {
@@ -764,7 +775,7 @@ public class GamePro_Update : IGameState
             return;
         }
 
-        while (true)
+        while (m_listToBeDownload.Count > 0)
         {
             m_CurUpdateNode = m_listToBeDownload[0];
             m_listToBeDownload.RemoveAt(0);
@@ -820,6 +831,8 @@ public class GamePro_Update : IGameState
                 return;
             }
         }
+        // Every remaining package was already here and has been unzipped.
+        LoadRes();
     }
     //--------------------------------------------------------------------
     //--------------------------------------------------------------------
@@ -832,6 +845,10 @@ public class GamePro_Update : IGameState
                 ICSharpCode.SharpZipLib.Zip.ZipEntry theEntry;
                 while ((theEntry = s.GetNextEntry()) != null)
                 {
+                    if (!Path.GetFullPath(GetResDirectory() + theEntry.Name).StartsWith(Path.GetFullPath(GetResDirectory()), StringComparison.Ordinal))
+                    {
+                        throw new IOException("zip entry outside the resource folder: " + theEntry.Name);
+                    }
                     string directoryName = Path.GetDirectoryName(theEntry.Name);
                     string fileName = Path.GetFileName(theEntry.Name);
                     if (directoryName.Length > 0)

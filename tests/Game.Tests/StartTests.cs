@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.IO.Compression;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -50,6 +51,27 @@ public class StartTests
         }
     }
 
+    // Job 2 with the package already in the persistent folder (left by an interrupted run): it is unzipped
+    // there, not downloaded, with no error reported, and the update goes on to login.
+    [Fact]
+    public void UpdateUnzipsAPackageAlreadyInTheFolderWithoutDownloadingIt()
+    {
+        using (StartRun run = new StartRun())
+        {
+            Directory.CreateDirectory(run.Persistent);
+            ZipFile.CreateFromDirectory(Path.Combine(StartRun.Root, "Assets", "StreamingAssets"), Path.Combine(run.Persistent, "res_2.zip"), CompressionLevel.Fastest, true);
+            run.StartPlayer();
+            run.WaitForPlayer("state LOGIN_STATE");
+            run.Quit();
+            Assert.DoesNotContain("package download", run.ServerLog);
+            Assert.DoesNotContain("logerror", run.ServerLog);
+            Assert.Equal("[SYSTEM]\r\nVersion=2", File.ReadAllText(Path.Combine(run.Persistent, "config.ini")));
+            Assert.False(File.Exists(Path.Combine(run.Persistent, "res_2.zip")));
+            string file = "StreamingAssets/xml/ui/login/window_progress.xml";
+            Assert.Equal(File.ReadAllText(Path.Combine(StartRun.Root, "Assets", file)), File.ReadAllText(Path.Combine(run.Persistent, file)));
+        }
+    }
+
     // Jobs 3 and 4: the device signs a local player in; the main state logs that account in to the game
     // server (session and sign checked there, the team from Lua's monster bag), keeps the session and user id of
     // the reply and shows the main UI; when the game gets the focus, Lua keeps the session alive; Escape there goes to Lua's
@@ -75,6 +97,23 @@ public class StartTests
             Assert.Contains("state MAIN_STATE", log);
             Assert.Contains("Label_main_user \"ID " + login.Groups[2].Value + "\"", Shown(log));
             Assert.Matches("Lua: OnQuit\r?\nApplication.Quit", log);
+        }
+    }
+
+    // Job 2 stopped: a forced version whose patch number has two digits is above the app's, so its box shows
+    // and the update goes no further.
+    [Fact]
+    public void ForcedVersionWithATwoDigitPartShowsItsBox()
+    {
+        using (StartRun run = new StartRun("GAME_SERVER_FORCE_VERSION=v1.0.10"))
+        {
+            run.StartPlayer();
+            run.WaitForServer("config maintain=0 isUpdate=1 force=v1.0.10");
+            run.Send("wait 1", "show");
+            string log = run.Quit();
+            Assert.Contains("Label_info_big \"A new version is available.\"", Shown(log));
+            Assert.DoesNotContain("update.php", run.ServerLog);
+            Assert.DoesNotContain("state LOGIN_STATE", log);
         }
     }
 
