@@ -36,6 +36,7 @@ public class GameProcedure : MonoBehaviour{
 	private string mPersistentDataPath = string.Empty;
 
 	private float mfLastESCTime = 0.0f;
+	private bool mbESCDown = false;
 	private float mfLastCallLuaTimer = 0.0f;
     public List<GameObject> m_listWnd = new List<GameObject>();
 
@@ -260,8 +261,9 @@ public class GameProcedure : MonoBehaviour{
 	/// </summary>
 	void FixedUpdate()
 	{
-		if(Input.GetKeyDown(KeyCode.Escape))
+		if(mbESCDown)
 		{
+			mbESCDown = false;
 			if(Time.realtimeSinceStartup - mfLastESCTime > 1.0f)
             {
 				mfLastESCTime = Time.realtimeSinceStartup;
@@ -290,6 +292,9 @@ public class GameProcedure : MonoBehaviour{
 
 	void Update()
 	{
+		// A key-down lasts one frame, which may run no FixedUpdate; the press is kept for the next one.
+		if(Input.GetKeyDown(KeyCode.Escape))
+			mbESCDown = true;
 		HtttpManager.Instance().Process();
 		NetManager.Instance().Process();
 		UIProgress.Instance().Run();
