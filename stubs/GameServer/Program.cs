@@ -161,7 +161,7 @@ static class Program
         return result;
     }
 
-    // The client escapes every UTF-8 byte and writes bytes below 0x10 with one hex digit ("%a").
+    // The client escapes every UTF-8 byte as "%" and two hex digits ("%0a"); a single digit ("%a") is read too.
     static string Decode(string value)
     {
         List<byte> bytes = new List<byte>();
