@@ -117,7 +117,8 @@ public class CGameConfig
         // Show info
         Hashtable node = HashtableHelper.GetTitleHashtable("serverinfo");
         node.Add("account", mstrAccounts);
-        node.Add("psd", mstrPassword);
+        // The password stays in memory only: the file is readable by anyone with file access.
+        node.Add("psd", string.Empty);
         node.Add("ip", mstrIP);
         node.Add("lastip", mstrLastIP);
         node.Add("lastserver", mstrLastServer);

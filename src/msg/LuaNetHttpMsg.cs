@@ -134,7 +134,7 @@ namespace msg
             HtttpManager.Instance().AddSendData("mac", GameProcedure.GetMacAddress());
 
 
-            string strTime = "12345";
+            string strTime = ((int)GameProcedure.ConvertDateTimeInt(System.DateTime.Now)).ToString();
             string strSign = GameProcedure.GetMd5String(GameProcedure.Instance().KEY + strAccount + strTime);
             HtttpManager.Instance().AddSendData("time", strTime);
             HtttpManager.Instance().AddSendData("sign", strSign);
@@ -148,7 +148,7 @@ namespace msg
             HtttpManager.Instance().AddSendData("session", GameProcedure.GetSession());
             HtttpManager.Instance().AddSendData("rolename", strName);
 
-            string strTime = "12345";
+            string strTime = ((int)GameProcedure.ConvertDateTimeInt(System.DateTime.Now)).ToString();
             string strSign = GameProcedure.GetMd5String(GameProcedure.Instance().KEY + strAccount + strTime);
             HtttpManager.Instance().AddSendData("time", strTime);
             HtttpManager.Instance().AddSendData("sign", strSign);

@@ -383,6 +383,12 @@ static class Program
                 Console.WriteLine("msg " + type + "/" + action + " bad sign account=" + name);
                 return Error("sign");
             }
+            // The signed time is the client's clock in seconds since 1970: one far from now is a replay.
+            if (!long.TryParse(Get(q, "time"), out long sent) || Math.Abs(DateTimeOffset.UtcNow.ToUnixTimeSeconds() - sent) > 86400)
+            {
+                Console.WriteLine("msg " + type + "/" + action + " stale time=" + Get(q, "time") + " account=" + name);
+                return Error("time");
+            }
             if (action == "21" && Get(q, "rolename").Trim() == string.Empty)
             {
                 reply["ret"] = "fail";

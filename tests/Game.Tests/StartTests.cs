@@ -51,9 +51,9 @@ public class StartTests
     }
 
     // Jobs 3 and 4: the device signs a local player in; the main state logs that account in to the game
-    // server (session and sign checked there, the team from Lua's monster bag), keeps the session and user id of
+    // server (session, sign and its time checked there, the team from Lua's monster bag), keeps the session and user id of
     // the reply and shows the main UI; when the game gets the focus, Lua keeps the session alive; Escape there goes to Lua's
-    // OnQuit.
+    // OnQuit. An account and password kept in the config are saved with the account only; the password stays in memory.
     [Fact]
     public void SignInReachesMainWithTheSessionOfTheServer()
     {
@@ -70,8 +70,13 @@ public class StartTests
             Stopwatch clock = Stopwatch.StartNew();
             Assert.StartsWith("keepalive account=" + account, run.WaitForServer("keepalive account="));
             Assert.InRange(clock.Elapsed.TotalSeconds, 0, 5); // before the first timed keep-alive (10 s)
+            run.Send("lua C = luanet.import_type('CGameConfig').Instance() C:SetUserInfo('player1', 'secret1', '', '0') C:SaveData() print('psd', C:GetPsd())");
             run.Send("key Escape");
             string log = run.Quit();
+            string config = File.ReadAllText(Path.Combine(run.Persistent, "StreamingAssets", "xml", "gameconfig.xml"));
+            Assert.Contains("account=\"player1\"", config);
+            Assert.DoesNotContain("secret1", config);
+            Assert.Contains("psd\tsecret1", log);
             Assert.Contains("state MAIN_STATE", log);
             Assert.Contains("Label_main_user \"ID " + login.Groups[2].Value + "\"", Shown(log));
             Assert.Matches("Lua: OnQuit\r?\nApplication.Quit", log);
