@@ -196,7 +196,7 @@ public class HtttpManager
                 {
                     if (mHashTableRecv.ContainsKey("error"))
                     {
-                        Debug.LogError("ErrorCode" + (string)mHashTableRecv["error"]);
+                        Debug.LogError("ErrorCode" + mHashTableRecv["error"]);
                     }
                     if (mHashTableRecv.ContainsKey("MsgType"))//是http协议
                     {
@@ -259,6 +259,7 @@ public class HtttpManager
         {
             Debug.LogError(Encoding.UTF8.GetString(data));
             LuaSystem.Instance().CallFunction("ClearWait");
+            mbWait = false;
             if (mListRequestList.Count > 0)
             {
                 mListRequestList.RemoveAt(0);
@@ -269,7 +270,7 @@ public class HtttpManager
 
         if (ht.ContainsKey("error"))
         {
-            Debug.LogError("ErrorCode" + (string)ht["error"]);
+            Debug.LogError("ErrorCode" + ht["error"]);
             mbWait = false;
             if (mListRequestList.Count > 0)
             {
@@ -411,6 +412,7 @@ public class HtttpManager
     {
         if (mHashTableSend.ContainsKey(strKey))
         {
+            mListSendValue.Remove(strKey.ToLower() + mHashTableSend[strKey]);
             mHashTableSend[strKey] = strValue;
         }
         else

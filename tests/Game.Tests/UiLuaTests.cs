@@ -105,6 +105,39 @@ public class UiLuaTests : GameFolder
         Assert.Equal("wait,timeout,wait,lua 4 Hi,Hi,1", Logged());
     }
 
+    // Job 7: a reply with an error code (a number) and a reply that is no JSON each end their request, so the
+    // next queued message goes out and its reply is handled. The server here is a folder of reply files.
+    [Fact]
+    public void ErrorAndUndecodableRepliesLetTheNextQueuedMessageGo()
+    {
+        HtttpManager http = HtttpManager.Instance();
+        http.CancelReSendMsg();
+        EngineLoop.Frame(1f / 30);
+        DataMgr.ReLoadUserData();
+        string server = http.m_strServer;
+        http.m_strServer = "file://" + Dir + "/";
+        var queue = (System.Collections.Generic.List<HTTP_REQNODE>)typeof(HtttpManager).GetField("mListRequestList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(http);
+        string[] replies = { "{\"error\":3}", "busy", "{\"MsgType\":\"4\",\"Action\":\"1\",\"num\":\"1\",\"1\":{\"id\":\"5\",\"title\":\"Hi\"}}" };
+        try
+        {
+            for (int i = 0; i < replies.Length; i++)
+            {
+                http.AddSendData("MsgType", "4");
+                http.AddSendData("Action", "1");
+                http.AddSendData("page", i.ToString());
+                http.SendMsg(true);
+                Write(queue[i].strURL.Substring(http.m_strServer.Length - 1), replies[i]);
+            }
+            Frames(() => Logged().Contains("lua 4"));
+        }
+        finally
+        {
+            http.m_strServer = server;
+            http.CancelReSendMsg();
+        }
+        Assert.Equal("wait,wait,wait,lua 4 Hi,Hi,1", Logged());
+    }
+
     // Job 16: the mail window's recycled list (UILoopScrollView, driven by Lua) shows the first rows of table "mail"
     // in five cells made from the prefab XML; dragged up, the cell that left the top goes below the last one and
     // Lua fills it with the next row.
