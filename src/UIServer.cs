@@ -296,9 +296,10 @@ internal class UIServer : MonoBehaviour
 
     public void OnServerClick(int index)
     {
-        // Slot 0 only changes CurServerId; CurServerKind keeps its previous value.
+        // Slot 0 holds a server id, so the kind is normal whatever mode is shown.
         if (index == 0) // Last
         {
+            CServerInfo.Instance().CurServerKind = eServerKind.SERVER_KIND_NORMAL;
             CServerInfo.Instance().CurServerId = CServerInfo.Instance().LastServerId;
         }
         else if (m_CurKind == eServerKind.SERVER_KIND_NORMAL)

@@ -59,6 +59,25 @@ public class MiscTests
         }
     }
 
+    // Job 19: in the recommended list a recommended server is chosen, then the last-played one (a server whose
+    // id is no recommended slot): entering logs in on the last-played server.
+    [Fact]
+    public void LastPlayedServerChosenInTheRecommendedListIsTheOneEntered()
+    {
+        using (StartRun run = StartRun.InMain())
+        {
+            run.Send(Game + "G.ProcessUIEvent(luanet.import_type('UI_CMD').UI_CMD_LOGOVISIABLE, 1, 0)",
+                "tap btn1_group1_Login", "wait 1", "tap sever1_LoginInfo",
+                "lua S = luanet.import_type('CServerInfo').Instance() S:AddServerNode(luanet.import_type('SERVER_NODE')(7, 'Seven', "
+                + "'http://203.0.113.10:8080/game/login.php?idserver=7', luanet.import_type('eServerState').SEVER_STATE_NORMAL, "
+                + "luanet.import_type('eServerSpecialFlag').SEVER_SPECIAL_NORMAL)) S.LastServerId = 7",
+                "tap sever0_LoginInfo", "tap btn_enter_server");
+            run.WaitForServer("login.php");
+            run.Quit();
+            Assert.Contains("login.php idserver=7", run.ServerLog);
+        }
+    }
+
     // Job 18: the create window picks a class and a random name, refuses an empty or too long name, sends the
     // role to the server and shows the avatar; the created role is selected and entered, back in the main state
     // with the window and the avatar gone.
