@@ -256,9 +256,8 @@ public class GamePro_Login : IGameState
 
         m_strPassword = strPassword;
         m_strUserName = strAccount;
-        // Credentials go into the query string without URL encoding.
-        string strReq = CServerInfo.Instance().GetServerDNS() + "&uid=" + m_strUserName +
-            "&session=" + m_strPassword;
+        string strReq = CServerInfo.Instance().GetServerDNS() + "&uid=" + Uri.EscapeDataString(m_strUserName) +
+            "&session=" + Uri.EscapeDataString(m_strPassword);
         m_www = new WWW(strReq);
 
         SetStatus(LOGIN_STATUS.LOGIN_STATUS_AUTH);
@@ -278,8 +277,8 @@ public class GamePro_Login : IGameState
         if (m_strPassword == null)
             return;
 
-        string strReq = CServerInfo.Instance().GetServerDNS() + "&uid=" + m_strUserName +
-            "&session=" + m_strPassword;
+        string strReq = CServerInfo.Instance().GetServerDNS() + "&uid=" + Uri.EscapeDataString(m_strUserName) +
+            "&session=" + Uri.EscapeDataString(m_strPassword);
         m_www = new WWW(strReq);
 
         SetStatus(LOGIN_STATUS.LOGIN_STATUS_AUTH);

@@ -97,8 +97,7 @@ public class UILogo : MonoBehaviour
     public void OnBtnConfirmClick(GameObject ObjBtn)
     {
         m_Label_Warning.text = string.Empty;
-        // Only a null text is refused; an empty string still goes on to StartLogin.
-        if ((m_Input_Accounts.text == null) || (m_Input_Password.text == null))
+        if (string.IsNullOrEmpty(m_Input_Accounts.text) || string.IsNullOrEmpty(m_Input_Password.text))
         {
             m_Label_Warning.text = "Please Enter Account Or Password";
             return;

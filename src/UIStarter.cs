@@ -123,7 +123,8 @@ public class  UIStarter : MonoBehaviour
     public void OnLiveSupport()
     {
         string strURL = AndroidManager.Instance().Call<string>("GetLivechatURL");
-        strURL = "http://livechat.example/mobile/livesupport.php?gid=GAME_ID_PLACEHOLDER&uid=&username=&game_info=";
+        if (string.IsNullOrEmpty(strURL))
+            strURL = "http://livechat.example/mobile/livesupport.php?gid=GAME_ID_PLACEHOLDER&uid=&username=&game_info=";
         if (!string.IsNullOrEmpty(strURL))
         {
             GameProcedure.OpenURLOutSide(strURL);
