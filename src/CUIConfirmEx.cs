@@ -92,7 +92,7 @@ class CUIConfirmEx : UIBase
                 m_No.SetActive(false);
                 break;
             case ConfirmBtnType.BUTTON_YESNO:
-                m_Cancel.SetActive(true);
+                m_Cancel.SetActive(false);
                 m_OK.SetActive(false);
                 m_centerOK.SetActive(false);
                 m_Yes.SetActive(true);

@@ -199,6 +199,6 @@ private GameObject m_ObjAutoRoot;
 
     public static void ShowConfirmUI( bool bVal )
     {
-        GameProcedure.ProcessUIEvent( UI_CMD.UI_CMD_SHOW_BUILDINGCONFIRM, 0, 0 );
+        GameProcedure.ProcessUIEvent( UI_CMD.UI_CMD_SHOW_BUILDINGCONFIRM, bVal ? 1 : 0, 0 );
     }
 }

@@ -51,6 +51,14 @@ class UIHelper : MonoBehaviour
 		}
 	}
 
+	void OnHover (bool isOver)
+	{
+		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)))
+		{
+			Send();
+		}
+	}
+
 	void OnClick ()
 	{
 		if (enabled && trigger == Trigger.OnClick)

@@ -225,8 +225,8 @@ namespace NGUIPlus
     }
 
     /// <summary>
-    /// Empty targets are skipped. The same relation object is queued once per non-empty target, and
-    /// strTargetName is overwritten each time, so all queued copies end up with the last target.
+    /// Empty targets are skipped. LaterRelation is a struct, so each non-empty target queues its own
+    /// copy of the relation with that target.
     /// </summary>
     private static void AddParam(LaterRelation relation, string target)
     {
