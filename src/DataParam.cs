@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// One scene object read from layout data. The defaults give an untransformed object at the origin.
@@ -165,7 +166,7 @@ public class Import
         if (vec.Length < 4)
             return Color.white;
 
-        Color col = new Color(float.Parse(vec[0]), float.Parse(vec[1]), float.Parse(vec[2]), float.Parse(vec[3]));
+        Color col = new Color(float.Parse(vec[0], CultureInfo.InvariantCulture), float.Parse(vec[1], CultureInfo.InvariantCulture), float.Parse(vec[2], CultureInfo.InvariantCulture), float.Parse(vec[3], CultureInfo.InvariantCulture));
 
         return col;
     }
@@ -173,7 +174,7 @@ public class Import
     public static String TransformColor(Color color)
     {
         // "f" prints two decimals, e.g. "1.00,0.50,0.00,1.00". The vector writers below print one.
-        return String.Format("{0:f},{1:f},{2:f},{3:f}", color.r, color.g, color.b, color.a);
+        return String.Format(CultureInfo.InvariantCulture, "{0:f},{1:f},{2:f},{3:f}", color.r, color.g, color.b, color.a);
     }
     
     public static String TransformVector2(Vector2 vec)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Globalization;
 
 public partial class NGuiPlusImport
 {
@@ -525,17 +526,17 @@ public partial class NGuiPlusImport
 		// Too few parts falls back to opaque white rather than zero. A short or empty color
 		// attribute therefore leaves a widget fully visible instead of transparent.
 		if(_val.Length < 4) return  Color.white;
-		Color col = new Color(float.Parse(_val[0]),float.Parse(_val[1]),float.Parse(_val[2]),float.Parse(_val[3]));
+		Color col = new Color(float.Parse(_val[0], CultureInfo.InvariantCulture),float.Parse(_val[1], CultureInfo.InvariantCulture),float.Parse(_val[2], CultureInfo.InvariantCulture),float.Parse(_val[3], CultureInfo.InvariantCulture));
 		
 		return col; 
 	}
 	
 	public static string TransformColor(Color color)
 	{
-		// The "f" format uses two decimals in the current culture, so 0.5 is written as "0.50".
-		// The output has no prefix and no parentheses, and GetColor reads it back unchanged.
-		// Channels that differ by less than 0.005 can round to the same text.
-		return string.Format("{0:f},{1:f},{2:f},{3:f}",color.r,color.g,color.b,color.a);
+		// The "f" format uses two decimals with a decimal point in any culture, so 0.5 is written
+		// as "0.50". The output has no prefix and no parentheses, and GetColor reads it back
+		// unchanged. Channels that differ by less than 0.005 can round to the same text.
+		return string.Format(CultureInfo.InvariantCulture, "{0:f},{1:f},{2:f},{3:f}",color.r,color.g,color.b,color.a);
 	}
 	
 	public static string TransformVector2(Vector2 vec)

@@ -656,9 +656,9 @@ public class NGUIResourceMgr
             if (texture != null)
             {
                 texture.name = fullPath;
-                // Add throws if two loads of the same path overlap, because both miss the cache in
-                // SetBigTexture.
-                mmapTexture.Add(fullPath, texture);
+                // Two loads of the same path may overlap, because both miss the cache in
+                // SetBigTexture; the later one replaces the entry.
+                mmapTexture[fullPath] = texture;
                 tex.mainTexture = texture;
             }
         }

@@ -40,9 +40,10 @@ public abstract class UIBase
         if (!isInit)
         {
             isInit = true;
-            yield return MyGui.LoadUIFile(wndname);
+            MyGui.LoadUIFile(wndname);
             mWnd = MyGui.GetCtrl(wndname);
             mPanels = mWnd.GetComponentsInChildren<UIPanel>(true);
+            yield return null;
         }
     }
 	protected bool IsActive()

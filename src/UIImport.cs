@@ -228,8 +228,8 @@ public class UIImport
             else
             {
                 ctrl.fillDirection = param.bInverted 
-                    ? UIScrollBar.FillDirection.TopToBottom
-                    : UIScrollBar.FillDirection.BottomToTop;
+                    ? UIScrollBar.FillDirection.BottomToTop
+                    : UIScrollBar.FillDirection.TopToBottom;
             }
         }
         else

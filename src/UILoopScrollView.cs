@@ -194,8 +194,8 @@ public class UILoopScrollView : MonoBehaviour
             //移动第一个到超出范围的为另一边界的位置
             UIWidget widget = itemList[firstOutSidePart];
             // posDriect is +1 or -1, so the moved cell lands one cell beyond the opposite edge
-            // along the grid axis.
-            Vector3 posOffset = new Vector3(posDriect * posParam.x * posParam.z, posDriect * posParam.y * posParam.w, 0);
+            // along the grid axis (the grid lays x out growing and y shrinking).
+            Vector3 posOffset = new Vector3(-posDriect * posParam.x * posParam.z, posDriect * posParam.y * posParam.w, 0);
             widget.cachedTransform.localPosition = itemList[secondOutSidePart].cachedTransform.localPosition + posOffset;
             itemList.RemoveAt(firstOutSidePart);
             itemList.Insert(secondOutSidePart, widget);

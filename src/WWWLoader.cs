@@ -119,11 +119,12 @@ public class WWWLoader : MonoBehaviour
         }
 
         AssetBundle ObjAssetBundle = m_mapAssetBundle[strName];
-        // The entry stays in the map after unloading, so IsHaveAsset still reports the name.
+        // The entry leaves the map with the unload, so the name can be loaded or added again.
         if (ObjAssetBundle)
         {
             ObjAssetBundle.Unload(bUnloadAll);
         }
+        m_mapAssetBundle.Remove(strName);
     }
 
     public void LoadResource()
@@ -228,7 +229,7 @@ public class WWWLoader : MonoBehaviour
         }
         catch (System.Exception e)
         {
-            string info = string.Format("GetResource[{1}][{2}] failed!", strAsset, strResName, e.Message);
+            string info = string.Format("GetResource[{0}][{1}] failed! {2}", strAsset, strResName, e.Message);
             Debug.LogError( info );
             ErrorHandle.Instance().HandleException(info);
         }
@@ -257,6 +258,7 @@ public class WWWLoader : MonoBehaviour
 			yield return bundle;
 			m_mapAssetBundle.Remove("atlas");
 			m_mapAssetBundle.Add("atlas", bundle.assetBundle);
+			tempAtlas.Unload(false);
 		}
 
         // NGUIResourceMgr is notified only after the status window prefab has finished loading.
@@ -465,7 +467,16 @@ public class WWWLoader : MonoBehaviour
 		WWW reswww = NGUITools.OpenURL(fullPath);
 		yield return reswww;
 		TextAsset text = null;
-		text = reswww.assetBundle.Load(textname, typeof(TextAsset)) as TextAsset;
+		if (reswww.assetBundle != null)
+			text = reswww.assetBundle.Load(textname, typeof(TextAsset)) as TextAsset;
+		// A failed download or a bundle without the text asset loads no atlas, but the caller is
+		// still told, so the loading that waits on it goes on.
+		if (text == null)
+		{
+			if (completeDelegate != null)
+				completeDelegate(null);
+			yield break;
+		}
 		AssetBundleCreateRequest bundle = AssetBundle.CreateFromMemory(Decryption(text.bytes));
 		yield return bundle;
 		// The indexer replaces any existing "atlas" entry instead of throwing.

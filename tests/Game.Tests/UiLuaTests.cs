@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -10,7 +11,7 @@ using Xunit;
 // a persistent folder holding the shipped xml/, its resources loaded as the update state loads them, and a
 // LuaSystem whose entry script brings the shipped logic/ui.lua. Each job is started by a Lua chunk through
 // LuaSystem, or by a touch through UICamera.
-public class UiLuaTests : GameFolder
+public partial class UiLuaTests : GameFolder
 {
     readonly LuaSystem lua;
 
@@ -241,5 +242,125 @@ public class UiRuleTests : GameFolder
         Assert.Null(NGUIResourceMgr.GetAtlas("later"));
         WWWLoader.Instance().AddAssetBundle("atlas", AssetBundle.CreateFromFile(Dir + "/later.bun"));
         Assert.NotNull(NGUIResourceMgr.GetAtlas("later"));
+    }
+
+    // Rule of the UI XML: a color written while the culture writes decimal commas reads back as the same color.
+    [Fact]
+    public void ColorWrittenWithDecimalCommasInTheCultureReadsBackTheSame()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(new Color(0.5f, 0.25f, 1f, 0.75f), NGuiPlusImport.GetColor(NGuiPlusImport.TransformColor(new Color(0.5f, 0.25f, 1f, 0.75f))));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    // Rule: when the atlas bundle cannot be read, its loader is still told it has finished (the resource step, and
+    // the update state waiting on it, go on from there).
+    [Fact]
+    public void AtlasBundleLoaderIsToldItHasFinishedAlsoWhenTheBundleCannotBeRead()
+    {
+        new GameObject("WWWLoader").AddComponent<WWWLoader>();
+        Write("/plain.bun", "GameObject card <<END\ncard\nEND\n");
+        int told = 0;
+        WWWLoader.Instance().LoadRes("file://" + Dir + "/nosuch.bun", "atlas_a", b => told++);
+        WWWLoader.Instance().LoadRes("file://" + Dir + "/plain.bun", "atlas_a", b => told++);
+        UiLuaTests.Frames(() => told == 2);
+    }
+
+    // Rule: a bundle cleared by name (GameProcedure.UnLoadAsset) is gone, and one added again under that name is used.
+    [Fact]
+    public void ClearedBundleIsGoneAndOneAddedAgainIsUsed()
+    {
+        new GameObject("WWWLoader").AddComponent<WWWLoader>();
+        Write("/old.bun", "GameObject card <<END\ncard\nEND\n");
+        Write("/new.bun", "GameObject card <<END\ncard\nEND\nGameObject badge <<END\nbadge\nEND\n");
+        WWWLoader.Instance().AddAssetBundle("cards", AssetBundle.CreateFromFile(Dir + "/old.bun"));
+        GameProcedure.UnLoadAsset("cards");
+        Assert.False(WWWLoader.Instance().IsHaveAsset("cards"));
+        WWWLoader.Instance().AddAssetBundle("cards", AssetBundle.CreateFromFile(Dir + "/new.bun"));
+        Assert.NotNull(WWWLoader.Instance().GetResource<GameObject>("cards", "badge"));
+    }
+
+    // Rule: two widgets asking for the same big texture before it has loaded both get it.
+    [Fact]
+    public void BigTextureAskedForTwiceBeforeItLoadsReachesBothWidgets()
+    {
+        Write("/StreamingAssets/Texture/bg.png", "not a png");
+        UITexture a = new GameObject("a").AddComponent<UITexture>(), b = new GameObject("b").AddComponent<UITexture>();
+        NGUIResourceMgr.Instance().SetBigTexture(a, "bg.png");
+        NGUIResourceMgr.Instance().SetBigTexture(b, "bg.png");
+        UiLuaTests.Frames(() => a.mainTexture != null && b.mainTexture != null);
+    }
+}
+
+// More jobs on the UI part of the start scene (see UiLuaTests above).
+public partial class UiLuaTests
+{
+    class CardsWnd : UIBase
+    {
+    }
+
+    // Job 5: a window opened while its loading coroutine (UIBase.InitEx) is under way shows at once.
+    [Fact]
+    public void WindowOpenedWhileItsLoadingCoroutineRunsShows()
+    {
+        CardsWnd wnd = new CardsWnd();
+        UI.UIManager.RegWnd("window_cards", wnd);
+        lua.StartCoroutine(wnd.InitEx());
+        UI.UIManager.OpenWnd("window_cards");
+        Assert.True(MyGui.GetCtrl("window_cards").activeSelf);
+        Frames(0.1f);
+        Assert.True(MyGui.GetCtrl("window_cards").activeSelf);
+    }
+
+    // Job 5: a vertical scroll bar from the XML, at value 0, has its bar at the top (the end a scroll view's
+    // vertical value 0 stands for); inverted, at the bottom.
+    [Fact]
+    public void VerticalScrollBarFromXmlStartsAtTheTopAndInvertedAtTheBottom()
+    {
+        foreach (Hashtable node in XMLHandler.ParseXML("<bar_v Type=\"UIScrollBar\" Anchor=\"Anchor_Center\" Direction=\"1\" Value=\"0\" Size=\"0.25\" Foreground=\"bar_v_fg\">"
+            + "<bar_v_fg Type=\"UISprite\" Width=\"20\" Height=\"200\" /></bar_v>"
+            + "<bar_i Type=\"UIScrollBar\" Anchor=\"Anchor_Center\" Direction=\"1\" Inverted=\"1\" Value=\"0\" Size=\"0.25\" Foreground=\"bar_i_fg\">"
+            + "<bar_i_fg Type=\"UISprite\" Width=\"20\" Height=\"200\" /></bar_i>"))
+            XmlToNGUI.Instance().LoadNode(node, null);
+        XmlToNGUI.Instance().SetRelation();
+        Frames(0.1f);
+        Assert.Equal(new Vector4(0, 0.75f, 1, 1), MyGui.GetCtrl("bar_v_fg").GetComponent<UIWidget>().drawRegion);
+        Assert.Equal(new Vector4(0, 0, 1, 0.25f), MyGui.GetCtrl("bar_i_fg").GetComponent<UIWidget>().drawRegion);
+    }
+
+    // Job 16: in a horizontal recycled list dragged left, the cell that left on the left goes to the right of the
+    // last one.
+    [Fact]
+    public void HorizontalListMovesTheCellThatLeftToTheRightOfTheLastOne()
+    {
+        foreach (Hashtable node in XMLHandler.ParseXML("<window_hlist Type=\"UIPanel\" Anchor=\"Front_NormalCenter\" Depth=\"70\">"
+            + "<Panel_hlist Type=\"UIPanel\" Depth=\"71\" Clipping=\"3\" ClipRange=\"0,0,200,50\"><Script Type=\"UIScrollView\" movement=\"0\" />"
+            + "<Grid_hlist Type=\"Gameobject\" Pos=\"-75,0,0\"><Script Type=\"UIGrid\" Arrangement=\"0\" CellWidth=\"50\" CellHeight=\"50\" />"
+            + "<Script Type=\"UILoopScrollView\" /></Grid_hlist></Panel_hlist></window_hlist>"))
+            XmlToNGUI.Instance().LoadNode(node, null);
+        XmlToNGUI.Instance().SetRelation();
+        UILoopScrollView list = MyGui.GetCtrl("Grid_hlist").GetComponent<UILoopScrollView>();
+        list.Init("mail_item");
+        list.MaxNum = 8;
+        list.Reposition();
+        Frames(0.1f);
+        GameObject first = list.GetItem(0), cell = list.GetItem(1);
+        UICamera.Press(cell, true);
+        for (int i = 0; i < 4; i++)
+        {
+            UICamera.Drag(cell, new Vector2(-20, 0));
+            EngineLoop.Frame(1f / 30);
+        }
+        UICamera.Press(cell, false);
+
+        Assert.Same(first, list.GetItem(4));
+        Assert.Equal(list.GetItem(3).transform.localPosition.x + 50, first.transform.localPosition.x, 3);
     }
 }
