@@ -11,7 +11,7 @@ using Xunit;
 // a persistent folder holding the shipped xml/, its resources loaded as the update state loads them, and a
 // LuaSystem whose entry script brings the shipped logic/ui.lua. Each job is started by a Lua chunk through
 // LuaSystem, or by a touch through UICamera.
-public partial class UiLuaTests : GameFolder
+public class UiLuaTests : GameFolder
 {
     readonly LuaSystem lua;
 
@@ -246,6 +246,68 @@ public partial class UiLuaTests : GameFolder
         lua.Lua.Pop(1);
         return value;
     }
+
+    class CardsWnd : UIBase
+    {
+    }
+
+    // Job 5: a window opened while its loading coroutine (UIBase.InitEx) is under way shows at once.
+    [Fact]
+    public void WindowOpenedWhileItsLoadingCoroutineRunsShows()
+    {
+        CardsWnd wnd = new CardsWnd();
+        UI.UIManager.RegWnd("window_cards", wnd);
+        lua.StartCoroutine(wnd.InitEx());
+        UI.UIManager.OpenWnd("window_cards");
+        Assert.True(MyGui.GetCtrl("window_cards").activeSelf);
+        Frames(0.1f);
+        Assert.True(MyGui.GetCtrl("window_cards").activeSelf);
+    }
+
+    // Job 5: a vertical scroll bar from the XML, at value 0, has its bar at the top (the end a scroll view's
+    // vertical value 0 stands for); inverted, at the bottom.
+    [Fact]
+    public void VerticalScrollBarFromXmlStartsAtTheTopAndInvertedAtTheBottom()
+    {
+        foreach (Hashtable node in XMLHandler.ParseXML("<bar_v Type=\"UIScrollBar\" Anchor=\"Anchor_Center\" Direction=\"1\" Value=\"0\" Size=\"0.25\" Foreground=\"bar_v_fg\">"
+            + "<bar_v_fg Type=\"UISprite\" Width=\"20\" Height=\"200\" /></bar_v>"
+            + "<bar_i Type=\"UIScrollBar\" Anchor=\"Anchor_Center\" Direction=\"1\" Inverted=\"1\" Value=\"0\" Size=\"0.25\" Foreground=\"bar_i_fg\">"
+            + "<bar_i_fg Type=\"UISprite\" Width=\"20\" Height=\"200\" /></bar_i>"))
+            XmlToNGUI.Instance().LoadNode(node, null);
+        XmlToNGUI.Instance().SetRelation();
+        Frames(0.1f);
+        Assert.Equal(new Vector4(0, 0.75f, 1, 1), MyGui.GetCtrl("bar_v_fg").GetComponent<UIWidget>().drawRegion);
+        Assert.Equal(new Vector4(0, 0, 1, 0.25f), MyGui.GetCtrl("bar_i_fg").GetComponent<UIWidget>().drawRegion);
+    }
+
+    // Job 16: in a horizontal recycled list dragged left, the cell that left on the left goes to the right of the
+    // last one.
+    [Fact]
+    public void HorizontalListMovesTheCellThatLeftToTheRightOfTheLastOne()
+    {
+        foreach (Hashtable node in XMLHandler.ParseXML("<window_hlist Type=\"UIPanel\" Anchor=\"Front_NormalCenter\" Depth=\"70\">"
+            + "<Panel_hlist Type=\"UIPanel\" Depth=\"71\" Clipping=\"3\" ClipRange=\"0,0,200,50\"><Script Type=\"UIScrollView\" movement=\"0\" />"
+            + "<Grid_hlist Type=\"Gameobject\" Pos=\"-75,0,0\"><Script Type=\"UIGrid\" Arrangement=\"0\" CellWidth=\"50\" CellHeight=\"50\" />"
+            + "<Script Type=\"UILoopScrollView\" /></Grid_hlist></Panel_hlist></window_hlist>"))
+            XmlToNGUI.Instance().LoadNode(node, null);
+        XmlToNGUI.Instance().SetRelation();
+        UILoopScrollView list = MyGui.GetCtrl("Grid_hlist").GetComponent<UILoopScrollView>();
+        list.Init("mail_item");
+        list.MaxNum = 8;
+        list.Reposition();
+        Frames(0.1f);
+        GameObject first = list.GetItem(0), cell = list.GetItem(1);
+        UICamera.Press(cell, true);
+        for (int i = 0; i < 4; i++)
+        {
+            UICamera.Drag(cell, new Vector2(-20, 0));
+            EngineLoop.Frame(1f / 30);
+        }
+        UICamera.Press(cell, false);
+
+        Assert.Same(first, list.GetItem(4));
+        Assert.Equal(list.GetItem(3).transform.localPosition.x + 50, first.transform.localPosition.x, 3);
+    }
 }
 
 // Rules the UI's resources rest on, on a fresh persistent folder (see GameFolder).
@@ -329,71 +391,5 @@ public class UiRuleTests : GameFolder
         NGUIResourceMgr.Instance().SetBigTexture(a, "bg.png");
         NGUIResourceMgr.Instance().SetBigTexture(b, "bg.png");
         UiLuaTests.Frames(() => a.mainTexture != null && b.mainTexture != null);
-    }
-}
-
-// More jobs on the UI part of the start scene (see UiLuaTests above).
-public partial class UiLuaTests
-{
-    class CardsWnd : UIBase
-    {
-    }
-
-    // Job 5: a window opened while its loading coroutine (UIBase.InitEx) is under way shows at once.
-    [Fact]
-    public void WindowOpenedWhileItsLoadingCoroutineRunsShows()
-    {
-        CardsWnd wnd = new CardsWnd();
-        UI.UIManager.RegWnd("window_cards", wnd);
-        lua.StartCoroutine(wnd.InitEx());
-        UI.UIManager.OpenWnd("window_cards");
-        Assert.True(MyGui.GetCtrl("window_cards").activeSelf);
-        Frames(0.1f);
-        Assert.True(MyGui.GetCtrl("window_cards").activeSelf);
-    }
-
-    // Job 5: a vertical scroll bar from the XML, at value 0, has its bar at the top (the end a scroll view's
-    // vertical value 0 stands for); inverted, at the bottom.
-    [Fact]
-    public void VerticalScrollBarFromXmlStartsAtTheTopAndInvertedAtTheBottom()
-    {
-        foreach (Hashtable node in XMLHandler.ParseXML("<bar_v Type=\"UIScrollBar\" Anchor=\"Anchor_Center\" Direction=\"1\" Value=\"0\" Size=\"0.25\" Foreground=\"bar_v_fg\">"
-            + "<bar_v_fg Type=\"UISprite\" Width=\"20\" Height=\"200\" /></bar_v>"
-            + "<bar_i Type=\"UIScrollBar\" Anchor=\"Anchor_Center\" Direction=\"1\" Inverted=\"1\" Value=\"0\" Size=\"0.25\" Foreground=\"bar_i_fg\">"
-            + "<bar_i_fg Type=\"UISprite\" Width=\"20\" Height=\"200\" /></bar_i>"))
-            XmlToNGUI.Instance().LoadNode(node, null);
-        XmlToNGUI.Instance().SetRelation();
-        Frames(0.1f);
-        Assert.Equal(new Vector4(0, 0.75f, 1, 1), MyGui.GetCtrl("bar_v_fg").GetComponent<UIWidget>().drawRegion);
-        Assert.Equal(new Vector4(0, 0, 1, 0.25f), MyGui.GetCtrl("bar_i_fg").GetComponent<UIWidget>().drawRegion);
-    }
-
-    // Job 16: in a horizontal recycled list dragged left, the cell that left on the left goes to the right of the
-    // last one.
-    [Fact]
-    public void HorizontalListMovesTheCellThatLeftToTheRightOfTheLastOne()
-    {
-        foreach (Hashtable node in XMLHandler.ParseXML("<window_hlist Type=\"UIPanel\" Anchor=\"Front_NormalCenter\" Depth=\"70\">"
-            + "<Panel_hlist Type=\"UIPanel\" Depth=\"71\" Clipping=\"3\" ClipRange=\"0,0,200,50\"><Script Type=\"UIScrollView\" movement=\"0\" />"
-            + "<Grid_hlist Type=\"Gameobject\" Pos=\"-75,0,0\"><Script Type=\"UIGrid\" Arrangement=\"0\" CellWidth=\"50\" CellHeight=\"50\" />"
-            + "<Script Type=\"UILoopScrollView\" /></Grid_hlist></Panel_hlist></window_hlist>"))
-            XmlToNGUI.Instance().LoadNode(node, null);
-        XmlToNGUI.Instance().SetRelation();
-        UILoopScrollView list = MyGui.GetCtrl("Grid_hlist").GetComponent<UILoopScrollView>();
-        list.Init("mail_item");
-        list.MaxNum = 8;
-        list.Reposition();
-        Frames(0.1f);
-        GameObject first = list.GetItem(0), cell = list.GetItem(1);
-        UICamera.Press(cell, true);
-        for (int i = 0; i < 4; i++)
-        {
-            UICamera.Drag(cell, new Vector2(-20, 0));
-            EngineLoop.Frame(1f / 30);
-        }
-        UICamera.Press(cell, false);
-
-        Assert.Same(first, list.GetItem(4));
-        Assert.Equal(list.GetItem(3).transform.localPosition.x + 50, first.transform.localPosition.x, 3);
     }
 }
