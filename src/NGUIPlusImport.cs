@@ -511,10 +511,9 @@ public partial class NGuiPlusImport
 		int _nheadColorHeadIndex=str.LastIndexOf(headColor);
 		if(_nheadColorHeadIndex!=-1)
 		{
-			// When the prefix is present, the first headColor.Length characters are removed. The
-			// prefix is expected at the start, so "RGBA(1,0,0,1)" becomes "(1,0,0,1)" before the
-			// trim.
-			_strInner=str.Substring(headColor.Length);
+			// When the prefix is present, the text up to its end is removed, so "RGBA(1,0,0,1)"
+			// becomes "(1,0,0,1)" before the trim.
+			_strInner=str.Substring(_nheadColorHeadIndex+headColor.Length);
 		}
 		else
 		{
