@@ -297,10 +297,12 @@ public class MBGame : MonoBehaviour
 
         MBBuffMgr.Instance.Clear();
         m_listMonsters.Clear();
+        m_boss = null;
 
         if (mWinLineObj != null)
         {
             MBGarbage.Instance.Add("colorbar", mWinLineObj);
+            mWinLineObj = null;
         }
 
         MBEffectManager[] arrEffect = MBMap.EffectRootTrans.GetComponentsInChildren<MBEffectManager>(true);
@@ -1774,6 +1776,7 @@ public class MBGame : MonoBehaviour
             Clear(m_listEnemys);
             Clear(m_listDynamicObj);
             m_listMonsters.Clear();
+            m_boss = null;
 
             ArrayList battleData = map[Round] as ArrayList;
             PreBornMBObjs(battleData, bStart);

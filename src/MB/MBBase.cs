@@ -712,9 +712,9 @@ namespace MB
                 if (m_skillParam.idstatus > 0)
                 {
                     int idstatus = m_skillParam.idstatus;
-                    // A status is attached here only when the trigger type is SELF; other trigger
-                    // types are handled by subclasses.
-                    if (m_skillParam.eOffType == OffExecuteType.SELF)
+                    // A status is attached here only when the trigger type is SELF and the skill
+                    // does not attach it itself; other trigger types are handled by subclasses.
+                    if (m_skillParam.eOffType == OffExecuteType.SELF && m_skillParam.eType != SkillType.ATTACH_STATUS && m_skillParam.eType != SkillType.HPLOW_ATTACK)
                     {
                         MBStatusModule.AttachStatus(GetOwner(), idstatus);
                     }

@@ -74,8 +74,16 @@ namespace MB
 			// logs an error and returns false, which Init ignores, so the other files still load.
 			this.LoadPreLoad("/StreamingAssets/xml/data/preload");
 			this.LoadColor("/StreamingAssets/xml/data/color");
-			// "ball" is a DataMgr table name, not a file path.
-			this.LoadBallType("ball");
+			// "ball" is a DataMgr table name, not a file path. LoadBallType has no try of its own,
+			// so a failing row is caught and logged here.
+			try
+			{
+				this.LoadBallType("ball");
+			}
+			catch (Exception ex)
+			{
+				Debug.LogError("Error: [ball]XML load faild!! Msg:" + ex.Message);
+			}
 			this.LoadGame("/StreamingAssets/xml/data/game");
 			this.LoadSkill("/StreamingAssets/xml/data/skill");
 			this.LoadRelation("/StreamingAssets/xml/data/adrelation");
@@ -172,8 +180,8 @@ namespace MB
 				{
 					BallTypeData ballTypeData = new BallTypeData();
 					// Rows without an id are skipped. Every present column must parse as a number
-					// where one is expected, or the exception leaves this method, since no try
-					// surrounds it.
+					// where one is expected, or the exception leaves this method for the try in
+					// Init, and the rows after it are not loaded.
 					ballTypeData.id = int.Parse((string)value["id"]);
 					if (value.Contains("attack_type"))
 					{
@@ -1327,7 +1335,7 @@ namespace MB
 			ArrayList arrayList = this.m_MapAttrFactor[type];
 			// A type without a list, or an otherType past the end of the list, gives the neutral
 			// factor 1.
-			if (otherType >= arrayList.Count)
+			if (arrayList == null || otherType >= arrayList.Count)
 			{
 				return 1f;
 			}

@@ -88,14 +88,27 @@ namespace MB
             // 2..12.
             int x = Random.Range(minX, maxX + 1);
             int y = Random.Range(minY, maxY + 1);
-            if (!IsPosValid(x,y))
+            if (!IsPosValid(x,y) && HasValidPos(minX, maxX, minY, maxY))
             {
-                // Retries by recursion until a valid cell turns up, so a crowded grid can recurse
-                // deeply or never return.
+                // Retries by recursion until a valid cell turns up; when the grid is so crowded
+                // that no cell is valid, the random cell is kept.
                 return BornPos();
             }
 
             return new Vector2(x, y);
+        }
+
+        bool HasValidPos(int minX, int maxX, int minY, int maxY)
+        {
+            for (int x = minX; x <= maxX; x++)
+            {
+                for (int y = minY; y <= maxY; y++)
+                {
+                    if (IsPosValid(x, y))
+                        return true;
+                }
+            }
+            return false;
         }
 
         public override void PreBorn()

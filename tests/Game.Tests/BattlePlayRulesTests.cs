@@ -252,4 +252,57 @@ public class BattlePlayRulesTests : IDisposable
 
         Assert.Equal("2", MyGui.GetLabel("Label_h_battle1").text);
     }
+
+    // Slip mended: a skill that attaches its status itself had it attached again after its volley on a self
+    // trigger, so a low-HP attack lost the power it had scaled.
+    [Fact]
+    public void ALowHpAttackOnASelfTriggerKeepsItsScaledPower()
+    {
+        MBGame game = RealBattle.Setup();
+        PlayerBall player = RealBattle.Player(0);
+        Battle.Set(game, "CurActivePlayer", player);
+        game.maxHp = 100;
+        game.hp = 50;
+        MBSkill skill = MBSkill.CreateNew(player, new SkillParam { eType = SkillType.HPLOW_ATTACK, eOffType = OffExecuteType.SELF, idstatus = 2, value = 1 });
+
+        skill.Fire(MBGame.CurTime);
+
+        // Half the HP lost at value 1 halves the table's power of 50.
+        Assert.Equal(25, player.GetStatusModule().GetStatus(StatusFlag.AddDamage).Power);
+    }
+
+    // Slip mended: a word in a numeric column of the ball table ended the configuration's Init, so the
+    // game, skill, relation and tutorial configuration never loaded.
+    [Fact]
+    public void ABadBallRowLeavesTheRestOfTheConfigurationLoaded()
+    {
+        RealBattle.Setup();
+        foreach (Hashtable row in DataMgr.Instance().GetDataMap("ball").Values)
+            row["radius"] = "big";
+        Type cfg = Battle.Internal("MB.MBCfg");
+        Battle.Set(cfg, "s_Instance", null);
+
+        LuaTests.Quietly(() => Battle.Call(Battle.Get(cfg, "Instance"), "Init"));
+
+        Assert.NotNull(Battle.Call(Battle.Get(cfg, "Instance"), "GetSkillData", 1));
+    }
+
+    // Slip mended: the boss of a wave stayed the battle's boss in a later wave without one, as the pooled
+    // monster that wave took again.
+    [Fact]
+    public void AWaveWithoutAnEliteHasNoBoss()
+    {
+        MBGame game = RealBattle.Setup();
+        IDictionary pictures = (IDictionary)Battle.Get(WWWLoader.Instance(), "m_mapPrefabs");
+        pictures["blue"] = new Dictionary<string, UnityEngine.Object> { { "blue", new Texture2D(128, 128) } };
+        // Map 1: a monster in wave 0, the boss in wave 1.
+        game.Round = 1;
+        ((IEnumerator)Battle.Call(game, "Begin")).MoveNext();
+        Assert.NotNull(game.GetBoss());
+
+        game.Round = 0;
+        ((IEnumerator)Battle.Call(game, "Begin")).MoveNext();
+
+        Assert.Null(game.GetBoss());
+    }
 }
