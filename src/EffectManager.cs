@@ -17,14 +17,14 @@ public class EffectManager : MonoBehaviour
     public const int UIEFFECT_LAYER = 12;
     public Transform EffectRootTrans;
     /// <summary>
-    /// Before Awake has run this returns a new EffectManager made with new instead of the scene
-    /// component.
+    /// Before Awake has run this returns a new EffectManager on an object of its own instead of
+    /// the scene component.
     /// </summary>
     public static EffectManager Instance()
     {
         if (null == s_Instance)
         {
-            s_Instance = new EffectManager();
+            s_Instance = new GameObject("EffectManager").AddComponent<EffectManager>();
         }
         return s_Instance;
     }
@@ -76,12 +76,15 @@ public class EffectManager : MonoBehaviour
         vSrcPos = Camera.main.WorldToScreenPoint(vSrcPos);
         vSrcPos.z = goResult.transform.localPosition.z;
         vSrcPos = GetEffectCamera().ScreenToWorldPoint(vSrcPos);
-        goResult.transform.localPosition = vSrcPos;
-        // Returns false here with goResult already created and parented, so a target with no
-        // BoxCollider leaves it in place.
+        goResult.transform.position = vSrcPos;
+        // A target with no BoxCollider gives no end point: the created effect goes and false is
+        // returned.
         BoxCollider bc = ObjTarget.GetComponent<BoxCollider>();
         if (bc == null)
+        {
+            Object.DestroyObject(goResult);
             return false;
+        }
         Vector3 vTargetPos = bc.transform.TransformPoint(bc.center);
         // The target is projected through UICamera.currentCamera and then the effect camera's
         // viewport, so both cameras must be valid at call time.
@@ -344,6 +347,9 @@ public class EffectManager : MonoBehaviour
                 target.transform.position = pathPoint[0];
             }
         }
+        // Without px0/py0 there is no path to move along.
+        if (pathPoint.Length == 0)
+            return false;
 
         iTween.MoveTo(target
             , iTween.Hash("path", pathPoint
@@ -425,10 +431,12 @@ public class EffectManager : MonoBehaviour
     //缩减空的数组
     void TidyEffect()
     {
-        // Walks backwards so RemoveAt does not skip the entry after a removed one.
+        // Walks backwards so RemoveAt does not skip the entry after a removed one. An entry whose
+        // effect was destroyed elsewhere goes too.
         for (int i = mEffectArr.Count - 1; i >= 0; i--)
         {
-            if (mEffectArr[i] == null)
+            MB.EffectResNode one = mEffectArr[i] as MB.EffectResNode;
+            if (one == null || one.obj == null)
             {
                 mEffectArr.RemoveAt(i);
             }
@@ -678,7 +686,8 @@ public class EffectManager : MonoBehaviour
     /// <returns></returns>
     public bool TestEffect(string strAssetBundle, string strEffectName)
     {
-        // Only tracked effects count, that is, ones added with bAuto false.
+        // Only tracked effects count, that is, ones added with bAuto false and not destroyed.
+        TidyEffect();
         for (int i = mEffectArr.Count - 1; i >= 0; i--)
         {
             MB.EffectResNode one = mEffectArr[i] as MB.EffectResNode;

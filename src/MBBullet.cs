@@ -197,13 +197,13 @@ public class MBBullet : MonoBehaviour
             mTriggerTarget.Add(obj);
         }
 
-        // For the player's shot the hit direction is the angle of the velocity from +x.
-        // Vector3.Angle is unsigned (0..180), so shot_down is never chosen here.
+        // For the player's shot the hit direction is the signed angle of the velocity from +x
+        // (-180..180), so a bullet moving down gives shot_down.
         if (m_Owner.IsPlayer())
         {
             var player = MBGame.Instance().CurActivePlayer;
             player.HitNum++;
-            TargetBeHit(obj, Vector3.Angle(m_velocity, Vector3.right));
+            TargetBeHit(obj, Mathf.Atan2(m_velocity.y, m_velocity.x) * Mathf.Rad2Deg);
         }
         else if (!m_Owner.IsPlayer())
         {

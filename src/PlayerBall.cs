@@ -1070,9 +1070,10 @@ public class PlayerBall : Ballbase
         float reflectAngle = Vector2.Angle(reflectDir, Vector2.right);
         reflectAngle = reflectDir.y < 0 ? -reflectAngle : reflectAngle;
 
-        // The comparison is on raw signed angles with no wraparound, so a normal near ±180 can
-        // send cases that should pass to the hit-normal branch.
-        if (reflectAngle > hitAngle - 90 && reflectAngle < hitAngle + 90)
+        // The signed angles differ by less than 90 degrees either way round the circle, so a
+        // normal near ±180 compares across the seam.
+        float diffAngle = Mathf.Abs(reflectAngle - hitAngle);
+        if (diffAngle < 90 || diffAngle > 270)
         {
             return vecObjDir;
         }

@@ -137,10 +137,10 @@ public class WinDrops : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(vRay, out hit))
         {
-            Transform tTransParent = hit.collider.gameObject.transform.parent.parent;
-            Vector3 vDropPos = tTransParent.parent.transform.InverseTransformPoint(hit.collider.gameObject.transform.position);
             if (hit.collider.gameObject.tag == "BULLET")
             {
+                Transform tTransParent = hit.collider.gameObject.transform.parent.parent;
+                Vector3 vDropPos = tTransParent.parent.transform.InverseTransformPoint(hit.collider.gameObject.transform.position);
                 // The tag is changed before paying out, so touching the same drop again gives no
                 // second reward.
                 NGUITools.SetTag(hit.collider.gameObject, "OTHER");

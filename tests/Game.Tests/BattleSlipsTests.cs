@@ -109,4 +109,63 @@ public class BattleSlipsTests : IDisposable
 
         Battle.Near(new Vector2(8, 10), ball.CellPos, 0.05f);
     }
+
+    [Fact]
+    public void ABlackHoleFindsACellOnABoardWithNoFreeOne()
+    {
+        Battle.Setup();
+        // One monster covers the whole board, so no cell is free of enemies.
+        MonsterBall owner = Battle.Ball<MonsterBall>(5, 7, 20);
+        MBSkill skill = MBSkill.CreateNew(owner, new SkillParam { eType = SkillType.BLACKHOLE, nEmitNum = 2 });
+
+        skill.PreBorn();
+
+        Assert.Equal(2, ((IList)Battle.Get(skill, "mHolePos")).Count);
+    }
+
+    [Fact]
+    public void TheEffectManagerMadeBeforeTheScenesOneHasAnObject()
+    {
+        Battle.Setup();
+        EffectManager.s_Instance = null;
+
+        EffectManager manager = EffectManager.Instance();
+
+        // The object is the completion target of the fly and move effects.
+        Assert.NotNull(manager.gameObject);
+        Assert.Same(manager, EffectManager.Instance());
+    }
+
+    [Fact]
+    public void AFlyEffectStartsWhereItsSourceShowsThroughTheEffectCamera()
+    {
+        Battle.Setup();
+        Battle.Asset("effect", "fly");
+        GameObject main = new GameObject("Main Camera");
+        main.tag = "MainCamera";
+        Camera mainCam = main.AddComponent<Camera>();
+        mainCam.orthographic = true;
+        mainCam.cullingMask = 1;
+        main.transform.position = new Vector3(0, 0, -10);
+        // The effect camera's panel is scaled and moved, as under a UI root.
+        Camera effectCam = new GameObject("EffectCamera").AddComponent<Camera>();
+        effectCam.orthographic = true;
+        effectCam.orthographicSize = 1;
+        effectCam.cullingMask = 1 << EffectManager.UIEFFECT_LAYER;
+        effectCam.gameObject.AddComponent<UICamera>();
+        effectCam.transform.position = new Vector3(100, 0, -10);
+        Transform panel = new GameObject("Panel").transform;
+        panel.parent = effectCam.transform;
+        panel.localPosition = new Vector3(0, 0, 10);
+        panel.localScale = Vector3.one * 0.0025f;
+        UICamera.currentCamera = effectCam;
+        GameObject target = new GameObject("target");
+        target.AddComponent<BoxCollider>();
+        EffectManager manager = new GameObject("EffectManager").AddComponent<EffectManager>();
+
+        Assert.True(manager.CreateUIFlyEffect("fly", new Vector3(1, 2, 0), target, null, "{}"));
+
+        Vector3 start = effectCam.ScreenToWorldPoint(mainCam.WorldToScreenPoint(new Vector3(1, 2, 0)));
+        Battle.Near(start, panel.GetChild(0).position);
+    }
 }

@@ -52,6 +52,22 @@ public class SceneTests
         Assert.Equal(20f, cam.mFocalPoint.position.y);
     }
 
+    [Fact]
+    public void AMoveStartedSecondsAfterStartGoesAtItsSpeed()
+    {
+        LerpMovement mover = new GameObject("mover").AddComponent<LerpMovement>();
+        mover.transform.position = new Vector3(1, 1, 0);
+        EngineLoop.Frame(0.1f);
+        EngineLoop.Frame(5f);
+
+        mover.GoTo(new Vector3(5, 1, 0));
+        EngineLoop.Frame(1f);
+
+        // One second at speed 1: a quarter of the way.
+        Assert.Equal(2, mover.transform.position.x, 3);
+        Assert.Equal(1, mover.transform.position.y, 3);
+    }
+
     static void DoubleTap()
     {
         for (int i = 0; i < 2; i++)
