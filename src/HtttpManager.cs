@@ -6,12 +6,9 @@ using UnityEngine;
 
 public class HtttpManager
 {
-    // Constants
-
     private const int SEC_RECONNECT = 60;
 
     private static HtttpManager _instance = null;
-    // Methods
 
     public HtttpManager()
     {

@@ -59,7 +59,6 @@ namespace msg
         {
             Init();
         }
-        // Methods
         public virtual bool Create(int nMsgType)
         {
             m_nMsgType = nMsgType;
