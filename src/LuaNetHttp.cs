@@ -173,11 +173,11 @@ class LuaNetHttp
         if ((s_ht == null) || (!s_ht.ContainsKey(strKey)))
             return null;
 
-        Hashtable m = s_ht[strKey] as Hashtable;
-        if (m != null)
+        Hashtable htChild = s_ht[strKey] as Hashtable;
+        if (htChild != null)
         {
             lastHt.Add(s_ht);
-            s_ht = m as Hashtable;
+            s_ht = htChild;
             return "ok";
         }
         return null;

@@ -116,13 +116,13 @@ namespace msg
         }
         public bool CreateAction(LOGINCMD eAction)
         {
-            HtttpManager.Instance().AddSendData("MsgType", ((int)CMsgHttp._MSG_LOGINSERVER).ToString());
+            HtttpManager.Instance().AddSendData("MsgType", CMsgHttp._MSG_LOGINSERVER.ToString());
             HtttpManager.Instance().AddSendData("Action", ((int)eAction).ToString());
             return true;
         }
         public bool CreateLoginMsg(string  strAccount)
         {
-            HtttpManager.Instance().AddSendData("MsgType", ((int)CMsgHttp._MSG_LOGINSERVER).ToString());
+            HtttpManager.Instance().AddSendData("MsgType", CMsgHttp._MSG_LOGINSERVER.ToString());
             HtttpManager.Instance().AddSendData("Action", ((int)LOGINCMD.LOGINCMD_LOGINGS).ToString());
             HtttpManager.Instance().AddSendData("account", strAccount);
             HtttpManager.Instance().AddSendData("session", GameProcedure.GetSession());
@@ -141,7 +141,7 @@ namespace msg
         }
         public bool CreateRoleMsg(string strAccount, string strName)
         {
-            HtttpManager.Instance().AddSendData("MsgType",  ((int)_MSG_LOGINSERVER).ToString());
+            HtttpManager.Instance().AddSendData("MsgType",  _MSG_LOGINSERVER.ToString());
             HtttpManager.Instance().AddSendData("Action",   ((int)LOGINCMD.CREATEROLE).ToString());
             HtttpManager.Instance().AddSendData("account", strAccount);
             HtttpManager.Instance().AddSendData("session", GameProcedure.GetSession());
