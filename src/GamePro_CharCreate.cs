@@ -102,9 +102,9 @@ public class GamePro_CharCreate : IGameState
             // The attack clip plays once and idle ping-pongs. Both clips must already exist on the
             // Animation, because the indexer returns null for a missing clip.
             ani.AddAnimation("attack", 0);
-            Animation aa = ani.GetComponent<Animation>();
-            aa["attack"].wrapMode = WrapMode.Once;
-            aa["idle"].wrapMode = WrapMode.PingPong;
+            Animation anim = ani.GetComponent<Animation>();
+            anim["attack"].wrapMode = WrapMode.Once;
+            anim["idle"].wrapMode = WrapMode.PingPong;
 
             ani.AddAnimation("idle", 1.33f);
         }

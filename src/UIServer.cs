@@ -417,9 +417,9 @@ internal class UIServer : MonoBehaviour
                 if (recommendServer != null)
                 {
                     int nIndex = 1;
-                    foreach (string var in recommendServer.Keys)
+                    foreach (string strKey in recommendServer.Keys)
                     {
-                        Hashtable server = recommendServer[var] as Hashtable;
+                        Hashtable server = recommendServer[strKey] as Hashtable;
 
                         short nServerId = short.Parse((string)server["id"]);
                         string strServerName = (string)server["name"];
@@ -444,9 +444,9 @@ internal class UIServer : MonoBehaviour
                 Hashtable serverList = jsonHash["serverlist"] as Hashtable;
                 if (serverList != null)
                 {
-                    foreach (string var in serverList.Keys)
+                    foreach (string strKey in serverList.Keys)
                     {
-                        Hashtable curServer = serverList[var] as Hashtable;
+                        Hashtable curServer = serverList[strKey] as Hashtable;
 
                         short nServerId = short.Parse((string)curServer["id"]);
                         string strServerName = (string)curServer["name"];
@@ -470,11 +470,11 @@ internal class UIServer : MonoBehaviour
     public string GetMd5String(string str)
     {
         System.Security.Cryptography.MD5CryptoServiceProvider md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
-        byte[] t = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str));
+        byte[] hash = md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str));
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
-        for (int i = 0; i < t.Length; i++)
+        for (int i = 0; i < hash.Length; i++)
         {
-            sb.Append(t[i].ToString("x2"));
+            sb.Append(hash[i].ToString("x2"));
         }
         return sb.ToString();
     }

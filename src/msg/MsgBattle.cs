@@ -134,16 +134,16 @@ namespace msg
         // the battle only a notice).
         public static void Process(string strJson)
         {
-            Hashtable m = (Hashtable)NGUIJson.jsonDecode(strJson);
+            Hashtable htMsg = (Hashtable)NGUIJson.jsonDecode(strJson);
             MBGame game = MBGame.Instance();
-            switch (m["type"] as string)
+            switch (htMsg["type"] as string)
             {
                 case "joinroom":
-                    LuaSystem.Instance().CallFunction_SII("GLBattleRoomJoin", m["name"] as string, Convert.ToInt32(m["count"]),
-                        Convert.ToInt64(m["owner"]) == HtttpManager.Instance().idUser ? 1 : 0);
+                    LuaSystem.Instance().CallFunction_SII("GLBattleRoomJoin", htMsg["name"] as string, Convert.ToInt32(htMsg["count"]),
+                        Convert.ToInt64(htMsg["owner"]) == HtttpManager.Instance().idUser ? 1 : 0);
                     break;
                 case "team":
-                    ArrayList team = (ArrayList)m["team"];
+                    ArrayList team = (ArrayList)htMsg["team"];
                     game.ClearTeamData();
                     for (int i = 0; i < team.Count; i++)
                     {
@@ -161,11 +161,11 @@ namespace msg
                         game.SaveTeamSoldier(soldier, i);
                     }
                     game.SaveTeamSoldierFlag();
-                    LuaSystem.Instance().CallFunction_I("GLBattleRoomBegin", Convert.ToInt32(m["idmap"]));
+                    LuaSystem.Instance().CallFunction_I("GLBattleRoomBegin", Convert.ToInt32(htMsg["idmap"]));
                     break;
                 case "playerok":
                     // The owner rolls the buff before saying OK, so the roll (if any) has come.
-                    long idUser = Convert.ToInt64(m["iduser"]);
+                    long idUser = Convert.ToInt64(htMsg["iduser"]);
                     if (idUser == game.idRoomOwner)
                     {
                         MBBuffMgr.Instance.syncFlag = true;
@@ -173,33 +173,33 @@ namespace msg
                     game.SavePlayerOK(idUser, false);
                     break;
                 case "player":
-                    ushort usAngle = Convert.ToUInt16(m["angle"]);
-                    if (Convert.ToInt32(m["sub"]) == 2)
+                    ushort usAngle = Convert.ToUInt16(htMsg["angle"]);
+                    if (Convert.ToInt32(htMsg["sub"]) == 2)
                     {
                         game.CurActivePlayer.RotateArrow(usAngle);
                     }
                     else
                     {
-                        game.CurActivePlayer.ShapedCharged = Convert.ToSingle(m["charge"]);
-                        game.CurActivePlayer.BeginFight(usAngle, Convert.ToInt32(m["offskill"]) != 0);
+                        game.CurActivePlayer.ShapedCharged = Convert.ToSingle(htMsg["charge"]);
+                        game.CurActivePlayer.BeginFight(usAngle, Convert.ToInt32(htMsg["offskill"]) != 0);
                     }
                     break;
                 case "subaction":
                     game.CurActivePlayer.CancelRotateArrow();
                     break;
                 case "sync":
-                    ArrayList syncParams = (ArrayList)m["params"];
+                    ArrayList syncParams = (ArrayList)htMsg["params"];
                     int[] values = new int[syncParams.Count];
                     for (int i = 0; i < values.Length; i++)
                     {
                         values[i] = Convert.ToInt32(syncParams[i]);
                     }
-                    game.SavePreBornSkill(Convert.ToInt32(m["idball"]), Convert.ToInt32(m["index"]), values);
+                    game.SavePreBornSkill(Convert.ToInt32(htMsg["idball"]), Convert.ToInt32(htMsg["index"]), values);
                     game.CheckMonsterOKAndGo(false);
                     break;
                 case "weak":
                     ArrayList weak = new ArrayList();
-                    foreach (string strIndex in (m["weak"] as string).Split(','))
+                    foreach (string strIndex in (htMsg["weak"] as string).Split(','))
                     {
                         weak.Add(int.Parse(strIndex));
                     }
@@ -207,10 +207,10 @@ namespace msg
                     game.CheckMonsterOKAndGo(false);
                     break;
                 case "buff":
-                    MBBuffMgr.Instance.CreateBuff(Convert.ToInt32(m["buff"]), new Vector3(Convert.ToSingle(m["x"]), Convert.ToSingle(m["y"]), 0));
+                    MBBuffMgr.Instance.CreateBuff(Convert.ToInt32(htMsg["buff"]), new Vector3(Convert.ToSingle(htMsg["x"]), Convert.ToSingle(htMsg["y"]), 0));
                     break;
                 case "action":
-                    if (Convert.ToInt32(m["action"]) == (int)OP_ACTION.OP_PASS)
+                    if (Convert.ToInt32(htMsg["action"]) == (int)OP_ACTION.OP_PASS)
                     {
                         game.Win();
                     }
@@ -221,11 +221,11 @@ namespace msg
                 case "exit":
                     if (MBGame.IsInMap)
                     {
-                        game.PlayerExit(Convert.ToInt64(m["iduser"]));
+                        game.PlayerExit(Convert.ToInt64(htMsg["iduser"]));
                     }
                     else
                     {
-                        LuaSystem.Instance().CallFunction_SII("GLBattleOtherPlayerExit", m["name"] as string, 0, 0);
+                        LuaSystem.Instance().CallFunction_SII("GLBattleOtherPlayerExit", htMsg["name"] as string, 0, 0);
                     }
                     break;
             }
