@@ -89,7 +89,7 @@ public class HtttpManager
 
             if (node.bWait)
             {
-                if (node.MsgType == 1 && node.Action == 2)//登录有长延时
+                if (node.MsgType == msg.CMsgHttp._MSG_LOGINSERVER && node.Action == (int)LOGINCMD.LOGINCMD_LOGINGS)//登录有长延时
                 {
                     if (fTimeInter > 300f)
                     {

@@ -64,7 +64,7 @@ public class  UIStarter : MonoBehaviour
     {
         if (m_VerLabel)
         {
-            m_VerLabel.text = "v1.0.6";
+            m_VerLabel.text = GamePro_Update.APP_VERSION;
         }
 
         if (m_IDLabel)
