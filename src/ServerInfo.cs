@@ -117,17 +117,12 @@ public class CServerInfo     //  当前选择的服务器信息
 
     public string GetServerIP()
     {
-        string str_serverip = "203.0.113.10";
-
-        return str_serverip;
+        return "203.0.113.10";
     }
 
     public int GetServerPort()
     {
-        int port = 0;
-
-		port = 10002;
-        return port;
+        return 10002;
     }
 
     /// <summary>
