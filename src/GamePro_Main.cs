@@ -47,9 +47,9 @@ public class GamePro_Main : IGameState
         if (!mbInit)
         {
             mbInit = true;
-            float ttt = Time.realtimeSinceStartup;
+            float fLoadStart = Time.realtimeSinceStartup;
             NGUILoader.Instance().LoadUI(false);
-            Debug.Log("NGUILoader.Instance().LoadUI(false):" + (Time.realtimeSinceStartup - ttt));
+            Debug.Log("NGUILoader.Instance().LoadUI(false):" + (Time.realtimeSinceStartup - fLoadStart));
             CUINotice.Instance();
 
             m_tTimerInterval.StartUp(0.3f);
@@ -119,14 +119,14 @@ public class GamePro_Main : IGameState
         // While the account check runs, the web view wait and keep-alive do not run.
         if (mbIsCheckingAcount)
         {
-            bool b = true;
+            bool bAccountReady = true;
             if (AndroidManager.Instance().Call<bool>("isChanging"))
             {
-                b = false;
+                bAccountReady = false;
             }
             else if (!AndroidManager.Instance().Call<bool>("IsLogin"))
             {
-                b = false;
+                bAccountReady = false;
                 LuaSystem.Instance().RunScript("CheckStartWait(true)");
                 // Not logged in and no error code ends the check without comparing accounts.
                 if (AndroidManager.Instance().Call<int>("GetLoginErrorCode") == 0)
@@ -137,7 +137,7 @@ public class GamePro_Main : IGameState
                 }
             }
             
-            if (b)
+            if (bAccountReady)
             {
                 GameProcedure.Instance().UpdateUserInfo();
                 // A different account after the platform switch forces a full re-login.

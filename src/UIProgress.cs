@@ -61,7 +61,7 @@ public class UIProgress
 	{
 		if (mProgressType == PROGRESS_LOGINMAIN)
 		{
-			float t = Time.realtimeSinceStartup;
+			float fStartTime = Time.realtimeSinceStartup;
 			UIProgress.Instance().Show(0, false);
 			if (GameCamera.Instance().ObjTerrain != null)
 			{
@@ -81,7 +81,7 @@ public class UIProgress
             Resources.UnloadUnusedAssets();
 
 
-			Debug.Log("OnProgressFinished:" + (Time.realtimeSinceStartup - t));
+			Debug.Log("OnProgressFinished:" + (Time.realtimeSinceStartup - fStartTime));
 		}
 		else if(mProgressType == PROGRESS_DOWNAPK)
 		{
