@@ -93,18 +93,18 @@ public class GameEvent
 		// Just for not exec, do not warning here.
 		if(mCurEvent.ContainsKey("time")==false)
 			return 0;
-		string strToast = string.Empty;
+		string strTime = string.Empty;
 		if (mCurEvent["time"] is string)
 		{
-			strToast = mCurEvent["time"] as string;
+			strTime = mCurEvent["time"] as string;
 		}
 		else if (mCurEvent["time"] is double)
 		{
-			strToast = mCurEvent["time"].ToString();
+			strTime = mCurEvent["time"].ToString();
 		}
-		if (string.IsNullOrEmpty(strToast))
+		if (string.IsNullOrEmpty(strTime))
 			return 0;
-		return float.Parse(strToast);
+		return float.Parse(strTime);
 	}
 
     /// <summary>
