@@ -63,7 +63,7 @@ public class GamePro_Update : IGameState
     string m_strAppURL = string.Empty;
     string m_strAppAbsURL = string.Empty;
 
-    float mfAuthTime;
+    float mfApkTime;
     int m_nCurTry = 0;
 
     //是否为高版本的包
@@ -405,7 +405,7 @@ public class GamePro_Update : IGameState
 
         www = new WWW(strUrl);
         SetStatus(UPDATE_STATUS.UPDATE_DOWNLOAD_APK);
-        mfAuthTime = Time.realtimeSinceStartup;
+        mfApkTime = Time.realtimeSinceStartup;
         SetTip("正在下载安装程序,请稍候...");
     }
     //--------------------------------------------------------------------
@@ -703,10 +703,10 @@ public class GamePro_Update : IGameState
         mJALVEDORServerInfoList.Clear();
 
         {
-            ArrayList al = data["LoginServer"] as ArrayList;
-            if (al != null)
+            ArrayList arrLoginServer = data["LoginServer"] as ArrayList;
+            if (arrLoginServer != null)
             {
-                foreach (Hashtable jalvedorServerInfo in al)
+                foreach (Hashtable jalvedorServerInfo in arrLoginServer)
                 {
                     if (jalvedorServerInfo == null)
                         continue;
@@ -840,10 +840,10 @@ public class GamePro_Update : IGameState
     {
         try
         {
-            using (ICSharpCode.SharpZipLib.Zip.ZipInputStream s = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(strZipFile)))
+            using (ICSharpCode.SharpZipLib.Zip.ZipInputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(strZipFile)))
             {
                 ICSharpCode.SharpZipLib.Zip.ZipEntry theEntry;
-                while ((theEntry = s.GetNextEntry()) != null)
+                while ((theEntry = zipStream.GetNextEntry()) != null)
                 {
                     if (!Path.GetFullPath(GetResDirectory() + theEntry.Name).StartsWith(Path.GetFullPath(GetResDirectory()), StringComparison.Ordinal))
                     {
@@ -865,7 +865,7 @@ public class GamePro_Update : IGameState
                             byte[] data = new byte[2048];
                             while (true)
                             {
-                                size = s.Read(data, 0, data.Length);
+                                size = zipStream.Read(data, 0, data.Length);
                                 if (size > 0)
                                 {
                                     streamWriter.Write(data, 0, size);
@@ -959,7 +959,7 @@ public class GamePro_Update : IGameState
         File.WriteAllBytes(strFile, bytes);
 
         SetStatus(UPDATE_STATUS.UPDATE_INSTALL_APK);
-        mfAuthTime = Time.realtimeSinceStartup;
+        mfApkTime = Time.realtimeSinceStartup;
         return true;
     }
 
@@ -992,7 +992,7 @@ public class GamePro_Update : IGameState
                 ProcessDownLoadAPK();
                 break;
             case UPDATE_STATUS.UPDATE_INSTALL_APK:
-                if (Time.realtimeSinceStartup - mfAuthTime > 2.0f)
+                if (Time.realtimeSinceStartup - mfApkTime > 2.0f)
                 {
                     string strFile = GameProcedure.DIYPath() + "/app.apk";
                     if (!AndroidManager.Instance().Call<bool>("InstalAPK", new object[] { strFile }))
