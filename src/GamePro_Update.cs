@@ -350,8 +350,7 @@ public class GamePro_Update : IGameState
 
     public string GetPicDNS()
     {
-        string strUrl = GetUpdateCDNDNS() + GetProjectName() + "/update/package/body/";
-        return strUrl;
+        return GetUpdateCDNDNS() + GetProjectName() + "/update/package/body/";
     }
 
     //--------------------------------------------------------------------
@@ -485,8 +484,7 @@ public class GamePro_Update : IGameState
         }
 
 
-        string strNum = ht["package"] as string;
-        m_nAllPackageNum = System.Convert.ToInt32(strNum);
+        m_nAllPackageNum = System.Convert.ToInt32(ht["package"] as string);
         for (int i = 0; i < m_nAllPackageNum; i++)
         {
             string strUpdateNode = string.Format("UPDATE{0}", i);
@@ -809,23 +807,20 @@ public class GamePro_Update : IGameState
                         string localPath = "jar:file://" + Application.dataPath + "!/assets/bundle/" + strName;
                         Debug.LogWarning("androidpath:" + localPath);
 
-                        WWW wwwtemp = new WWW(localPath);
-                        www = wwwtemp;
+                        www = new WWW(localPath);
                     }
                     else
                     {
                         string strPath = GetUpdateCDNDNS() + GetProjectName() + "/update/" + m_CurUpdateNode.m_strPath;
                         Debug.LogWarning(strPath);
-                        WWW wwwtemp = UnityEngine.WWW.LoadFromCacheOrDownload(strPath, m_CurUpdateNode.m_nVersion);
-                        www = wwwtemp;
+                        www = UnityEngine.WWW.LoadFromCacheOrDownload(strPath, m_CurUpdateNode.m_nVersion);
                     }
                 }
                 else if (NGUITools.IsTargetFileType(m_CurUpdateNode.m_strPath, ".zip"))
                 {
                     //下载后缀名为zip的资源
                     string strPath = GetUpdateCDNDNS() + GetProjectName() + "/update/" + m_CurUpdateNode.m_strPath;
-                    WWW wwwtemp = new WWW(strPath);
-                    www = wwwtemp;
+                    www = new WWW(strPath);
                 }
 
                 return;
@@ -955,8 +950,7 @@ public class GamePro_Update : IGameState
 
         string strFile = GameProcedure.DIYPath() + "/app.apk";
         File.Delete(strFile);
-        byte[] bytes = www.bytes;
-        File.WriteAllBytes(strFile, bytes);
+        File.WriteAllBytes(strFile, www.bytes);
 
         SetStatus(UPDATE_STATUS.UPDATE_INSTALL_APK);
         mfApkTime = Time.realtimeSinceStartup;
