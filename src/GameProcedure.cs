@@ -1210,7 +1210,7 @@ public class GameProcedure : MonoBehaviour{
     public static void SendJALVEDORStep(int step)
     {
         string url = "http://stats.publisher.example:8088/?game_id=YOUR_GAME_ID&newbie=1&cookie_id=" + SystemInfo.deviceUniqueIdentifier + "&step=" + step;
-        string strIntString = "SendJALVEDORStep" + GetAccount();
+        string strStepKey = "SendJALVEDORStep" + GetAccount();
         string strSessionID = PlayerPrefs.GetString("SendJALVEDORStep_session_id", string.Empty);
         if (string.IsNullOrEmpty(strSessionID))
         {
@@ -1228,10 +1228,10 @@ public class GameProcedure : MonoBehaviour{
         url += "&client_type=";
         url += "1";
 
-        if (step > PlayerPrefs.GetInt(strIntString, 0))
+        if (step > PlayerPrefs.GetInt(strStepKey, 0))
         {
             WWW w = new UnityEngine.WWW(url);
-            PlayerPrefs.SetInt(strIntString, step);
+            PlayerPrefs.SetInt(strStepKey, step);
         }
     }
 
