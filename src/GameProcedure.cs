@@ -379,10 +379,8 @@ public class GameProcedure : MonoBehaviour{
     /// </summary>
     public static double ConvertDateTimeInt(System.DateTime time)
     {
-        double intResult = 0;
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult =(time - startTime).TotalSeconds;
-        return intResult;
+        return (time - startTime).TotalSeconds;
     }
     #endregion
 
@@ -397,8 +395,7 @@ public class GameProcedure : MonoBehaviour{
         {
             return;
         }
-        List<GameObject> list = Instance().m_listWnd;
-        if (list.Contains(wndCtrl))
+        if (Instance().m_listWnd.Contains(wndCtrl))
         {
             return;
         }
@@ -1230,7 +1227,7 @@ public class GameProcedure : MonoBehaviour{
 
         if (step > PlayerPrefs.GetInt(strStepKey, 0))
         {
-            WWW w = new UnityEngine.WWW(url);
+            new UnityEngine.WWW(url);
             PlayerPrefs.SetInt(strStepKey, step);
         }
     }
