@@ -126,8 +126,7 @@ public class UIUpdate : MonoBehaviour
             float pos = GameProcedure.m_ProUpdate.GetProgress();            
             // Progress is expected in 0..1 and is truncated, not rounded: 0.457 shows "45% ".
             // Unlike the other branches this string ends with a trailing space.
-            string str = string.Format("{0:D}% ", (int)(pos * 100));           
-            m_Label_Progress.text = str;            
+            m_Label_Progress.text = string.Format("{0:D}% ", (int)(pos * 100));            
 
             m_ObjSlider.value = pos;
 
@@ -155,8 +154,7 @@ public class UIUpdate : MonoBehaviour
                 }
 
                 float pos = GameProcedure.m_ProUpdate.GetProgress();
-                string str = string.Format("{0:D}%", (int)(pos * 100));
-                m_Label_Progress.text = str;
+                m_Label_Progress.text = string.Format("{0:D}%", (int)(pos * 100));
                 
                 m_ObjSlider.value = pos;
 
@@ -175,8 +173,7 @@ public class UIUpdate : MonoBehaviour
                 }
 
                 float pos = GameProcedure.m_ProUpdate.GetProgress();
-                string str = string.Format("{0:D}%", (int)(pos * 100));
-                m_Label_Progress.text = str;
+                m_Label_Progress.text = string.Format("{0:D}%", (int)(pos * 100));
 
                 m_ObjSlider.value = pos;
             }            
@@ -190,8 +187,7 @@ public class UIUpdate : MonoBehaviour
                 }
 
                 float pos = GameProcedure.m_ProUpdate.GetProgress();
-                string str = string.Format("{0:D}%", (int)(pos * 100));
-                m_Label_Progress.text = str;
+                m_Label_Progress.text = string.Format("{0:D}%", (int)(pos * 100));
 
                 m_ObjSlider.value = pos;
 
