@@ -170,7 +170,7 @@ public class WorldManager
 		GameProcedure.Instance().Progress = 100;
 		SendClientReady();
 		ResetMainPos();
-        GameProcedure.ProcessLogicEvent(LOGIC_EVENT.LOGIC_EVENT_ON_SCENELOADFINISHED, (int)m_nCurSceneID, 0);   
+        GameProcedure.ProcessLogicEvent(LOGIC_EVENT.LOGIC_EVENT_ON_SCENELOADFINISHED, m_nCurSceneID, 0);   
 
         try
         {
