@@ -216,21 +216,21 @@ public class UIUpdate : MonoBehaviour
         if ( mTipNum > 0 )
         {
             
-            int i = -1;
+            int nIndex = -1;
             int j;
             for (j = 0; j < 3; ++j)
             {
                 // With mTipNum of 1 every try returns 0, so after the first call the loop ends
-                // with i equal to the last index.
-                i = UnityEngine.Random.Range(0, mTipNum);
-                if (i != mLastTipIndex)
+                // with nIndex equal to the last index.
+                nIndex = UnityEngine.Random.Range(0, mTipNum);
+                if (nIndex != mLastTipIndex)
                 {
-                    mLastTipIndex = i;
+                    mLastTipIndex = nIndex;
                     break;
                 }
             }
 
-            if (i < 0)
+            if (nIndex < 0)
             {
                 return;
             }
