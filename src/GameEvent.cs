@@ -448,8 +448,7 @@ public class UINumAnimation : EventStep
 
         // 2.获取每次step步进
         // checktime / gettime()
-        float fTotalStep = fTimeOut / gameEvent.GetTime() * mnValue;
-        mnStep = (int)fTotalStep;
+        mnStep = (int)(fTimeOut / gameEvent.GetTime() * mnValue);
     }
 
     // Trigger event during process

@@ -182,8 +182,7 @@ namespace MySync
 
 		static public void LoadPrefabsXml()
 		{
-			string envPath = BattleDll.BattleSpace.EnvPath;
-			string xmlPath = envPath + "/" + PathUIPrefab;
+			string xmlPath = BattleDll.BattleSpace.EnvPath + "/" + PathUIPrefab;
 			string[] files = NGUITools.GetFileList(xmlPath);
 
 			for (int fileIndex = 0; fileIndex < files.Length; ++fileIndex)
