@@ -63,7 +63,7 @@ public class GamePro_Update : IGameState
     string m_strAppURL = string.Empty;
     string m_strAppAbsURL = string.Empty;
 
-    float mfAuthTime;
+    float mfApkTime;
     int m_nCurTry = 0;
 
     //是否为高版本的包
@@ -350,8 +350,7 @@ public class GamePro_Update : IGameState
 
     public string GetPicDNS()
     {
-        string strUrl = GetUpdateCDNDNS() + GetProjectName() + "/update/package/body/";
-        return strUrl;
+        return GetUpdateCDNDNS() + GetProjectName() + "/update/package/body/";
     }
 
     //--------------------------------------------------------------------
@@ -405,7 +404,7 @@ public class GamePro_Update : IGameState
 
         www = new WWW(strUrl);
         SetStatus(UPDATE_STATUS.UPDATE_DOWNLOAD_APK);
-        mfAuthTime = Time.realtimeSinceStartup;
+        mfApkTime = Time.realtimeSinceStartup;
         SetTip("正在下载安装程序,请稍候...");
     }
     //--------------------------------------------------------------------
@@ -485,8 +484,7 @@ public class GamePro_Update : IGameState
         }
 
 
-        string strNum = ht["package"] as string;
-        m_nAllPackageNum = System.Convert.ToInt32(strNum);
+        m_nAllPackageNum = System.Convert.ToInt32(ht["package"] as string);
         for (int i = 0; i < m_nAllPackageNum; i++)
         {
             string strUpdateNode = string.Format("UPDATE{0}", i);
@@ -703,10 +701,10 @@ public class GamePro_Update : IGameState
         mJALVEDORServerInfoList.Clear();
 
         {
-            ArrayList al = data["LoginServer"] as ArrayList;
-            if (al != null)
+            ArrayList arrLoginServer = data["LoginServer"] as ArrayList;
+            if (arrLoginServer != null)
             {
-                foreach (Hashtable jalvedorServerInfo in al)
+                foreach (Hashtable jalvedorServerInfo in arrLoginServer)
                 {
                     if (jalvedorServerInfo == null)
                         continue;
@@ -809,23 +807,20 @@ public class GamePro_Update : IGameState
                         string localPath = "jar:file://" + Application.dataPath + "!/assets/bundle/" + strName;
                         Debug.LogWarning("androidpath:" + localPath);
 
-                        WWW wwwtemp = new WWW(localPath);
-                        www = wwwtemp;
+                        www = new WWW(localPath);
                     }
                     else
                     {
                         string strPath = GetUpdateCDNDNS() + GetProjectName() + "/update/" + m_CurUpdateNode.m_strPath;
                         Debug.LogWarning(strPath);
-                        WWW wwwtemp = UnityEngine.WWW.LoadFromCacheOrDownload(strPath, m_CurUpdateNode.m_nVersion);
-                        www = wwwtemp;
+                        www = UnityEngine.WWW.LoadFromCacheOrDownload(strPath, m_CurUpdateNode.m_nVersion);
                     }
                 }
                 else if (NGUITools.IsTargetFileType(m_CurUpdateNode.m_strPath, ".zip"))
                 {
                     //下载后缀名为zip的资源
                     string strPath = GetUpdateCDNDNS() + GetProjectName() + "/update/" + m_CurUpdateNode.m_strPath;
-                    WWW wwwtemp = new WWW(strPath);
-                    www = wwwtemp;
+                    www = new WWW(strPath);
                 }
 
                 return;
@@ -840,10 +835,10 @@ public class GamePro_Update : IGameState
     {
         try
         {
-            using (ICSharpCode.SharpZipLib.Zip.ZipInputStream s = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(strZipFile)))
+            using (ICSharpCode.SharpZipLib.Zip.ZipInputStream zipStream = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(strZipFile)))
             {
                 ICSharpCode.SharpZipLib.Zip.ZipEntry theEntry;
-                while ((theEntry = s.GetNextEntry()) != null)
+                while ((theEntry = zipStream.GetNextEntry()) != null)
                 {
                     if (!Path.GetFullPath(GetResDirectory() + theEntry.Name).StartsWith(Path.GetFullPath(GetResDirectory()), StringComparison.Ordinal))
                     {
@@ -865,7 +860,7 @@ public class GamePro_Update : IGameState
                             byte[] data = new byte[2048];
                             while (true)
                             {
-                                size = s.Read(data, 0, data.Length);
+                                size = zipStream.Read(data, 0, data.Length);
                                 if (size > 0)
                                 {
                                     streamWriter.Write(data, 0, size);
@@ -955,11 +950,10 @@ public class GamePro_Update : IGameState
 
         string strFile = GameProcedure.DIYPath() + "/app.apk";
         File.Delete(strFile);
-        byte[] bytes = www.bytes;
-        File.WriteAllBytes(strFile, bytes);
+        File.WriteAllBytes(strFile, www.bytes);
 
         SetStatus(UPDATE_STATUS.UPDATE_INSTALL_APK);
-        mfAuthTime = Time.realtimeSinceStartup;
+        mfApkTime = Time.realtimeSinceStartup;
         return true;
     }
 
@@ -992,7 +986,7 @@ public class GamePro_Update : IGameState
                 ProcessDownLoadAPK();
                 break;
             case UPDATE_STATUS.UPDATE_INSTALL_APK:
-                if (Time.realtimeSinceStartup - mfAuthTime > 2.0f)
+                if (Time.realtimeSinceStartup - mfApkTime > 2.0f)
                 {
                     string strFile = GameProcedure.DIYPath() + "/app.apk";
                     if (!AndroidManager.Instance().Call<bool>("InstalAPK", new object[] { strFile }))

@@ -379,10 +379,8 @@ public class GameProcedure : MonoBehaviour{
     /// </summary>
     public static double ConvertDateTimeInt(System.DateTime time)
     {
-        double intResult = 0;
         System.DateTime startTime = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1));
-        intResult =(time - startTime).TotalSeconds;
-        return intResult;
+        return (time - startTime).TotalSeconds;
     }
     #endregion
 
@@ -397,8 +395,7 @@ public class GameProcedure : MonoBehaviour{
         {
             return;
         }
-        List<GameObject> list = Instance().m_listWnd;
-        if (list.Contains(wndCtrl))
+        if (Instance().m_listWnd.Contains(wndCtrl))
         {
             return;
         }
@@ -1210,7 +1207,7 @@ public class GameProcedure : MonoBehaviour{
     public static void SendJALVEDORStep(int step)
     {
         string url = "http://stats.publisher.example:8088/?game_id=YOUR_GAME_ID&newbie=1&cookie_id=" + SystemInfo.deviceUniqueIdentifier + "&step=" + step;
-        string strIntString = "SendJALVEDORStep" + GetAccount();
+        string strStepKey = "SendJALVEDORStep" + GetAccount();
         string strSessionID = PlayerPrefs.GetString("SendJALVEDORStep_session_id", string.Empty);
         if (string.IsNullOrEmpty(strSessionID))
         {
@@ -1228,10 +1225,10 @@ public class GameProcedure : MonoBehaviour{
         url += "&client_type=";
         url += "1";
 
-        if (step > PlayerPrefs.GetInt(strIntString, 0))
+        if (step > PlayerPrefs.GetInt(strStepKey, 0))
         {
-            WWW w = new UnityEngine.WWW(url);
-            PlayerPrefs.SetInt(strIntString, step);
+            new UnityEngine.WWW(url);
+            PlayerPrefs.SetInt(strStepKey, step);
         }
     }
 

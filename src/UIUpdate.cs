@@ -126,8 +126,7 @@ public class UIUpdate : MonoBehaviour
             float pos = GameProcedure.m_ProUpdate.GetProgress();            
             // Progress is expected in 0..1 and is truncated, not rounded: 0.457 shows "45% ".
             // Unlike the other branches this string ends with a trailing space.
-            string str = string.Format("{0:D}% ", (int)(pos * 100));           
-            m_Label_Progress.text = str;            
+            m_Label_Progress.text = string.Format("{0:D}% ", (int)(pos * 100));            
 
             m_ObjSlider.value = pos;
 
@@ -155,8 +154,7 @@ public class UIUpdate : MonoBehaviour
                 }
 
                 float pos = GameProcedure.m_ProUpdate.GetProgress();
-                string str = string.Format("{0:D}%", (int)(pos * 100));
-                m_Label_Progress.text = str;
+                m_Label_Progress.text = string.Format("{0:D}%", (int)(pos * 100));
                 
                 m_ObjSlider.value = pos;
 
@@ -175,8 +173,7 @@ public class UIUpdate : MonoBehaviour
                 }
 
                 float pos = GameProcedure.m_ProUpdate.GetProgress();
-                string str = string.Format("{0:D}%", (int)(pos * 100));
-                m_Label_Progress.text = str;
+                m_Label_Progress.text = string.Format("{0:D}%", (int)(pos * 100));
 
                 m_ObjSlider.value = pos;
             }            
@@ -190,8 +187,7 @@ public class UIUpdate : MonoBehaviour
                 }
 
                 float pos = GameProcedure.m_ProUpdate.GetProgress();
-                string str = string.Format("{0:D}%", (int)(pos * 100));
-                m_Label_Progress.text = str;
+                m_Label_Progress.text = string.Format("{0:D}%", (int)(pos * 100));
 
                 m_ObjSlider.value = pos;
 
@@ -220,21 +216,21 @@ public class UIUpdate : MonoBehaviour
         if ( mTipNum > 0 )
         {
             
-            int i = -1;
+            int nIndex = -1;
             int j;
             for (j = 0; j < 3; ++j)
             {
                 // With mTipNum of 1 every try returns 0, so after the first call the loop ends
-                // with i equal to the last index.
-                i = UnityEngine.Random.Range(0, mTipNum);
-                if (i != mLastTipIndex)
+                // with nIndex equal to the last index.
+                nIndex = UnityEngine.Random.Range(0, mTipNum);
+                if (nIndex != mLastTipIndex)
                 {
-                    mLastTipIndex = i;
+                    mLastTipIndex = nIndex;
                     break;
                 }
             }
 
-            if (i < 0)
+            if (nIndex < 0)
             {
                 return;
             }
