@@ -26,8 +26,8 @@ public class GuardTalk : MonoBehaviour
 		if (!Application.isPlaying)
 			return;
 		// Hides the bubble four seconds after it is enabled.
-		TimerDisapper t = gameObject.AddComponent<TimerDisapper>();
-		t.SetDisapperTime(4);
+		TimerDisapper timer = gameObject.AddComponent<TimerDisapper>();
+		timer.SetDisapperTime(4);
 	}
 	
 	public void SetTalk(string strTalk)
