@@ -33,21 +33,21 @@ public class UIQuestInfo : MonoBehaviour
         }
     }
 
-    void SetQuestTarget(GameObject ObjWndItem, string strTitle)
+    void SetQuestTarget(GameObject ObjWndItem, string strTarget)
     {
         Transform ObjInfo = ObjWndItem.transform.FindChild("UILabel_Target");
         if (ObjInfo != null)
         {
-            NGUITools.SetWindowText(ObjInfo.gameObject, strTitle);
+            NGUITools.SetWindowText(ObjInfo.gameObject, strTarget);
         }
     }
 
-    void SetQuestPrize(GameObject ObjWndItem, string strTitle)
+    void SetQuestPrize(GameObject ObjWndItem, string strPrize)
     {
         Transform ObjInfo = ObjWndItem.transform.FindChild("UILabel_Prize");
         if (ObjInfo != null)
         {
-            NGUITools.SetWindowText(ObjInfo.gameObject, strTitle);
+            NGUITools.SetWindowText(ObjInfo.gameObject, strPrize);
         }
     }
 
