@@ -216,8 +216,7 @@ public class DataMgr
         }
         catch (Exception)
         {
-            string dir = filedir + filename;
-            Debug.Log("Error: [" + dir + "]XML couldn't be load");
+            Debug.Log("Error: [" + filedir + filename + "]XML couldn't be load");
             return false;
         }
         return true;
@@ -261,8 +260,7 @@ public class DataMgr
         }
         catch (Exception)
         {
-            string dir = filedir + filename;
-            Debug.Log("Error: [" + dir + "]XML couldn't be load");
+            Debug.Log("Error: [" + filedir + filename + "]XML couldn't be load");
             return false;
         }
         return true;

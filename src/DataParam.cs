@@ -166,9 +166,7 @@ public class Import
         if (vec.Length < 4)
             return Color.white;
 
-        Color col = new Color(float.Parse(vec[0], CultureInfo.InvariantCulture), float.Parse(vec[1], CultureInfo.InvariantCulture), float.Parse(vec[2], CultureInfo.InvariantCulture), float.Parse(vec[3], CultureInfo.InvariantCulture));
-
-        return col;
+        return new Color(float.Parse(vec[0], CultureInfo.InvariantCulture), float.Parse(vec[1], CultureInfo.InvariantCulture), float.Parse(vec[2], CultureInfo.InvariantCulture), float.Parse(vec[3], CultureInfo.InvariantCulture));
     }
     
     public static String TransformColor(Color color)
