@@ -502,7 +502,7 @@ public class MBGame : MonoBehaviour
     {
         int nType = info.idItemType;
         int x = nIndex * 2 + 2;
-        float y = IsMultiPlayer() ? ((float)info.posY * 0.01f) : (NGUITools.RandomRange(0, 2) * 0.25f + 2);
+        float y = IsMultiPlayer() ? (info.posY * 0.01f) : (NGUITools.RandomRange(0, 2) * 0.25f + 2);
         // 球体类型数据
         BallTypeData ballTypeData = MBCfg.Instance.GetBallTypeData(nType / 1000);
         if (ballTypeData == null) return;
@@ -1670,7 +1670,7 @@ public class MBGame : MonoBehaviour
             // 存在重叠
             if (dis < dela)
             {
-                Vector3 pos = (ball.CellPos - monster.CellPos).normalized * dela + (Vector3)monster.CellPos;
+                Vector3 pos = (ball.CellPos - monster.CellPos).normalized * dela + monster.CellPos;
                 // 位置不合法，需调整
                 if (IsInMonsterRange(pos, ball.cellRadius))
                 {

@@ -985,7 +985,7 @@ namespace MB
         public static MBSkill CreateNew(Ballbase ObjOwner, Ballbase ObjTarget, SkillParam param, bool bLockTarget)
         {
             MBSkill obj = null;
-            switch ((SkillType)param.eType)
+            switch (param.eType)
             {
                 case SkillType.CIRCLE:
                     obj = new MBSkillCircle();

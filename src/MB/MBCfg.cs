@@ -1566,7 +1566,7 @@ namespace MB
 			// For example, star factor 1.2, damage 100, level 5, damageStep 10, star step factor
 			// 1.1 and skill factor 1 give (1.2*100 + 5*10*1.1) * 1 = 175. Star factors default to
 			// 1 when the relation file gives none for that star.
-			return (starFactor * skillData.damage + (float)nLv * skillData.damageStep * starStepFactor) * skillFactor;
+			return (starFactor * skillData.damage + nLv * skillData.damageStep * starStepFactor) * skillFactor;
 		}
 
 		public string GetSkillName(int idSkill)

@@ -12,7 +12,7 @@ namespace MB
                 Ballbase ball = (GetOwner() as PlayerBall).GetLastHitBall();
                 if (ball != null)
                 {
-                    int damage = (int)MBDamageFormula.CalcDamage(GetOwner(), ball);
+                    int damage = MBDamageFormula.CalcDamage(GetOwner(), ball);
                     // Scales the normal damage by value, so 100 damage with value 1.5 gives 150,
                     // truncated to an int.
                     damage = (int)(damage * m_skillParam.value);

@@ -29,7 +29,7 @@ namespace MB
                     for (int i = 0; i < targets.Count; ++i)
                     {
                         Ballbase ball = targets[i] as Ballbase;
-                        int damage = (int)MBDamageFormula.CalcDamage(this, ball);
+                        int damage = MBDamageFormula.CalcDamage(this, ball);
                         ball.AddDamage(damage);
                     }
                     if (GetOwner().IsPlayer())

@@ -14,7 +14,7 @@ namespace MB
                 Ballbase ball = (GetOwner() as PlayerBall).GetLastHitBall();
                 if (ball != null)
                 {
-                    int damage = (int)MBDamageFormula.CalcDamage(this, ball);
+                    int damage = MBDamageFormula.CalcDamage(this, ball);
                     // Damage lands one second later, so it follows the jump that starts now.
                     ball.AddDamageDelay(damage, 1.0f);
                     ball.ChangeState(Ballbase.PlayState.jump);

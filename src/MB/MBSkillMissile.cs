@@ -105,7 +105,7 @@ namespace MB
                 "movetopath", false,
                 "onComplete", "OnFinish"));
             // mDir is set here for Fire to pass into the bullet, so Tween must run before Init.
-            mDir = (Vector3)(to - m_beginPos);
+            mDir = to - m_beginPos;
         }
 
         void Fire(MBBullet obj, int index)

@@ -36,7 +36,7 @@ namespace MB
             SkillParam skillParam = this.m_skillParam;
             // With randomRotate set, uses the angle stored by SavePreBornInfo. This stays 0 until
             // that call has run.
-            float num = (!skillParam.randomRotate) ? skillParam.fRotate : ((float)this.m_param);
+            float num = (!skillParam.randomRotate) ? skillParam.fRotate : this.m_param;
             if (skillParam.rotateAim)
             {
                 Ballbase targetByNearestDis = MBGame.GetTargetByNearestDis(this.GetOwner(), false);
@@ -61,7 +61,7 @@ namespace MB
                 }
                 // Rays fan out from the base angle. For example, a base of 30 and an interval of
                 // 15 give 30, 45 and 60.
-                Quaternion rot = Quaternion.Euler(0f, 0f, num + (float)i * skillParam.fRotateInterval);
+                Quaternion rot = Quaternion.Euler(0f, 0f, num + i * skillParam.fRotateInterval);
                 gameObject.transform.localRotation = rot;
                 MBBulletRay mBBulletRay = NGUITools.AddMissingComponent<MBBulletRay>(gameObject);
                 mBBulletRay.Init(this.m_Owner, this, Vector3.zero, Vector3.zero, this.CellPosEmit);
@@ -100,7 +100,7 @@ namespace MB
             if (MBGame.Instance().IsMultiPlayer())
             {
                 msg.MsgBattle msgBattle = new msg.MsgBattle();
-                msgBattle.CreateSyncMsg(8, this.m_Owner.id, this.GetIndex());
+                msgBattle.CreateSyncMsg((int)msg.MsgSkill.axmSkillType.axmPreFire, this.m_Owner.id, this.GetIndex());
                 msgBattle.AppendParam(num);
                 msgBattle.SendMsg();
             }

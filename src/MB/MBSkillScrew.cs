@@ -28,7 +28,7 @@ namespace MB
                 GameObject gameObject = base.InstantiatePrefab(strAsset, strPrefab, MBMap.EffectRoot, prefab, this.PosEmit);
                 // Spreads bullets evenly around a circle. Each repeat nTimes is rotated further by
                 // fRotateInterval. For example, 4 bullets sit at fRotate + 0, 90, 180 and 270.
-                Quaternion rot = Quaternion.Euler(0f, 0f, (float)nTimes * skillParam.fRotateInterval + skillParam.fRotate + (float)i * 360f / (float)skillParam.nEmitNum);
+                Quaternion rot = Quaternion.Euler(0f, 0f, nTimes * skillParam.fRotateInterval + skillParam.fRotate + i * 360f / skillParam.nEmitNum);
                 Vector3 linearVelocity = rot * Vector3.right;
                 gameObject.transform.localRotation = rot;
                 // Bullets move along their own facing direction at fLinearSpeed and spin at
