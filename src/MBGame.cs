@@ -368,10 +368,10 @@ public class MBGame : MonoBehaviour
         }
         Debug.LogWarning("preload time:" + (Time.realtimeSinceStartup - fStartTime));
         // 墙体位置
-        colliderLeft.transform.position = MBMap.CellToWorld(new Vector2(0, 7));
-        colliderRight.transform.position = MBMap.CellToWorld(new Vector2(10, 7));
-        colliderDown.transform.position = MBMap.CellToWorld(new Vector2(5, 1));
-        colliderUp.transform.position = MBMap.CellToWorld(new Vector2(5, 13));
+        colliderLeft.transform.position = MBMap.CellToWorld(new Vector2((float)MAP.LEFT, 7));
+        colliderRight.transform.position = MBMap.CellToWorld(new Vector2((float)MAP.RIGHT, 7));
+        colliderDown.transform.position = MBMap.CellToWorld(new Vector2(5, (float)MAP.DOWN));
+        colliderUp.transform.position = MBMap.CellToWorld(new Vector2(5, (float)MAP.UP));
         // 墙体大小
         colliderLeft.center = new Vector2(-7 * MBMap.cellLocalLen, 0);
         colliderLeft.size = new Vector2(14 * MBMap.cellLocalLen, 32 * MBMap.cellLocalLen);
@@ -2241,7 +2241,7 @@ public class MBGame : MonoBehaviour
     {
         // Each wall is cast as a line through its grid edge. The direction vectors differ per
         // wall, so keep each one paired with its wall.
-        MBMap.Circle2LineCast(list, origin, radius, direction, distance, new Vector2(0, 7), Vector3.up, colliderLeft, colliderLeft.transform);
+        MBMap.Circle2LineCast(list, origin, radius, direction, distance, new Vector2((float)MAP.LEFT, 7), Vector3.up, colliderLeft, colliderLeft.transform);
         MBMap.Circle2LineCast(list, origin, radius, direction, distance, new Vector2((float)MAP.RIGHT, 7), Vector3.down, colliderRight, colliderRight.transform);
         MBMap.Circle2LineCast(list, origin, radius, direction, distance, new Vector2((float)MAP.RIGHT / 2, (float)MAP.DOWN), Vector3.left, colliderDown, colliderDown.transform);
         MBMap.Circle2LineCast(list, origin, radius, direction, distance, new Vector2((float)MAP.RIGHT / 2, (float)MAP.UP), Vector3.right, colliderUp, colliderUp.transform);
