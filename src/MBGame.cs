@@ -229,12 +229,12 @@ public class MBGame : MonoBehaviour
                         {
                             BallMapData info1 = guards[k];
                             BallData data1 = MBCfg.Instance.GetBallData(info1.id);
-                            for (int songindex = 1; songindex <= 3; ++songindex)
+                            for (int nVariant = 1; nVariant <= 3; ++nVariant)
                             {
-                                if (!WWWLoader.Instance().IsHaveAsset(data1.typeData.strBig + songindex))
+                                if (!WWWLoader.Instance().IsHaveAsset(data1.typeData.strBig + nVariant))
                                 {
                                     nCount++;
-                                    WWWLoader.Instance().DownLoadResource(data1.typeData.strBig + songindex, "BATTLE");
+                                    WWWLoader.Instance().DownLoadResource(data1.typeData.strBig + nVariant, "BATTLE");
                                 }
                             }
                         }
@@ -538,12 +538,12 @@ public class MBGame : MonoBehaviour
         go.SetActive(true);
         go.transform.position = MBMap.CellToWorld(new Vector2(x, y));
         Ballbase target = null;
-        MonsterBall bombMonster = NGUITools.AddMissingComponent<MonsterBall>(go);
-        bombMonster.Init(info, nIndex);
-        target = bombMonster;
-        if (bombMonster.IsElite())
+        MonsterBall monster = NGUITools.AddMissingComponent<MonsterBall>(go);
+        monster.Init(info, nIndex);
+        target = monster;
+        if (monster.IsElite())
         {
-            m_boss = bombMonster;
+            m_boss = monster;
         }
 
         target.colliderBall.radius = MBMap.cellLocalLen * ballTypeData.radius;
@@ -655,10 +655,10 @@ public class MBGame : MonoBehaviour
         {
             Ballbase target = m_listMonsters[i];
             if (target.IsDead()) continue;
-            MonsterBall bombMonster = target as MonsterBall;
-            if (bombMonster != null)
+            MonsterBall monster = target as MonsterBall;
+            if (monster != null)
             {
-                if (bombMonster.IsInGravityRange(pos, radius))
+                if (monster.IsInGravityRange(pos, radius))
                 {
                     return true;
                 }
@@ -726,14 +726,14 @@ public class MBGame : MonoBehaviour
             {
                 arrayOfBallRange.Add(target.colliderBall);
             }
-            MonsterBall bombMonster = target as MonsterBall;
-            if (bombMonster != null)
+            MonsterBall monster = target as MonsterBall;
+            if (monster != null)
             {
-                if (bombMonster.IsInGravityRange(pos, radius))
+                if (monster.IsInGravityRange(pos, radius))
                 {
-                    arrayOfBallRange.Add(bombMonster.mGravityCollider);
+                    arrayOfBallRange.Add(monster.mGravityCollider);
                 }
-                bombMonster.GetWeakByRange(arrayOfBallRange, pos, radius);
+                monster.GetWeakByRange(arrayOfBallRange, pos, radius);
             }
         }
         for (int i = 0; i < m_listPlayers.Count; i++)
@@ -1486,8 +1486,8 @@ public class MBGame : MonoBehaviour
         for (int i = 0, iMax = m_listPlayers.Count; i < iMax; i++)
         {
             t %= m_listPlayers.Count;
-            Ballbase p = m_listPlayers[t];
-            if (p != null && p.idUser == HtttpManager.Instance().idUser)
+            Ballbase player = m_listPlayers[t];
+            if (player != null && player.idUser == HtttpManager.Instance().idUser)
             {
                 return i;
             }
@@ -1694,8 +1694,8 @@ public class MBGame : MonoBehaviour
         Vector2 distance = posBegin - posCenter;
         // Vector2.Angle is unsigned, with a range of 0 to 180, so the starting angle does not
         // depend on the sign of y.
-        int oValue = (int)Vector2.Angle(distance, Vector2.right);
-        for (int i = oValue + 30; i <= oValue + 360; i+=30)
+        int nStartAngle = (int)Vector2.Angle(distance, Vector2.right);
+        for (int i = nStartAngle + 30; i <= nStartAngle + 360; i+=30)
         {
             Vector2 vHelp = Quaternion.Euler(0, 0, i) * distance;
             Vector2 posNew = vHelp + posCenter;
@@ -2286,19 +2286,19 @@ public class MBGame : MonoBehaviour
         list[nTo] = temp;
     }
     /// <summary>
-    /// Despite the name, this finds the index of the smallest distance from nIndexBegin onward.
+    /// Finds the index of the smallest distance from nIndexBegin onward.
     /// </summary>
-    int GetMaxValueIndex(List<MyRaycastHit2D> list, int nIndexBegin)
+    int GetMinValueIndex(List<MyRaycastHit2D> list, int nIndexBegin)
     {
-        int maxIndex = nIndexBegin;
+        int minIndex = nIndexBegin;
         for (int i = nIndexBegin, iMax = list.Count; i < iMax; i++)
         {
-            if (list[i].distance < (list[maxIndex].distance))
+            if (list[i].distance < (list[minIndex].distance))
             {
-                maxIndex = i;
+                minIndex = i;
             }
         }
-        return maxIndex;
+        return minIndex;
     }
     /// <summary>
     /// Selection sort by ascending distance. It uses no allocations, and the hit lists are short.
@@ -2309,7 +2309,7 @@ public class MBGame : MonoBehaviour
         int max = list.Count;
         for (int i = 0; i < max; i++)
         {
-            Swap(list, i, GetMaxValueIndex(list, i));
+            Swap(list, i, GetMinValueIndex(list, i));
         }
     }
     public List<MyRaycastHit2D> CircleCastAllEnemyObjs(Ballbase ball, Vector3 origin, float radius, Vector3 direction, float distance)
@@ -2344,14 +2344,14 @@ public class MBGame : MonoBehaviour
     {
         List<Ballbase> list = ball.IsPlayer() ? Instance().m_listMonsters : Instance().m_listPlayers;
         Ballbase ballTarget = null;
-        int dis = int.MaxValue;
+        int minHp = int.MaxValue;
         for (int i = 0; i < list.Count; i++)
         {
             Ballbase temp = list[i];
             if (temp.IsDead()) continue;
-            if (dis > temp.hp)
+            if (minHp > temp.hp)
             {
-                dis = temp.hp;
+                minHp = temp.hp;
                 ballTarget = temp;
             }
         }
