@@ -58,10 +58,10 @@ namespace MB
         {
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null)
                 {
-                    mBSkill.Destroy();
+                    skill.Destroy();
                 }
             }
             this.m_MonsterEmitList.Clear();
@@ -71,10 +71,10 @@ namespace MB
         {
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null)
                 {
-                    mBSkill.Show(bShow);
+                    skill.Show(bShow);
                 }
             }
         }
@@ -85,10 +85,10 @@ namespace MB
         /// </summary>
         public bool AddMonsterSkill(EmitParam param)
         {
-            MBSkill mBSkill = MBSkill.CreateNew(this.mOwner, param, this.m_MonsterEmitList.Count);
-            if (mBSkill != null)
+            MBSkill skill = MBSkill.CreateNew(this.mOwner, param, this.m_MonsterEmitList.Count);
+            if (skill != null)
             {
-                this.m_MonsterEmitList.Add(mBSkill);
+                this.m_MonsterEmitList.Add(skill);
             }
             return true;
         }
@@ -111,15 +111,15 @@ namespace MB
             }
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null)
                 {
                     // Counts already at zero or below are left as they are, so a ready skill stays
                     // ready until MonsterCoolDown resets it.
-                    if (mBSkill.NextEmitNum > 0)
+                    if (skill.NextEmitNum > 0)
                     {
-                        mBSkill.NextEmitNum--;
-                        if (mBSkill.NextEmitNum <= 0)
+                        skill.NextEmitNum--;
+                        if (skill.NextEmitNum <= 0)
                         {
                             this.mOwner.Active = true;
                         }
@@ -139,10 +139,10 @@ namespace MB
         {
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null && mBSkill.NextEmitNum <= 0)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null && skill.NextEmitNum <= 0)
                 {
-                    mBSkill.Fire(fTime);
+                    skill.Fire(fTime);
                 }
             }
         }
@@ -153,16 +153,16 @@ namespace MB
         /// </summary>
         public float GetMonsterFireTime()
         {
-            float num = 0f;
+            float fMaxTime = 0f;
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null && mBSkill.NextEmitNum <= 0)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null && skill.NextEmitNum <= 0)
                 {
-                    num = Mathf.Max(num, mBSkill.GetFireTime());
+                    fMaxTime = Mathf.Max(fMaxTime, skill.GetFireTime());
                 }
             }
-            return num;
+            return fMaxTime;
         }
 
         /// <summary>
@@ -172,10 +172,10 @@ namespace MB
         {
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null && mBSkill.NextEmitNum <= 0)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null && skill.NextEmitNum <= 0)
                 {
-                    mBSkill.ToNextTurn();
+                    skill.ToNextTurn();
                 }
             }
         }
@@ -210,10 +210,10 @@ namespace MB
             }
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null)
                 {
-                    if (mBSkill.IsNextturnEmit())
+                    if (skill.IsNextturnEmit())
                     {
                         return true;
                     }
@@ -231,20 +231,20 @@ namespace MB
             {
                 return false;
             }
-            bool flag = false;
+            bool bAnyDue = false;
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null)
                 {
-                    if (mBSkill.IsNextturnEmit())
+                    if (skill.IsNextturnEmit())
                     {
-                        flag = true;
-                        mBSkill.PreBorn();
+                        bAnyDue = true;
+                        skill.PreBorn();
                     }
                 }
             }
-            return flag;
+            return bAnyDue;
         }
 
         /// <summary>
@@ -254,10 +254,10 @@ namespace MB
         {
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null)
                 {
-                    mBSkill.ResetSyncFlag();
+                    skill.ResetSyncFlag();
                 }
             }
             return true;
@@ -270,10 +270,10 @@ namespace MB
         {
             for (int i = 0; i < this.m_MonsterEmitList.Count; i++)
             {
-                MBSkill mBSkill = this.m_MonsterEmitList[i];
-                if (mBSkill != null)
+                MBSkill skill = this.m_MonsterEmitList[i];
+                if (skill != null)
                 {
-                    if (!mBSkill.IsSynced())
+                    if (!skill.IsSynced())
                     {
                         return false;
                     }
@@ -304,10 +304,10 @@ namespace MB
                     }
                     else
                     {
-                        MBSkill mBSkill = MBSkill.CreateNew(this.mOwner, skillData);
-                        if (mBSkill != null)
+                        MBSkill skill = MBSkill.CreateNew(this.mOwner, skillData);
+                        if (skill != null)
                         {
-                            this.m_FriendList.Add(mBSkill);
+                            this.m_FriendList.Add(skill);
                         }
                     }
                 }
@@ -349,8 +349,7 @@ namespace MB
                     }
                     else
                     {
-                        MBSkill option = MBSkill.CreateNew(this.mOwner, skillData);
-                        this.m_OffSkill = option;
+                        this.m_OffSkill = MBSkill.CreateNew(this.mOwner, skillData);
                     }
                 }
             }
@@ -392,10 +391,10 @@ namespace MB
         {
             for (int i = 0; i < skillModel.Count; i++)
             {
-                MBSkill mBSkill = skillModel[i];
-                if (mBSkill != null)
+                MBSkill skill = skillModel[i];
+                if (skill != null)
                 {
-                    if (mBSkill.IsFireIng(MBGame.CurTime))
+                    if (skill.IsFireIng(MBGame.CurTime))
                     {
                         return true;
                     }
@@ -430,10 +429,10 @@ namespace MB
         {
             for (int i = 0; i < skillModel.Count; i++)
             {
-                MBSkill mBSkill = skillModel[i];
-                if (mBSkill != null)
+                MBSkill skill = skillModel[i];
+                if (skill != null)
                 {
-                    mBSkill.Run(fTime);
+                    skill.Run(fTime);
                 }
             }
         }
