@@ -36,35 +36,35 @@ namespace MB
             SkillParam skillParam = this.m_skillParam;
             // With randomRotate set, uses the angle stored by SavePreBornInfo. This stays 0 until
             // that call has run.
-            float num = (!skillParam.randomRotate) ? skillParam.fRotate : this.m_param;
+            float fAngle = (!skillParam.randomRotate) ? skillParam.fRotate : this.m_param;
             if (skillParam.rotateAim)
             {
-                Ballbase targetByNearestDis = MBGame.GetTargetByNearestDis(this.GetOwner(), false);
+                Ballbase target = MBGame.GetTargetByNearestDis(this.GetOwner(), false);
                 // Vector3.Angle returns 0 to 180 degrees. It is negated when the target is lower,
                 // which gives a signed angle from -180 to 180.
-                num = Vector3.Angle(targetByNearestDis.CellPos - this.CellPosEmit, Vector3.right);
-                if (targetByNearestDis.CellPos.y < this.CellPosEmit.y)
+                fAngle = Vector3.Angle(target.CellPos - this.CellPosEmit, Vector3.right);
+                if (target.CellPos.y < this.CellPosEmit.y)
                 {
-                    num = -num;
+                    fAngle = -fAngle;
                 }
             }
             for (int i = 0; i < skillParam.nEmitNum; i++)
             {
-                GameObject gameObject = base.InstantiatePrefab(strAsset, strPrefab, MBMap.EffectRoot, prefab, this.PosEmit);
+                GameObject go = base.InstantiatePrefab(strAsset, strPrefab, MBMap.EffectRoot, prefab, this.PosEmit);
                 if (bWithDir)
                 {
                     Vector3 lastNormalVelocity = this.GetOwner().lastNormalVelocity;
                     // Same sign rule as above, applied to the owner's last velocity. This
                     // overrides both the aim angle and the random angle.
-                    float num2 = Vector2.Angle(new Vector2(1f, 0f), lastNormalVelocity);
-                    num = ((lastNormalVelocity.y >= 0f) ? num2 : (-num2));
+                    float fVelocityAngle = Vector2.Angle(new Vector2(1f, 0f), lastNormalVelocity);
+                    fAngle = ((lastNormalVelocity.y >= 0f) ? fVelocityAngle : (-fVelocityAngle));
                 }
                 // Rays fan out from the base angle. For example, a base of 30 and an interval of
                 // 15 give 30, 45 and 60.
-                Quaternion rot = Quaternion.Euler(0f, 0f, num + i * skillParam.fRotateInterval);
-                gameObject.transform.localRotation = rot;
-                MBBulletRay mBBulletRay = NGUITools.AddMissingComponent<MBBulletRay>(gameObject);
-                mBBulletRay.Init(this.m_Owner, this, Vector3.zero, Vector3.zero, this.CellPosEmit);
+                Quaternion rot = Quaternion.Euler(0f, 0f, fAngle + i * skillParam.fRotateInterval);
+                go.transform.localRotation = rot;
+                MBBulletRay bullet = NGUITools.AddMissingComponent<MBBulletRay>(go);
+                bullet.Init(this.m_Owner, this, Vector3.zero, Vector3.zero, this.CellPosEmit);
             }
         }
 
@@ -96,19 +96,19 @@ namespace MB
             {
                 return;
             }
-            int num = UnityEngine.Random.Range(0, 360);
+            int nRotate = UnityEngine.Random.Range(0, 360);
             if (MBGame.Instance().IsMultiPlayer())
             {
                 msg.MsgBattle msgBattle = new msg.MsgBattle();
                 msgBattle.CreateSyncMsg((int)msg.MsgSkill.axmSkillType.axmPreFire, this.m_Owner.id, this.GetIndex());
-                msgBattle.AppendParam(num);
+                msgBattle.AppendParam(nRotate);
                 msgBattle.SendMsg();
             }
             else
             {
                 this.SavePreBornInfo(new int[]
 					{
-						num
+						nRotate
 					});
             }
         }

@@ -16,16 +16,16 @@ namespace MB
         protected override void Execute(string strAsset, string strPrefab, GameObject prefab, int nTimes)
         {
             EffectManager.Instance().AddCellEffectByRecycle("summon", this.GetOwner().CellPos);
-            ArrayList allCanBeReviveMonsters = MBGame.Instance().GetAllCanBeReviveMonsters();
-            if (allCanBeReviveMonsters.Count <= 0)
+            ArrayList monsters = MBGame.Instance().GetAllCanBeReviveMonsters();
+            if (monsters.Count <= 0)
             {
                 return;
             }
-            for (int i = 0; i < allCanBeReviveMonsters.Count; i++)
+            for (int i = 0; i < monsters.Count; i++)
             {
-                Ballbase ballbase = (Ballbase)allCanBeReviveMonsters[i];
-                EffectManager.Instance().AddCellEffectByRecycle("appear", ballbase.CellPos);
-                ballbase.Revive();
+                Ballbase monster = (Ballbase)monsters[i];
+                EffectManager.Instance().AddCellEffectByRecycle("appear", monster.CellPos);
+                monster.Revive();
             }
         }
 

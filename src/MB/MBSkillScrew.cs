@@ -25,18 +25,18 @@ namespace MB
             SkillParam skillParam = this.m_skillParam;
             for (int i = 0; i < skillParam.nEmitNum; i++)
             {
-                GameObject gameObject = base.InstantiatePrefab(strAsset, strPrefab, MBMap.EffectRoot, prefab, this.PosEmit);
+                GameObject go = base.InstantiatePrefab(strAsset, strPrefab, MBMap.EffectRoot, prefab, this.PosEmit);
                 // Spreads bullets evenly around a circle. Each repeat nTimes is rotated further by
                 // fRotateInterval. For example, 4 bullets sit at fRotate + 0, 90, 180 and 270.
                 Quaternion rot = Quaternion.Euler(0f, 0f, nTimes * skillParam.fRotateInterval + skillParam.fRotate + i * 360f / skillParam.nEmitNum);
-                Vector3 linearVelocity = rot * Vector3.right;
-                gameObject.transform.localRotation = rot;
+                Vector3 dir = rot * Vector3.right;
+                go.transform.localRotation = rot;
                 // Bullets move along their own facing direction at fLinearSpeed and spin at
                 // angularVelocity around z.
-                Vector3 av = linearVelocity.normalized * skillParam.fLinearSpeed;
-                Vector3 av2 = new Vector3(0f, 0f, skillParam.angularVelocity);
-                MBBullet mBBullet = NGUITools.AddMissingComponent<MBBullet>(gameObject);
-                mBBullet.Init(this.m_Owner, this, av, av2, this.CellPosEmit);
+                Vector3 linearVelocity = dir.normalized * skillParam.fLinearSpeed;
+                Vector3 angularVelocity = new Vector3(0f, 0f, skillParam.angularVelocity);
+                MBBullet bullet = NGUITools.AddMissingComponent<MBBullet>(go);
+                bullet.Init(this.m_Owner, this, linearVelocity, angularVelocity, this.CellPosEmit);
             }
         }
 

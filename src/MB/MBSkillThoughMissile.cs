@@ -20,10 +20,10 @@ namespace MB
         {
             for (int i = 0; i < 1; i++)
             {
-                GameObject gameObject = base.InstantiatePrefab(strAsset, strPrefab, MBMap.EffectRoot, prefab, this.PosEmit);
-                MBBulletThoughMissile mBBulletThoughMissile = NGUITools.AddMissingComponent<MBBulletThoughMissile>(gameObject);
-                mBBulletThoughMissile.Init(this.m_Owner, this, this.CellPosEmit, nTimes);
-                NGUITools.PlayAllParticle(gameObject);
+                GameObject go = base.InstantiatePrefab(strAsset, strPrefab, MBMap.EffectRoot, prefab, this.PosEmit);
+                MBBulletThoughMissile missile = NGUITools.AddMissingComponent<MBBulletThoughMissile>(go);
+                missile.Init(this.m_Owner, this, this.CellPosEmit, nTimes);
+                NGUITools.PlayAllParticle(go);
             }
         }
     }
