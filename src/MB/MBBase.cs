@@ -636,8 +636,8 @@ namespace MB
             // is the list cleared and firing ended.
             for (int i = 0; i < mBullets.Count; i++)
             {
-                MBBullet bit = mBullets[i] as MBBullet;
-                if (!bit.Stop)
+                MBBullet bullet = mBullets[i] as MBBullet;
+                if (!bullet.Stop)
                 {
                     return true;
                 }
@@ -685,8 +685,8 @@ namespace MB
         {
             for (int i = 0; i < mBullets.Count;i++ )
             {
-                MBBullet bit = mBullets[i] as MBBullet;
-                bit.Run(fTime);
+                MBBullet bullet = mBullets[i] as MBBullet;
+                bullet.Run(fTime);
             }
 
            
@@ -1055,7 +1055,7 @@ namespace MB
     /// </summary>
     class MBSkillArc : MBSkill
     {
-        private int m_param;
+        private int m_nRandomRotate;
 
         public override string GetSpriteName()
         {
@@ -1067,7 +1067,7 @@ namespace MB
         protected override void Execute(string strAsset, string strPrefab, GameObject prefab, int nTimes)
         {
             SkillParam skillParam = m_skillParam;
-            float fRotate = skillParam.randomRotate ? m_param : skillParam.fRotate;
+            float fRotate = skillParam.randomRotate ? m_nRandomRotate : skillParam.fRotate;
             
             // 发射数
             for (int i = 0; i < skillParam.nEmitNum; i++)
@@ -1098,7 +1098,7 @@ namespace MB
         public override void SavePreBornInfo(int[] param)
         {
             m_bSynced = true;
-            m_param = param[0];
+            m_nRandomRotate = param[0];
         }
         
         /// <summary>

@@ -206,7 +206,7 @@ namespace MB
                 return;
             }
 
-            Born(m_param, "effect", m_skillParam.prefab);
+            Born(m_nDir, "effect", m_skillParam.prefab);
         }
 
         protected override void Execute()
@@ -218,13 +218,13 @@ namespace MB
                 1);
         }
 
-        int m_param;
+        int m_nDir;
 
         public override void SavePreBornInfo(int[] param)
         {
             m_bSynced = true;
             // Only the first value, the wall direction, is used.
-            m_param = param[0];
+            m_nDir = param[0];
         }
 
         public override void PreBorn()

@@ -74,10 +74,10 @@ namespace MB
         {
             Vector2 from = m_beginPos;      //中间向两边发射
             Vector2 to = Target.myTrans.position;
-            Vector2 center = to - from;
+            Vector2 offset = to - from;
 
-            float len = center.magnitude;
-            float angle = Vector2.Angle(center, Vector3.right);
+            float len = offset.magnitude;
+            float angle = Vector2.Angle(offset, Vector3.right);
             // Vector2.Angle is unsigned, so the sign is negated when the target is below.
             if (to.y < from.y)
             {

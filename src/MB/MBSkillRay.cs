@@ -9,7 +9,7 @@ namespace MB
     /// </summary>
     internal class MBSkillRay : MBSkill
     {
-        private int m_param;
+        private int m_nRandomRotate;
 
         public MBSkillRay()
         {
@@ -36,7 +36,7 @@ namespace MB
             SkillParam skillParam = this.m_skillParam;
             // With randomRotate set, uses the angle stored by SavePreBornInfo. This stays 0 until
             // that call has run.
-            float fAngle = (!skillParam.randomRotate) ? skillParam.fRotate : this.m_param;
+            float fAngle = (!skillParam.randomRotate) ? skillParam.fRotate : this.m_nRandomRotate;
             if (skillParam.rotateAim)
             {
                 Ballbase target = MBGame.GetTargetByNearestDis(this.GetOwner(), false);
@@ -83,7 +83,7 @@ namespace MB
         public override void SavePreBornInfo(int[] param)
         {
             this.m_bSynced = true;
-            this.m_param = param[0];
+            this.m_nRandomRotate = param[0];
         }
 
         /// <summary>
