@@ -1571,32 +1571,27 @@ namespace MB
 
 		public string GetSkillName(int idSkill)
 		{
-			SkillParam skillData = this.GetSkillData(idSkill);
-			return skillData.name;
+			return this.GetSkillData(idSkill).name;
 		}
 
 		public string GetSkillDesc(int idSkill)
 		{
-			SkillParam skillData = this.GetSkillData(idSkill);
-			return skillData.desc;
+			return this.GetSkillData(idSkill).desc;
 		}
 
 		public string GetSkillAtlasName(int idSkill)
 		{
-			SkillParam skillData = this.GetSkillData(idSkill);
-			return skillData.atlas;
+			return this.GetSkillData(idSkill).atlas;
 		}
 
 		public string GetSkillSpriteName(int idSkill)
 		{
-			SkillParam skillData = this.GetSkillData(idSkill);
-			return skillData.icon;
+			return this.GetSkillData(idSkill).icon;
 		}
 
 		public int GetSkillCD(int idSkill)
 		{
-			SkillParam skillData = this.GetSkillData(idSkill);
-			return skillData.nCD;
+			return this.GetSkillData(idSkill).nCD;
 		}
 	}
 }

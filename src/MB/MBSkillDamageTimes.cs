@@ -17,8 +17,7 @@ namespace MB
                     // truncated to an int.
                     damage = (int)(damage * m_skillParam.value);
                     ball.AddDamage(damage);
-                    PlayerBall player = MBGame.Instance().CurActivePlayer;
-                    ++player.HitNum;
+                    ++MBGame.Instance().CurActivePlayer.HitNum;
                 }
             }
         }

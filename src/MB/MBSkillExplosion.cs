@@ -15,8 +15,7 @@ namespace MB
                 m_Target.AddDamage(MBDamageFormula.CalcDamage(this, m_Target));
                 if (GetOwner().IsPlayer())
                 {
-                    PlayerBall player = MBGame.Instance().CurActivePlayer;
-                    ++player.HitNum;
+                    ++MBGame.Instance().CurActivePlayer.HitNum;
                 }
             }
             else
@@ -34,8 +33,7 @@ namespace MB
                     }
                     if (GetOwner().IsPlayer())
                     {
-                        PlayerBall player = MBGame.Instance().CurActivePlayer;
-                        player.HitNum += targets.Count;
+                        MBGame.Instance().CurActivePlayer.HitNum += targets.Count;
                     }
                 }
 

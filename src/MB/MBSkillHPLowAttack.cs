@@ -8,9 +8,7 @@ namespace MB
         {
             if (GetOwner().IsPlayer())
             {
-                int statusId = m_skillParam.idstatus;
-
-                MBStatus status = MBStatusModule.AttachStatus(GetOwner(), statusId);
+                MBStatus status = MBStatusModule.AttachStatus(GetOwner(), m_skillParam.idstatus);
                 if (status != null)
                 {
                     // Fraction of HP lost; for example 300 lost out of 1000 gives 0.3.
@@ -23,9 +21,8 @@ namespace MB
                         status.Power = (int)(status.Power * result);
                     }
                 }
-                PlayerBall player = MBGame.Instance().CurActivePlayer;
                 // Counts a hit even when the status fails to attach.
-                ++player.HitNum;
+                ++MBGame.Instance().CurActivePlayer.HitNum;
             }
         }
 

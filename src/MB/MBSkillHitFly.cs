@@ -18,8 +18,7 @@ namespace MB
                     // Damage lands one second later, so it follows the jump that starts now.
                     ball.AddDamageDelay(damage, 1.0f);
                     ball.ChangeState(Ballbase.PlayState.jump);
-                    PlayerBall player = MBGame.Instance().CurActivePlayer;
-                    ++player.HitNum;
+                    ++MBGame.Instance().CurActivePlayer.HitNum;
                 }
             }
         }

@@ -40,8 +40,7 @@ namespace MB
                     beatAngle = GetOwner().velocity.y < 0 ? -beatAngle : beatAngle;
 
                     (GetOwner() as PlayerBall).MonsterBeHit(ball, beatAngle);
-                    PlayerBall player = MBGame.Instance().CurActivePlayer;
-                    ++player.HitNum;
+                    ++MBGame.Instance().CurActivePlayer.HitNum;
                 }
             }
         }
