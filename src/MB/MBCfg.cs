@@ -105,8 +105,8 @@ namespace MB
 					{
 						if (hashtable.ContainsKey(XMLHandler.NODES))
 						{
-							ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-							foreach (Hashtable entry in arrayList2)
+							ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+							foreach (Hashtable entry in nodes)
 							{
 								PreLoadData preLoadData = new PreLoadData();
 								if (entry.Contains("prefab"))
@@ -197,13 +197,13 @@ namespace MB
 					}
 					if (value.Contains("adtype"))
 					{
-						int num = int.Parse((string)value["adtype"]);
+						int nAdType = int.Parse((string)value["adtype"]);
 						// adtype packs two digits: the tens digit is the attack type and the units
 						// digit the defence type, so 23 gives atkType 2 and defType 3. A value of
 						// 100 or more puts everything above the units digit into atkType (123
 						// gives 12 and 3).
-						ballTypeData.atkType = num / 10;
-						ballTypeData.defType = num % 10;
+						ballTypeData.atkType = nAdType / 10;
+						ballTypeData.defType = nAdType % 10;
 					}
 					if (value.Contains("base_type"))
 					{
@@ -347,23 +347,23 @@ namespace MB
 					{
 						if (hashtable.ContainsKey(XMLHandler.NODES))
 						{
-							ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-							foreach (Hashtable hashtable2 in arrayList2)
+							ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+							foreach (Hashtable mapNode in nodes)
 							{
-								if (!(hashtable2[XMLHandler.NODE_NAME] as string != "Map"))
+								if (!(mapNode[XMLHandler.NODE_NAME] as string != "Map"))
 								{
 									BallMapKey ballMapKey = new BallMapKey();
-									if (hashtable2.Contains("id"))
+									if (mapNode.Contains("id"))
 									{
-										ballMapKey.id = int.Parse((string)hashtable2["id"]);
+										ballMapKey.id = int.Parse((string)mapNode["id"]);
 									}
-									if (hashtable2.Contains("wall"))
+									if (mapNode.Contains("wall"))
 									{
-										ballMapKey.wall = (string)hashtable2["wall"];
+										ballMapKey.wall = (string)mapNode["wall"];
 									}
-									if (hashtable2.Contains("mapbg"))
+									if (mapNode.Contains("mapbg"))
 									{
-										ballMapKey.mapbg = (string)hashtable2["mapbg"];
+										ballMapKey.mapbg = (string)mapNode["mapbg"];
 									}
 									// A map id already loaded is skipped with an error, so the
 									// first definition wins.
@@ -375,54 +375,54 @@ namespace MB
 										// GetMap calls return that partial list without reloading.
 										this.m_MapData.Add(ballMapKey, new ArrayList());
 										// Each Map node must have child nodes. Without them
-										// arrayList3 is null and the load fails inside the try.
-										ArrayList arrayList3 = hashtable2[XMLHandler.NODES] as ArrayList;
-										for (int i = 0; i < arrayList3.Count; i++)
+										// battleNodes is null and the load fails inside the try.
+										ArrayList battleNodes = mapNode[XMLHandler.NODES] as ArrayList;
+										for (int i = 0; i < battleNodes.Count; i++)
 										{
-											Hashtable hashtable3 = arrayList3[i] as Hashtable;
+											Hashtable battleNode = battleNodes[i] as Hashtable;
 											// Each "battle" child becomes one ArrayList of
 											// BallMapData, and the map's value is the list of
 											// these in file order. Other child names are ignored.
-											if (!(hashtable3[XMLHandler.NODE_NAME] as string != "battle"))
+											if (!(battleNode[XMLHandler.NODE_NAME] as string != "battle"))
 											{
-												ArrayList arrayList4 = new ArrayList();
-												foreach (Hashtable hashtable4 in hashtable3[XMLHandler.NODES] as ArrayList)
+												ArrayList battle = new ArrayList();
+												foreach (Hashtable ballNode in battleNode[XMLHandler.NODES] as ArrayList)
 												{
 													BallMapData ballMapData = new BallMapData();
-													if (hashtable4.Contains("serverid"))
+													if (ballNode.Contains("serverid"))
 													{
-														ballMapData.serverid = int.Parse((string)hashtable4["serverid"]);
+														ballMapData.serverid = int.Parse((string)ballNode["serverid"]);
 													}
-													if (hashtable4.Contains("id"))
+													if (ballNode.Contains("id"))
 													{
-														ballMapData.id = int.Parse((string)hashtable4["id"]);
+														ballMapData.id = int.Parse((string)ballNode["id"]);
 													}
-													if (hashtable4.Contains("type"))
+													if (ballNode.Contains("type"))
 													{
-														ballMapData.type = int.Parse((string)hashtable4["type"]);
+														ballMapData.type = int.Parse((string)ballNode["type"]);
 													}
-													if (hashtable4.Contains("life"))
+													if (ballNode.Contains("life"))
 													{
-														ballMapData.life = int.Parse((string)hashtable4["life"]);
+														ballMapData.life = int.Parse((string)ballNode["life"]);
 													}
-													if (hashtable4.Contains("revive"))
+													if (ballNode.Contains("revive"))
 													{
 														// Any non-zero revive value counts as true. By
 														// contrast, randomRotate, rotateAim, withdir and
 														// fullui are true only for exactly 1.
-														ballMapData.bRevive = (int.Parse((string)hashtable4["revive"]) != 0);
+														ballMapData.bRevive = (int.Parse((string)ballNode["revive"]) != 0);
 													}
-													if (hashtable4.Contains("lifefactor"))
+													if (ballNode.Contains("lifefactor"))
 													{
-														ballMapData.lifeFactor = float.Parse((string)hashtable4["lifefactor"]);
+														ballMapData.lifeFactor = float.Parse((string)ballNode["lifefactor"]);
 													}
-													if (hashtable4.Contains("pos"))
+													if (ballNode.Contains("pos"))
 													{
-														ballMapData.pos = NGuiPlusImport.GetVec2((string)hashtable4["pos"]);
+														ballMapData.pos = NGuiPlusImport.GetVec2((string)ballNode["pos"]);
 													}
-													if (hashtable4.Contains("landminepos"))
+													if (ballNode.Contains("landminepos"))
 													{
-														string text = (string)hashtable4["landminepos"];
+														string text = (string)ballNode["landminepos"];
 														text.Trim();
 														// Land mine positions are separated by ';' and each
 														// is parsed by NGuiPlusImport.GetVec2.
@@ -430,12 +430,12 @@ namespace MB
 														{
 															';'
 														});
-														ArrayList arrayList5 = new ArrayList();
+														ArrayList landmines = new ArrayList();
 														for (int j = 0; j < array.Length; j++)
 														{
-															arrayList5.Add(NGuiPlusImport.GetVec2(array[j]));
+															landmines.Add(NGuiPlusImport.GetVec2(array[j]));
 														}
-														ballMapData.landminepos = arrayList5;
+														ballMapData.landminepos = landmines;
 													}
 													// Weapons are looked up by the map entry's id
 													// divided by 1000, dropping the remainder, so entry
@@ -443,18 +443,18 @@ namespace MB
 													// of ball row 12. GetSkillPower goes the other way
 													// with id * 1000.
 													ballMapData.weapons = this.LoadMapBallWeapon(ballMapData.id / 1000);
-													ballMapData.guards = this.LoadMapBallGuards(hashtable4[XMLHandler.NODES] as ArrayList);
+													ballMapData.guards = this.LoadMapBallGuards(ballNode[XMLHandler.NODES] as ArrayList);
 													// The shield comes from the entry's own "shield"
 													// attribute as a radius, not from a shield child
 													// node.
-													if (hashtable4.Contains("shield"))
+													if (ballNode.Contains("shield"))
 													{
 														ballMapData.shield = new EmitParam();
-														ballMapData.shield.radius = float.Parse((string)hashtable4["shield"]);
+														ballMapData.shield.radius = float.Parse((string)ballNode["shield"]);
 													}
-													arrayList4.Add(ballMapData);
+													battle.Add(ballMapData);
 												}
-												this.m_MapData[ballMapKey].Add(arrayList4);
+												this.m_MapData[ballMapKey].Add(battle);
 											}
 										}
 									}
@@ -500,8 +500,8 @@ namespace MB
 			// empty one. A gap therefore hides every later weapon, and at most nine are loaded.
 			for (int i = 1; i < 10; i++)
 			{
-				string text = "weapon" + i.ToString();
-				string data = GameProcedure.GetData("ball", idBall, text);
+				string column = "weapon" + i.ToString();
+				string data = GameProcedure.GetData("ball", idBall, column);
 				if (string.IsNullOrEmpty(data))
 				{
 					break;
@@ -511,25 +511,25 @@ namespace MB
 				// the weapon table row, and the emit position from the matching emitposN column of
 				// the ball row.
 				emitParam.id = int.Parse(data);
-				string data2 = GameProcedure.GetData("weapon", emitParam.id, "idskill");
-				if (!string.IsNullOrEmpty(data2))
+				string value = GameProcedure.GetData("weapon", emitParam.id, "idskill");
+				if (!string.IsNullOrEmpty(value))
 				{
-					emitParam.idSkill = int.Parse(data2);
+					emitParam.idSkill = int.Parse(value);
 				}
-				data2 = GameProcedure.GetData("ball", idBall, "emitpos" + i.ToString());
-				if (!string.IsNullOrEmpty(data2))
+				value = GameProcedure.GetData("ball", idBall, "emitpos" + i.ToString());
+				if (!string.IsNullOrEmpty(value))
 				{
-					emitParam.emitInner = NGuiPlusImport.GetVec2(data2);
+					emitParam.emitInner = NGuiPlusImport.GetVec2(value);
 				}
-				data2 = GameProcedure.GetData("weapon", emitParam.id, "beginCD");
-				if (!string.IsNullOrEmpty(data2))
+				value = GameProcedure.GetData("weapon", emitParam.id, "beginCD");
+				if (!string.IsNullOrEmpty(value))
 				{
-					emitParam.beginCD = int.Parse(data2);
+					emitParam.beginCD = int.Parse(value);
 				}
-				data2 = GameProcedure.GetData("weapon", emitParam.id, "nCD");
-				if (!string.IsNullOrEmpty(data2))
+				value = GameProcedure.GetData("weapon", emitParam.id, "nCD");
+				if (!string.IsNullOrEmpty(value))
 				{
-					emitParam.nCD = int.Parse(data2);
+					emitParam.nCD = int.Parse(value);
 				}
 				list.Add(emitParam);
 			}
@@ -614,20 +614,20 @@ namespace MB
 			}
 			// Map files are named with the id padded to four digits: id 7 loads "map0007" under
 			// s_MapPath. Ids of five or more digits are written in full.
-			string text = string.Format("map{0:0000}", idMap);
+			string fileName = string.Format("map{0:0000}", idMap);
 			// LoadMap can return true without adding this id, for example when the file holds a
 			// different map id. The second scan then misses and the error below is logged.
-			if (this.LoadMap(text))
+			if (this.LoadMap(fileName))
 			{
-				foreach (KeyValuePair<BallMapKey, ArrayList> current2 in this.m_MapData)
+				foreach (KeyValuePair<BallMapKey, ArrayList> current in this.m_MapData)
 				{
-					if (current2.Key.id == idMap)
+					if (current.Key.id == idMap)
 					{
-						return current2.Value;
+						return current.Value;
 					}
 				}
 			}
-			Debug.LogError("LoadMapFile:" + text + "failed");
+			Debug.LogError("LoadMapFile:" + fileName + "failed");
 			return null;
 		}
 
@@ -742,69 +742,69 @@ namespace MB
 					{
 						if (hashtable.ContainsKey(XMLHandler.NODES))
 						{
-							ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-							foreach (Hashtable hashtable2 in arrayList2)
+							ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+							foreach (Hashtable node in nodes)
 							{
 								// The checks are independent ifs, so each node name is compared
 								// against every key. Any node named here must have the attribute
 								// it reads.
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "stopspeed")
+								if (node[XMLHandler.NODE_NAME] as string == "stopspeed")
 								{
-									MBCfg.StopSpeed = float.Parse((string)hashtable2["value"]);
+									MBCfg.StopSpeed = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "maxTranslationSpeed")
+								if (node[XMLHandler.NODE_NAME] as string == "maxTranslationSpeed")
 								{
-									MBCfg.maxTranslationSpeed = float.Parse((string)hashtable2["value"]);
+									MBCfg.maxTranslationSpeed = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "refMinus")
+								if (node[XMLHandler.NODE_NAME] as string == "refMinus")
 								{
-									MBCfg.refMinus = float.Parse((string)hashtable2["value"]);
+									MBCfg.refMinus = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "blackhole")
+								if (node[XMLHandler.NODE_NAME] as string == "blackhole")
 								{
-									MBCfg.blackHoleMinus = float.Parse((string)hashtable2["value"]);
+									MBCfg.blackHoleMinus = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "gravityminus")
+								if (node[XMLHandler.NODE_NAME] as string == "gravityminus")
 								{
-									MBCfg.gravityMinus = float.Parse((string)hashtable2["value"]);
+									MBCfg.gravityMinus = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "cellpixel")
+								if (node[XMLHandler.NODE_NAME] as string == "cellpixel")
 								{
 									// cellpixel is the only game value kept as a list. It holds
 									// the comma-separated floats of its value attribute.
-									MBCfg.cellPixel = this.GetArray(hashtable2);
+									MBCfg.cellPixel = this.GetArray(node);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "playercellpixel")
+								if (node[XMLHandler.NODE_NAME] as string == "playercellpixel")
 								{
-									MBCfg.playerCellPixel = float.Parse((string)hashtable2["value"]);
+									MBCfg.playerCellPixel = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "elitehpfactor")
+								if (node[XMLHandler.NODE_NAME] as string == "elitehpfactor")
 								{
-									MBCfg.eliteHpFactor = float.Parse((string)hashtable2["value"]);
+									MBCfg.eliteHpFactor = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "speedfactor")
+								if (node[XMLHandler.NODE_NAME] as string == "speedfactor")
 								{
-									MBCfg.speedFactor = float.Parse((string)hashtable2["value"]);
+									MBCfg.speedFactor = float.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "refMoveStop")
+								if (node[XMLHandler.NODE_NAME] as string == "refMoveStop")
 								{
-									MBCfg.refMoveStop = int.Parse((string)hashtable2["value"]);
+									MBCfg.refMoveStop = int.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "throughMoveStop")
+								if (node[XMLHandler.NODE_NAME] as string == "throughMoveStop")
 								{
-									MBCfg.throughMoveStop = int.Parse((string)hashtable2["value"]);
+									MBCfg.throughMoveStop = int.Parse((string)node["value"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "damagewall")
+								if (node[XMLHandler.NODE_NAME] as string == "damagewall")
 								{
 									// A damagewall node must carry both wallDamage and
 									// wallDamageStep attributes. A missing one throws, and the
 									// rest of the game file is then not read.
-									MBCfg.wallDamage = float.Parse((string)hashtable2["wallDamage"]);
-									MBCfg.wallDamageStep = float.Parse((string)hashtable2["wallDamageStep"]);
+									MBCfg.wallDamage = float.Parse((string)node["wallDamage"]);
+									MBCfg.wallDamageStep = float.Parse((string)node["wallDamageStep"]);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "throughMinus")
+								if (node[XMLHandler.NODE_NAME] as string == "throughMinus")
 								{
-									MBCfg.ThroughMinus = float.Parse((string)hashtable2["value"]);
+									MBCfg.ThroughMinus = float.Parse((string)node["value"]);
 									// A throughMinus of 1 or more is rejected and replaced by 0.
 									// Values below 1, including negatives, are kept.
 									if (MBCfg.ThroughMinus >= 1f)
@@ -813,37 +813,37 @@ namespace MB
 										MBCfg.ThroughMinus = 0f;
 									}
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "buff")
+								if (node[XMLHandler.NODE_NAME] as string == "buff")
 								{
 									// A buff node must carry droprate and every one of the listed
 									// rate attributes. A missing key throws and aborts the rest of
 									// the game file, while values already set keep their new
 									// contents.
-									Singleton<MBBuffMgr>.Instance.mDropRate = int.Parse((string)hashtable2["droprate"]);
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.HP_SMALL, int.Parse((string)hashtable2["HP_SMALL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.ATTACK_NORMAL, int.Parse((string)hashtable2["ATTACK_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.ATTACK_BIG, int.Parse((string)hashtable2["ATTACK_BIG"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.SPEED_NORMAL, int.Parse((string)hashtable2["SPEED_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.SPEED_BIG, int.Parse((string)hashtable2["SPEED_BIG"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.TIME_NORMAL, int.Parse((string)hashtable2["TIME_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.TIME_BIG, int.Parse((string)hashtable2["TIME_BIG"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.GUILD_NORMAL, int.Parse((string)hashtable2["GUILD_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.GUILD_BIG, int.Parse((string)hashtable2["GUILD_BIG"]));
+									Singleton<MBBuffMgr>.Instance.mDropRate = int.Parse((string)node["droprate"]);
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.HP_SMALL, int.Parse((string)node["HP_SMALL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.ATTACK_NORMAL, int.Parse((string)node["ATTACK_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.ATTACK_BIG, int.Parse((string)node["ATTACK_BIG"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.SPEED_NORMAL, int.Parse((string)node["SPEED_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.SPEED_BIG, int.Parse((string)node["SPEED_BIG"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.TIME_NORMAL, int.Parse((string)node["TIME_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.TIME_BIG, int.Parse((string)node["TIME_BIG"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.GUILD_NORMAL, int.Parse((string)node["GUILD_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate(BUFF_TYPE.GUILD_BIG, int.Parse((string)node["GUILD_BIG"]));
 								}
 								// buff1 fills the second rate table (mDropRate1 and SetBuffRate1)
 								// with the same attribute names as buff.
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "buff1")
+								if (node[XMLHandler.NODE_NAME] as string == "buff1")
 								{
-									Singleton<MBBuffMgr>.Instance.mDropRate1 = int.Parse((string)hashtable2["droprate"]);
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.HP_SMALL, int.Parse((string)hashtable2["HP_SMALL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.ATTACK_NORMAL, int.Parse((string)hashtable2["ATTACK_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.ATTACK_BIG, int.Parse((string)hashtable2["ATTACK_BIG"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.SPEED_NORMAL, int.Parse((string)hashtable2["SPEED_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.SPEED_BIG, int.Parse((string)hashtable2["SPEED_BIG"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.TIME_NORMAL, int.Parse((string)hashtable2["TIME_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.TIME_BIG, int.Parse((string)hashtable2["TIME_BIG"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.GUILD_NORMAL, int.Parse((string)hashtable2["GUILD_NL"]));
-									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.GUILD_BIG, int.Parse((string)hashtable2["GUILD_BIG"]));
+									Singleton<MBBuffMgr>.Instance.mDropRate1 = int.Parse((string)node["droprate"]);
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.HP_SMALL, int.Parse((string)node["HP_SMALL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.ATTACK_NORMAL, int.Parse((string)node["ATTACK_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.ATTACK_BIG, int.Parse((string)node["ATTACK_BIG"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.SPEED_NORMAL, int.Parse((string)node["SPEED_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.SPEED_BIG, int.Parse((string)node["SPEED_BIG"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.TIME_NORMAL, int.Parse((string)node["TIME_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.TIME_BIG, int.Parse((string)node["TIME_BIG"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.GUILD_NORMAL, int.Parse((string)node["GUILD_NL"]));
+									Singleton<MBBuffMgr>.Instance.SetBuffRate1(BUFF_TYPE.GUILD_BIG, int.Parse((string)node["GUILD_BIG"]));
 								}
 							}
 						}
@@ -1002,18 +1002,18 @@ namespace MB
 			if (val.Contains("pos"))
 			{
 				// Skill positions are separated by ';' like map land mine positions.
-				string text2 = (string)val["pos"];
-				text2.Trim();
-				string[] array2 = text2.Split(new char[]
+				string text = (string)val["pos"];
+				text.Trim();
+				string[] array = text.Split(new char[]
 				{
 					';'
 				});
-				ArrayList arrayList2 = new ArrayList();
-				for (int j = 0; j < array2.Length; j++)
+				ArrayList arrayList = new ArrayList();
+				for (int j = 0; j < array.Length; j++)
 				{
-					arrayList2.Add(NGuiPlusImport.GetVec2(array2[j]));
+					arrayList.Add(NGuiPlusImport.GetVec2(array[j]));
 				}
-				skillParam.pos = arrayList2;
+				skillParam.pos = arrayList;
 			}
 			if (val.Contains("attrtype"))
 			{
@@ -1061,19 +1061,19 @@ namespace MB
 					{
 						if (hashtable.ContainsKey(XMLHandler.NODES))
 						{
-							ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-							foreach (Hashtable val in arrayList2)
+							ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+							foreach (Hashtable val in nodes)
 							{
-								SkillParam skillFromData = this.GetSkillFromData(val);
+								SkillParam skillParam = this.GetSkillFromData(val);
 								// A duplicate skill id is logged and the first definition is kept.
 								// A skill without an id gets id 0.
-								if (this.m_MapSkill.ContainsKey(skillFromData.idSkill))
+								if (this.m_MapSkill.ContainsKey(skillParam.idSkill))
 								{
-									Debug.LogError("LoadSkill skill id[" + skillFromData.idSkill + "] 重复!");
+									Debug.LogError("LoadSkill skill id[" + skillParam.idSkill + "] 重复!");
 								}
 								else
 								{
-									this.m_MapSkill[skillFromData.idSkill] = skillFromData;
+									this.m_MapSkill[skillParam.idSkill] = skillParam;
 								}
 							}
 						}
@@ -1113,16 +1113,16 @@ namespace MB
 					// is searched for turncolor and lifecolor.
 					if (hashtable.ContainsKey(XMLHandler.NODES))
 					{
-						ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-						foreach (Hashtable hashtable2 in arrayList2)
+						ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+						foreach (Hashtable node in nodes)
 						{
-							if (hashtable2[XMLHandler.NODE_NAME] as string == "turncolor")
+							if (node[XMLHandler.NODE_NAME] as string == "turncolor")
 							{
-								this.LoadTurnColor(hashtable2);
+								this.LoadTurnColor(node);
 							}
-							if (hashtable2[XMLHandler.NODE_NAME] as string == "lifecolor")
+							if (node[XMLHandler.NODE_NAME] as string == "lifecolor")
 							{
-								this.LoadLifeColor(hashtable2);
+								this.LoadLifeColor(node);
 							}
 						}
 					}
@@ -1171,16 +1171,16 @@ namespace MB
 				return;
 			}
 			ArrayList arrayList = entry[XMLHandler.NODES] as ArrayList;
-			foreach (Hashtable entry2 in arrayList)
+			foreach (Hashtable node in arrayList)
 			{
 				TurnColorData turnColorData = new TurnColorData();
-				if (entry2.Contains("value"))
+				if (node.Contains("value"))
 				{
-					turnColorData.color = NGUIText.ParseColor((string)entry2["value"], 0);
+					turnColorData.color = NGUIText.ParseColor((string)node["value"], 0);
 				}
-				if (entry2.Contains("num"))
+				if (node.Contains("num"))
 				{
-					turnColorData.nTurn = int.Parse((string)entry2["num"]);
+					turnColorData.nTurn = int.Parse((string)node["num"]);
 				}
 				// Turn colours are appended, never replaced, so loading the colour file twice
 				// would double the list.
@@ -1236,20 +1236,20 @@ namespace MB
 					{
 						if (hashtable.ContainsKey(XMLHandler.NODES))
 						{
-							ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-							foreach (Hashtable hashtable2 in arrayList2)
+							ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+							foreach (Hashtable node in nodes)
 							{
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "killer")
+								if (node[XMLHandler.NODE_NAME] as string == "killer")
 								{
-									this.m_KillerFactor = this.GetArray(hashtable2);
+									this.m_KillerFactor = this.GetArray(node);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "attr")
+								if (node[XMLHandler.NODE_NAME] as string == "attr")
 								{
-									this.LoadAttrFactorMap(hashtable2[XMLHandler.NODES] as ArrayList);
+									this.LoadAttrFactorMap(node[XMLHandler.NODES] as ArrayList);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "skill")
+								if (node[XMLHandler.NODE_NAME] as string == "skill")
 								{
-									this.LoadSkillFactorMap(hashtable2[XMLHandler.NODES] as ArrayList);
+									this.LoadSkillFactorMap(node[XMLHandler.NODES] as ArrayList);
 								}
 							}
 						}
@@ -1297,12 +1297,12 @@ namespace MB
 			{
 				return 1f;
 			}
-			int num = idKiller % 10;
-			if (num >= this.m_KillerFactor.Count)
+			int nIndex = idKiller % 10;
+			if (nIndex >= this.m_KillerFactor.Count)
 			{
 				return 1f;
 			}
-			return (float)this.m_KillerFactor[num];
+			return (float)this.m_KillerFactor[nIndex];
 		}
 
 		private void LoadAttrFactorMap(ArrayList data)
@@ -1311,16 +1311,16 @@ namespace MB
 			{
 				if (hashtable.Contains("type"))
 				{
-					int num = int.Parse((string)hashtable["type"]);
-					if (this.m_MapAttrFactor.ContainsKey(num))
+					int nType = int.Parse((string)hashtable["type"]);
+					if (this.m_MapAttrFactor.ContainsKey(nType))
 					{
-						Debug.LogError("LoadRaceFactorMap type[" + num + "] 重复!");
+						Debug.LogError("LoadRaceFactorMap type[" + nType + "] 重复!");
 					}
 					else
 					{
 						// Each attr type maps to its own factor list, indexed by the other type in
 						// GetAttrFactor. A duplicate type is logged and the first is kept.
-						this.m_MapAttrFactor[num] = this.GetArray(hashtable);
+						this.m_MapAttrFactor[nType] = this.GetArray(hashtable);
 					}
 				}
 			}
@@ -1401,16 +1401,16 @@ namespace MB
 					{
 						if (hashtable.ContainsKey(XMLHandler.NODES))
 						{
-							ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-							foreach (Hashtable hashtable2 in arrayList2)
+							ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+							foreach (Hashtable node in nodes)
 							{
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "battle")
+								if (node[XMLHandler.NODE_NAME] as string == "battle")
 								{
-									this.LoadBattleRookieMap(hashtable2[XMLHandler.NODES] as ArrayList);
+									this.LoadBattleRookieMap(node[XMLHandler.NODES] as ArrayList);
 								}
-								if (hashtable2[XMLHandler.NODE_NAME] as string == "logic")
+								if (node[XMLHandler.NODE_NAME] as string == "logic")
 								{
-									this.LoadLogicRookieMap(hashtable2[XMLHandler.NODES] as ArrayList);
+									this.LoadLogicRookieMap(node[XMLHandler.NODES] as ArrayList);
 								}
 							}
 						}
@@ -1474,70 +1474,70 @@ namespace MB
 			{
 				if (hashtable.Contains("id"))
 				{
-					int num = int.Parse((string)hashtable["id"]);
-					if (this.m_MapLogicRookie.ContainsKey(num))
+					int id = int.Parse((string)hashtable["id"]);
+					if (this.m_MapLogicRookie.ContainsKey(id))
 					{
 						// A duplicate logic tutorial id is logged and its steps are ignored.
-						Debug.LogError("LoadLogicRookieMap id[" + num + "] 重复!");
+						Debug.LogError("LoadLogicRookieMap id[" + id + "] 重复!");
 					}
 					else
 					{
 						// Each logic tutorial id maps to its steps in file order. The node must
 						// have child nodes, or the enumeration throws and the rookie load stops.
-						this.m_MapLogicRookie[num] = new ArrayList();
-						ArrayList arrayList = this.m_MapLogicRookie[num];
-						ArrayList arrayList2 = hashtable[XMLHandler.NODES] as ArrayList;
-						foreach (Hashtable hashtable2 in arrayList2)
+						this.m_MapLogicRookie[id] = new ArrayList();
+						ArrayList steps = this.m_MapLogicRookie[id];
+						ArrayList nodes = hashtable[XMLHandler.NODES] as ArrayList;
+						foreach (Hashtable node in nodes)
 						{
 							LogicRookieNode logicRookieNode = new LogicRookieNode();
-							if (hashtable2.ContainsKey("lua"))
+							if (node.ContainsKey("lua"))
 							{
-								logicRookieNode.lua = (string)hashtable2["lua"];
+								logicRookieNode.lua = (string)node["lua"];
 							}
-							if (hashtable2.ContainsKey("appendlua"))
+							if (node.ContainsKey("appendlua"))
 							{
-								logicRookieNode.nextlua = (string)hashtable2["appendlua"];
+								logicRookieNode.nextlua = (string)node["appendlua"];
 							}
-							if (hashtable2.ContainsKey("ctrl"))
+							if (node.ContainsKey("ctrl"))
 							{
-								logicRookieNode.ctrl = (string)hashtable2["ctrl"];
+								logicRookieNode.ctrl = (string)node["ctrl"];
 							}
-							if (hashtable2.ContainsKey("parent"))
+							if (node.ContainsKey("parent"))
 							{
-								logicRookieNode.parent = (string)hashtable2["parent"];
+								logicRookieNode.parent = (string)node["parent"];
 							}
-							if (hashtable2.ContainsKey("ctrlhelper"))
+							if (node.ContainsKey("ctrlhelper"))
 							{
-								logicRookieNode.ctrlhelp = (string)hashtable2["ctrlhelper"];
+								logicRookieNode.ctrlhelp = (string)node["ctrlhelper"];
 							}
-							if (hashtable2.ContainsKey("size"))
+							if (node.ContainsKey("size"))
 							{
-								logicRookieNode.size = NGuiPlusImport.GetVec2((string)hashtable2["size"]);
+								logicRookieNode.size = NGuiPlusImport.GetVec2((string)node["size"]);
 							}
-							if (hashtable2.ContainsKey("info"))
+							if (node.ContainsKey("info"))
 							{
 								// info is unescaped like the battle tutorial desc.
-								logicRookieNode.info = Regex.Unescape((string)hashtable2["info"]);
+								logicRookieNode.info = Regex.Unescape((string)node["info"]);
 							}
-							if (hashtable2.ContainsKey("dir"))
+							if (node.ContainsKey("dir"))
 							{
-								logicRookieNode.dir = int.Parse((string)hashtable2["dir"]);
+								logicRookieNode.dir = int.Parse((string)node["dir"]);
 							}
-							if (hashtable2.ContainsKey("fullui"))
+							if (node.ContainsKey("fullui"))
 							{
-								logicRookieNode.isFullUI = (int.Parse((string)hashtable2["fullui"]) == 1);
+								logicRookieNode.isFullUI = (int.Parse((string)node["fullui"]) == 1);
 							}
-							if (hashtable2.ContainsKey("posctrl"))
+							if (node.ContainsKey("posctrl"))
 							{
-								logicRookieNode.posctrl = (string)hashtable2["posctrl"];
+								logicRookieNode.posctrl = (string)node["posctrl"];
 							}
-							if (hashtable2.ContainsKey("Trigger"))
+							if (node.ContainsKey("Trigger"))
 							{
-								logicRookieNode.trigger = int.Parse((string)hashtable2["Trigger"]);
+								logicRookieNode.trigger = int.Parse((string)node["Trigger"]);
 							}
-							arrayList.Add(logicRookieNode);
+							steps.Add(logicRookieNode);
 						}
-						this.m_MapLogicRookie[num] = arrayList;
+						this.m_MapLogicRookie[id] = steps;
 					}
 				}
 			}
