@@ -15,8 +15,7 @@ namespace MB
                 m_Target.AddDamage(MBDamageFormula.CalcDamage(this, m_Target));
                 if (GetOwner().IsPlayer())
                 {
-                    PlayerBall player = MBGame.Instance().CurActivePlayer;
-                    ++player.HitNum;
+                    ++MBGame.Instance().CurActivePlayer.HitNum;
                 }
             }
             else
@@ -29,13 +28,12 @@ namespace MB
                     for (int i = 0; i < targets.Count; ++i)
                     {
                         Ballbase ball = targets[i] as Ballbase;
-                        int damage = (int)MBDamageFormula.CalcDamage(this, ball);
+                        int damage = MBDamageFormula.CalcDamage(this, ball);
                         ball.AddDamage(damage);
                     }
                     if (GetOwner().IsPlayer())
                     {
-                        PlayerBall player = MBGame.Instance().CurActivePlayer;
-                        player.HitNum += targets.Count;
+                        MBGame.Instance().CurActivePlayer.HitNum += targets.Count;
                     }
                 }
 
