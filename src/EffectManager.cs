@@ -35,7 +35,7 @@ public class EffectManager : MonoBehaviour
     private Camera GetEffectCamera()
     {
         if (mEffectCamera == null)
-            mEffectCamera = NGUITools.FindCameraByLayer((int)UIEFFECT_LAYER);
+            mEffectCamera = NGUITools.FindCameraByLayer(UIEFFECT_LAYER);
         return mEffectCamera;
     }
     #region UI飞行特效
@@ -403,8 +403,7 @@ public class EffectManager : MonoBehaviour
     // Cursor Effect
     public GameObject GetCursorObject()
     {
-        Object objRes = Resources.Load(PREFAB_PATH + "CursorObject");
-        return (GameObject)objRes;
+        return (GameObject)Resources.Load(PREFAB_PATH + "CursorObject");
     }
 
     /// <summary>
@@ -423,8 +422,8 @@ public class EffectManager : MonoBehaviour
         int count = ts.childCount;
         for (int i = 0; i < count; ++i)
         {
-            Transform one = ts.GetChild(i);
-            SetColor(one.gameObject, color);
+            Transform child = ts.GetChild(i);
+            SetColor(child.gameObject, color);
         }
     }
 
@@ -435,8 +434,8 @@ public class EffectManager : MonoBehaviour
         // effect was destroyed elsewhere goes too.
         for (int i = mEffectArr.Count - 1; i >= 0; i--)
         {
-            MB.EffectResNode one = mEffectArr[i] as MB.EffectResNode;
-            if (one == null || one.obj == null)
+            MB.EffectResNode node = mEffectArr[i] as MB.EffectResNode;
+            if (node == null || node.obj == null)
             {
                 mEffectArr.RemoveAt(i);
             }
@@ -452,10 +451,10 @@ public class EffectManager : MonoBehaviour
         // are never in this list.
         for (int i = mEffectArr.Count - 1; i >= 0; i--)
         {
-            MB.EffectResNode one = mEffectArr[i] as MB.EffectResNode;
-            if (one != null)
+            MB.EffectResNode node = mEffectArr[i] as MB.EffectResNode;
+            if (node != null)
             {
-                Object.DestroyObject(one.obj);
+                Object.DestroyObject(node.obj);
             }
         }
         mEffectArr.Clear();
@@ -469,10 +468,10 @@ public class EffectManager : MonoBehaviour
         // effect remain.
         for (int i = mEffectArr.Count - 1; i >= 0; i--)
         {
-            MB.EffectResNode one = mEffectArr[i] as MB.EffectResNode;
-            if (one != null && one.strAsset == strAsset && one.strEffect == strEffect)
+            MB.EffectResNode node = mEffectArr[i] as MB.EffectResNode;
+            if (node != null && node.strAsset == strAsset && node.strEffect == strEffect)
             {
-                Object.DestroyObject(one.obj);
+                Object.DestroyObject(node.obj);
                 mEffectArr.RemoveAt(i);
                 return;
             }
@@ -690,8 +689,8 @@ public class EffectManager : MonoBehaviour
         TidyEffect();
         for (int i = mEffectArr.Count - 1; i >= 0; i--)
         {
-            MB.EffectResNode one = mEffectArr[i] as MB.EffectResNode;
-            if (one != null && one.strAsset == strAssetBundle && one.strEffect == strEffectName)
+            MB.EffectResNode node = mEffectArr[i] as MB.EffectResNode;
+            if (node != null && node.strAsset == strAssetBundle && node.strEffect == strEffectName)
             {
                 return true;
             }
