@@ -146,15 +146,15 @@ internal class MBUIBattle : UIBase
 			this.mClipPanel.clipping = UIDrawCall.Clipping.SoftClip;
 			// Turns the map's screen bounds into panel-local space. The clip panel is centred
 			// between them and the height is saved as one map step.
-			Vector3 vector = UICamera.currentCamera.ScreenToWorldPoint(new Vector3((float)MBMap.xMin, (float)MBMap.yMin, 0f));
-			Vector3 vector2 = UICamera.currentCamera.ScreenToWorldPoint(new Vector3((float)MBMap.xMax, (float)Screen.height, 0f));
-			vector = this.mClipPanel.cachedTransform.InverseTransformPoint(vector);
-			vector2 = this.mClipPanel.cachedTransform.InverseTransformPoint(vector2);
-			this.m_oldClipPos = 0.5f * (vector + vector2);
-			this.mClipPanel.cachedTransform.localPosition = 0.5f * (vector + vector2);
+			Vector3 vMin = UICamera.currentCamera.ScreenToWorldPoint(new Vector3(MBMap.xMin, MBMap.yMin, 0f));
+			Vector3 vMax = UICamera.currentCamera.ScreenToWorldPoint(new Vector3(MBMap.xMax, (float)Screen.height, 0f));
+			vMin = this.mClipPanel.cachedTransform.InverseTransformPoint(vMin);
+			vMax = this.mClipPanel.cachedTransform.InverseTransformPoint(vMax);
+			this.m_oldClipPos = 0.5f * (vMin + vMax);
+			this.mClipPanel.cachedTransform.localPosition = 0.5f * (vMin + vMax);
 			// The width gets an extra 10 units.
-			this.mClipPanel.baseClipRegion = new Vector4(0f, 0f, vector2.x - vector.x + 10f, vector2.y - vector.y);
-			this.m_fPerMapHeight = vector2.y - vector.y;
+			this.mClipPanel.baseClipRegion = new Vector4(0f, 0f, vMax.x - vMin.x + 10f, vMax.y - vMin.y);
+			this.m_fPerMapHeight = vMax.y - vMin.y;
 		}
 		this.mWnd.SetActive(true);
 		NGUITools.Destroy(this.mWall);
@@ -162,13 +162,13 @@ internal class MBUIBattle : UIBase
 		BallMapKey mapKey = Singleton<MBCfg>.Instance.GetMapKey(MBGame.Instance().idMap);
 		this.mWall = NGUITools.AddChild(this.mWallParent, MyGui.GetResource(mapKey.wall));
 		this.mMapBg = NGUITools.AddChild(this.mMapParent, MyGui.GetResource(mapKey.mapbg));
-		UISprite componentInChildren = this.mWall.GetComponentInChildren<UISprite>();
-		this.mStrBattleBg = componentInChildren.atlas.name;
-		Texture resource = WWWLoader.Instance().GetResource<Texture>("atlas", this.mStrBattleBg);
+		UISprite wallSprite = this.mWall.GetComponentInChildren<UISprite>();
+		this.mStrBattleBg = wallSprite.atlas.name;
+		Texture texture = WWWLoader.Instance().GetResource<Texture>("atlas", this.mStrBattleBg);
 		// Assigns the loaded atlas texture only when the material has none.
-		if (componentInChildren.atlas.spriteMaterial.mainTexture == null)
+		if (wallSprite.atlas.spriteMaterial.mainTexture == null)
 		{
-			componentInChildren.atlas.spriteMaterial.mainTexture = resource;
+			wallSprite.atlas.spriteMaterial.mainTexture = texture;
 		}
 		// Resets the clip panel to its first position and zero offset, so each battle starts at
 		// the same view.
@@ -262,10 +262,10 @@ internal class MBUIBattle : UIBase
 			return;
 		}
 		NGUITools.StopUITween(this.mObjShapedCharge, false);
-		UISlider component = this.mObjShapedCharge.GetComponent<UISlider>();
+		UISlider slider = this.mObjShapedCharge.GetComponent<UISlider>();
 		// The slider value at stop is handed back through fProgress. Reaching fTriggerValue shows
 		// the fantastic effect with the skill name; otherwise the good effect is shown.
-		fProgress = component.value;
+		fProgress = slider.value;
 		if (fProgress >= fTriggerValue)
 		{
 			this.mObjChargeFanstnstic.SetActive(true);
@@ -282,8 +282,7 @@ internal class MBUIBattle : UIBase
 
 	public void OnInitBossUI()
 	{
-		GameObject ctrl = MyGui.GetCtrl("bossbg_battle");
-		ctrl.SetActive(false);
+		MyGui.GetCtrl("bossbg_battle").SetActive(false);
 		MBUIBattle.ShowBossHp(false);
 	}
 
@@ -293,16 +292,16 @@ internal class MBUIBattle : UIBase
 		{
 			return;
 		}
-		Ballbase playerByIndex = MBGame.Instance().GetPlayerByIndex(nIndex);
-		if (playerByIndex == null)
+		Ballbase player = MBGame.Instance().GetPlayerByIndex(nIndex);
+		if (player == null)
 		{
 			return;
 		}
-		if (!playerByIndex.Active)
+		if (!player.Active)
 		{
 			return;
 		}
-		(playerByIndex as PlayerBall).TurnGoStatus();
+		(player as PlayerBall).TurnGoStatus();
 	}
 
 	/// <summary>
@@ -323,8 +322,7 @@ internal class MBUIBattle : UIBase
 		// end, since the last frame can overshoot.
 		while (this.mMapBg.transform.localPosition.y > yOld - this.m_fPerMapHeight)
 		{
-			float curTime = Time.time;
-			this.mMapBg.transform.localPosition = new Vector3(oldPos.x, yOld - (curTime - startTime) * 150f, oldPos.z);
+			this.mMapBg.transform.localPosition = new Vector3(oldPos.x, yOld - (Time.time - startTime) * 150f, oldPos.z);
 			yield return null;
 		}
 		this.mMapBg.transform.localPosition = new Vector3(oldPos.x, yOld - this.m_fPerMapHeight, oldPos.z);
@@ -346,9 +344,9 @@ internal class MBUIBattle : UIBase
 	public static void PlayMyHp()
 	{
 		// maxHp of 0 would make the ratio infinite or NaN.
-		float num = (float)MBGame.Instance().hp / (float)MBGame.Instance().maxHp;
-		MBUIBattle.Instance.mMySlider.PlayAnimateBg(num);
-		MBUIBattle.Instance.mMyAniSlider.PlayAnimateBg(num);
+		float fRate = (float)MBGame.Instance().hp / (float)MBGame.Instance().maxHp;
+		MBUIBattle.Instance.mMySlider.PlayAnimateBg(fRate);
+		MBUIBattle.Instance.mMyAniSlider.PlayAnimateBg(fRate);
 	}
 
 	/// <summary>
