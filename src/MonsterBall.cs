@@ -26,22 +26,22 @@ public class MonsterBall : Ballbase
 		m_gravity = info.shield;
 
 		GameObject obj = NGUITools.FindChild(this.gameObject, "bg_e_monster").gameObject;
-		UITexture t = obj.GetComponent<UITexture>();
-		t.mainTexture = WWWLoader.Instance().GetResource<Texture> (CfgData.typeData.strBig, CfgData.typeData.strBig);
+		UITexture tex = obj.GetComponent<UITexture>();
+		tex.mainTexture = WWWLoader.Instance().GetResource<Texture> (CfgData.typeData.strBig, CfgData.typeData.strBig);
 		// Scales the texture from source pixels to cell units, dividing by the object scale so the
 		// on-screen size is independent of the transform scale.
-		t.width = Mathf.RoundToInt(t.mainTexture.width / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
-		t.height = Mathf.RoundToInt(t.mainTexture.height / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
+		tex.width = Mathf.RoundToInt(tex.mainTexture.width / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
+		tex.height = Mathf.RoundToInt(tex.mainTexture.height / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
 		obj = NGUITools.FindChild(this.gameObject, "bg2_e_monster").gameObject;
 		// Anchors the second background and the blood effect at the bottom edge, half the texture
 		// width below the centre.
-		obj.transform.localPosition = new Vector3(0, -t.width * 0.5f, 0);
-		UITexture t2 = obj.GetComponent<UITexture>();		
-		t2.mainTexture = t.mainTexture;
-		t2.width = t.width;
-		t2.height = t.height;
+		obj.transform.localPosition = new Vector3(0, -tex.width * 0.5f, 0);
+		UITexture tex2 = obj.GetComponent<UITexture>();		
+		tex2.mainTexture = tex.mainTexture;
+		tex2.width = tex.width;
+		tex2.height = tex.height;
 		obj = NGUITools.FindChild(this.gameObject, "blood1_monster1").gameObject;
-		obj.transform.localPosition = new Vector3(0, -t.width * 0.5f, 0);
+		obj.transform.localPosition = new Vector3(0, -tex.width * 0.5f, 0);
 		GetSkillModule().InitMonsterSkill(info.weapons);
 		GetSkillModule().Show(false);
 		Active = false;
@@ -54,16 +54,16 @@ public class MonsterBall : Ballbase
 		CellPos = mMapData.pos;
 
 		GameObject obj = NGUITools.FindChild(this.gameObject, "bg_e_monster").gameObject;
-		UITexture t = obj.GetComponent<UITexture>();
-		t.mainTexture = WWWLoader.Instance().GetResource<Texture>("shield_1", "shield_1");
-		t.width = Mathf.RoundToInt(t.mainTexture.width / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
-		t.height = Mathf.RoundToInt(t.mainTexture.height / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
-		mTexture = t;
+		UITexture tex = obj.GetComponent<UITexture>();
+		tex.mainTexture = WWWLoader.Instance().GetResource<Texture>("shield_1", "shield_1");
+		tex.width = Mathf.RoundToInt(tex.mainTexture.width / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
+		tex.height = Mathf.RoundToInt(tex.mainTexture.height / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
+		mTexture = tex;
 		obj = NGUITools.FindChild(this.gameObject, "bg2_e_monster").gameObject;
- 		UITexture t2 = obj.GetComponent<UITexture>();
-		t2.mainTexture = t.mainTexture;
-		t2.width = t.width;
-		t2.height = t.height;
+ 		UITexture tex2 = obj.GetComponent<UITexture>();
+		tex2.mainTexture = tex.mainTexture;
+		tex2.width = tex.width;
+		tex2.height = tex.height;
 		obj = NGUITools.FindChild(this.gameObject, "blood1_monster1").gameObject;
 		myTrans.tag = "MONSTER";
 		obj.SetActive(false);
@@ -88,15 +88,15 @@ public class MonsterBall : Ballbase
 			{
 				UISlider slider1 = MyGui.GetSlider("Slider_enemy_battle");
 				slider1.foregroundWidget.color = Singleton<MBCfg>.Instance.GetLifeColor(mLife);
-				UISprite s1 = MyGui.GetSprite("bg4_e_battle");
-				s1.color = Singleton<MBCfg>.Instance.GetLifeColor(mLife - 1);
+				UISprite sprite = MyGui.GetSprite("bg4_e_battle");
+				sprite.color = Singleton<MBCfg>.Instance.GetLifeColor(mLife - 1);
 			}
 			else
 			{
 				UISlider slider1 = MyGui.GetSlider("Slider_enemy_battle");
 				slider1.foregroundWidget.color = Singleton<MBCfg>.Instance.GetLifeColor(1);
-				UISprite s1 = MyGui.GetSprite("bg4_e_battle");
-				s1.color = Singleton<MBCfg>.Instance.GetLifeColor(0);
+				UISprite sprite = MyGui.GetSprite("bg4_e_battle");
+				sprite.color = Singleton<MBCfg>.Instance.GetLifeColor(0);
 			}
 		}
 		else
@@ -288,7 +288,7 @@ public class MonsterBall : Ballbase
 		// 6, and 10 becomes 11.
 		if(m_nWeakPosIndex == index)
 		{ 
-			index = (++index) % 12;
+			index = (++index) % WEAK_NUM;
 		}
 		array.Add(index);
 		m_nWeakPosIndex = index;
@@ -374,8 +374,8 @@ public class MonsterBall : Ballbase
 		}
 		for(int i = 0; i < list.Count; i++)
 		{
-			MyRaycastHit2D newInfo = list[i];
-			if(newInfo.collider.name == "weak" && newInfo.transform == myTrans)
+			MyRaycastHit2D hit = list[i];
+			if(hit.collider.name == "weak" && hit.transform == myTrans)
 			{
 				return true;
 			}
@@ -620,8 +620,8 @@ public class MonsterBall : Ballbase
 		}
 		for(int i = 0; i < m_weakObjs.Count; i++)
 		{
-			Collider2D buff = m_weakObjs[i].collider2D;
-			MBMap.CircleCast(list, origin, radius, direction, distance, m_weakObjs[i].cellPos, weakRadius, buff, myTrans);
+			Collider2D weakCollider = m_weakObjs[i].collider2D;
+			MBMap.CircleCast(list, origin, radius, direction, distance, m_weakObjs[i].cellPos, weakRadius, weakCollider, myTrans);
 		}
 	}
 
