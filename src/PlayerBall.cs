@@ -358,8 +358,8 @@ public class PlayerBall : Ballbase
         trans = NGUITools.FindChild(gameObject, "bg4_e_hero");
         if (MBGame.Instance().IsMultiPlayer())
         {
-            UISprite ui = trans.GetComponent<UISprite>();
-            MyGui.SetSprite(ui, "effect", (MBGame.Instance().GetPlayerPos(idUser) + 1) + "p");
+            UISprite sprite = trans.GetComponent<UISprite>();
+            MyGui.SetSprite(sprite, "effect", (MBGame.Instance().GetPlayerPos(idUser) + 1) + "p");
             trans.gameObject.SetActive(true);
         }
         else
@@ -371,7 +371,7 @@ public class PlayerBall : Ballbase
         // ballattr row. Empty, zero or negative entries leave the slot all zero (type 0), which
         // matches no ability.
         int nID = idType / 1000;
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < MAX_PASSIVEATTR; ++i)
         {
             if (mVecPassiveAttr[i] == null)
             {
@@ -390,43 +390,43 @@ public class PlayerBall : Ballbase
                 continue;
             }
 
-            int nIndex = int.Parse(strData);
-            if (nIndex <= 0)
+            int nAttrID = int.Parse(strData);
+            if (nAttrID <= 0)
             {
                 continue;
             }
 
-            strData = GameProcedure.GetData("ballattr", nIndex, "type");
+            strData = GameProcedure.GetData("ballattr", nAttrID, "type");
             if (!string.IsNullOrEmpty(strData))
             {
                 mVecPassiveAttr[i].nType = int.Parse(strData);
             }
 
-            strData = GameProcedure.GetData("ballattr", nIndex, "value");
+            strData = GameProcedure.GetData("ballattr", nAttrID, "value");
             if (!string.IsNullOrEmpty(strData))
             {
                 mVecPassiveAttr[i].nValue = float.Parse(strData);
             }
 
-            strData = GameProcedure.GetData("ballattr", nIndex, "race");
+            strData = GameProcedure.GetData("ballattr", nAttrID, "race");
             if (!string.IsNullOrEmpty(strData))
             {
                 mVecPassiveAttr[i].nRace = int.Parse(strData);
             }
 
-            strData = GameProcedure.GetData("ballattr", nIndex, "triggertype");
+            strData = GameProcedure.GetData("ballattr", nAttrID, "triggertype");
             if (!string.IsNullOrEmpty(strData))
             {
                 mVecPassiveAttr[i].nTriggerType = int.Parse(strData);
             }
 
-            strData = GameProcedure.GetData("ballattr", nIndex, "triggervalue");
+            strData = GameProcedure.GetData("ballattr", nAttrID, "triggervalue");
             if (!string.IsNullOrEmpty(strData))
             {
                 mVecPassiveAttr[i].fTriggerValue = float.Parse(strData);
             }
 
-            strData = GameProcedure.GetData("ballattr", nIndex, "name"); 
+            strData = GameProcedure.GetData("ballattr", nAttrID, "name"); 
             if (!string.IsNullOrEmpty(strData))
             {
                 mVecPassiveAttr[i].name = strData;
@@ -1970,10 +1970,10 @@ public class PlayerBall : Ballbase
         // skipped.
         if (!mbHasBeenShot && m_bHittest && IsMine() && MBGame.Instance().IsMultiPlayer())
         {
-            MsgBattle uri = new MsgBattle();
+            MsgBattle battleMsg = new MsgBattle();
 
-            uri.CreateSubPlayer((ushort)2, (ushort)myArrowTrans.eulerAngles.z, 0, 0);
-            uri.SendMsg();
+            battleMsg.CreateSubPlayer((ushort)2, (ushort)myArrowTrans.eulerAngles.z, 0, 0);
+            battleMsg.SendMsg();
             return;
         }
 
@@ -2113,9 +2113,9 @@ public class PlayerBall : Ballbase
 
         // The arrow points opposite the drag (slingshot aiming). The unsigned angle is folded by
         // the sign of y. The truncation to ushort matches the value sent over the network.
-        ushort z = (ushort)Vector3.Angle(vecDir, Vector3.right);
+        ushort angle = (ushort)Vector3.Angle(vecDir, Vector3.right);
         Vector3 lastRotate = myArrowTrans.eulerAngles;
-        myArrowTrans.eulerAngles = new Vector3(0, 0, vecDir.y < 0 ? 180 - z : 180 + z);
+        myArrowTrans.eulerAngles = new Vector3(0, 0, vecDir.y < 0 ? 180 - angle : 180 + angle);
         
         if (distance >= 4 && GetStatusModule().TestStatus(4))
         {
@@ -2155,10 +2155,10 @@ public class PlayerBall : Ballbase
 
         if (MBGame.Instance().IsMultiPlayer() && mTimerSync.IsActive() && mTimerSync.ToNextTime())
         {
-            MsgBattle uri = new MsgBattle();
+            MsgBattle battleMsg = new MsgBattle();
 
-            uri.CreateSubPlayer((ushort)2, (ushort)myArrowTrans.eulerAngles.z, 0, 0);
-            uri.SendMsg();
+            battleMsg.CreateSubPlayer((ushort)2, (ushort)myArrowTrans.eulerAngles.z, 0, 0);
+            battleMsg.SendMsg();
         }
 
         if (referScale == 0 && myArrowTrans.localScale.x > 0)
@@ -2265,14 +2265,14 @@ public class PlayerBall : Ballbase
             if (IsMine() && MBGame.Instance().IsMultiPlayer())
             {
                 mbSkillLock = true;
-                MsgBattle uri = new MsgBattle();
+                MsgBattle battleMsg = new MsgBattle();
 
-                uri.CreateSubPlayer((ushort)3,
+                battleMsg.CreateSubPlayer((ushort)3,
                     (ushort)myArrowTrans.eulerAngles.z,
                     mGoObj.activeInHierarchy ? (byte)1 : (byte)0,
                     mfShapedCharged);
 
-                uri.SendMsg();
+                battleMsg.SendMsg();
             }
             else
             {
@@ -2284,11 +2284,11 @@ public class PlayerBall : Ballbase
             ChangeState(PlayState.stand);
             if (IsMine() && MBGame.Instance().IsMultiPlayer())
             {
-                MsgBattle uri = new MsgBattle();
+                MsgBattle battleMsg = new MsgBattle();
 
-                uri.CreateSubAction(4);
+                battleMsg.CreateSubAction(4);
 
-                uri.SendMsg();
+                battleMsg.SendMsg();
             }
         }
 
@@ -2388,8 +2388,8 @@ public class PlayerBall : Ballbase
         if (MBGame.Instance().IsMultiPlayer())
         {
             Transform trans = NGUITools.FindChild(gameObject, "bg4_e_hero");
-            UISprite ui = trans.GetComponent<UISprite>();
-            MyGui.SetSprite(ui, "effect", (MBGame.Instance().GetPlayerPos(idUser) + 1) + "p");
+            UISprite sprite = trans.GetComponent<UISprite>();
+            MyGui.SetSprite(sprite, "effect", (MBGame.Instance().GetPlayerPos(idUser) + 1) + "p");
         }
     }
 }
