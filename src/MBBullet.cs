@@ -134,12 +134,12 @@ public class MBBullet : MonoBehaviour
 
         // A player's bullet checks enemies and an enemy's bullet checks players. Only one target
         // is returned per frame.
-        var one = m_Owner.IsPlayer() ?
+        var hitCollider = m_Owner.IsPlayer() ?
             MBGame.Instance().IsInEnemyRange(cellPos, mRadius) :
             MBGame.Instance().IsInPlayerRange(cellPos, mRadius);
-        if (one != null)
+        if (hitCollider != null)
         {
-            OnTriggerEnterEx(one, cellPos);
+            OnTriggerEnterEx(hitCollider, cellPos);
         }
     }
 
@@ -171,7 +171,7 @@ public class MBBullet : MonoBehaviour
         return "hited_" + m_Owner.attrType ;
     }
 
-    protected void OnTriggerEnterEx(Collider2D collider, Vector3 hit)
+    protected void OnTriggerEnterEx(Collider2D collider, Vector3 hitPos)
     {
         if(FilterTag(collider))
         {
@@ -184,7 +184,7 @@ public class MBBullet : MonoBehaviour
         }
 
         // Missiles never score weak-spot damage, even on a collider named "weak".
-        var weak = m_param.eType != SkillType.MISSILE && (collider.name == "weak" || obj.IsHitWeak(hit, mRadius));
+        var weak = m_param.eType != SkillType.MISSILE && (collider.name == "weak" || obj.IsHitWeak(hitPos, mRadius));
 
         // A ray passes through targets, so each target may be damaged only once for the whole
         // sweep.
@@ -222,14 +222,14 @@ public class MBBullet : MonoBehaviour
         if (weak)
         {   // 命中弱点
             damage = MBDamageFormula.CalcWeakDamage(this, obj);
-            EffectManager.Instance().AddCellEffectByRecycle("foible", hit);
+            EffectManager.Instance().AddCellEffectByRecycle("foible", hitPos);
         }
         else
         {   // 命中没有弱点
             damage = MBDamageFormula.CalcDamage(GetSkill(), obj);
         }
         obj.AddDamage(damage);      // 扣除伤害
-        EffectManager.Instance().AddCellEffectByRecycle(GetHitEffectName(), hit);
+        EffectManager.Instance().AddCellEffectByRecycle(GetHitEffectName(), hitPos);
 
         // Every type except a ray is spent by its first hit.
         if (m_param.eType != SkillType.RAY)

@@ -53,14 +53,14 @@ public class MBBulletRay:MBBullet
         m_lastHit = MBGame.Instance().CircleCastAllEnemyObjs(m_Owner, vRayOrigin, mRadius, mDir,100);
 
         Transform laserTran = NGUITools.FindChild(gameObject, "laserB1");
-        var ani = laserTran.GetComponentsInChildren<TweenScale>(true);
-        for (int i = 0; i < ani.Length; ++i)
+        var tweens = laserTran.GetComponentsInChildren<TweenScale>(true);
+        for (int i = 0; i < tweens.Length; ++i)
         {
             // Only the tween in group 1 drives the reach. FixedUpdateEx needs it, so the prefab
             // must have one.
-            if (ani[i].tweenGroup == 1)
+            if (tweens[i].tweenGroup == 1)
             {
-                mLaser = ani[i];
+                mLaser = tweens[i];
             }
         }
         NGUITools.PlayAllGroupTween(this.gameObject);
@@ -124,8 +124,8 @@ public class MBBulletRay:MBBullet
         AnimationCurve curve = mLaser.animationCurve;
         // The laser's own elapsed time. Progress is clamped to 0..1 before the curve is read.
         float t = MBGame.CurTime - m_BeginTime;
-        float len = 1.0f / mLaser.duration * t;
-        float value = curve.Evaluate(Mathf.Clamp01(len));
+        float progress = 1.0f / mLaser.duration * t;
+        float value = curve.Evaluate(Mathf.Clamp01(progress));
 
         // 伸缩动画curveValue对应的值
         Vector3 scale = mLaser.from * (1.0f - value) + mLaser.to * value;

@@ -139,12 +139,12 @@ public class MBBulletThoughMissile : MBBullet
                 Vector3 startpostion = MBMap.CellToWorld(m_begin);
 
                 vmiddlepos = MBMap.CellToWorld(vmiddlepos); // 曲率点
-                Vector3 oldvfinalpos = MBMap.CellToWorld(m_end); // 终点
+                Vector3 endpos = MBMap.CellToWorld(m_end); // 终点
 
                 myTrans.position = startpostion;
                 path[0] = startpostion;
                 path[1] = vmiddlepos;
-                path[2] = oldvfinalpos;
+                path[2] = endpos;
 
                 iTween.MoveTo(this.gameObject, iTween.Hash("path", path, "islocal", false,
                             "time", 0.8f, "easetype", iTween.EaseType.linear, "looptype", iTween.LoopType.none, "movetopath", false, "onComplete", "OnFinish"));
