@@ -82,8 +82,7 @@ public class LandMine : DynamicObjBase
         {
             for (int i = 0; i < list.Count; i++)
             {
-                Ballbase bb = (Ballbase)list[i];
-                Attack(bb);
+                Attack((Ballbase)list[i]);
             }
         }      
 

@@ -97,9 +97,8 @@ public class MBHud : MonoBehaviour
             return;
         }
 
-        float curTime = Time.time;
         float durTime = 0.5f;
-        float deltaTime = curTime - m_startTime;
+        float deltaTime = Time.time - m_startTime;
         if(deltaTime > durTime)
         {
             m_label.text = m_EndNumber.ToString();
