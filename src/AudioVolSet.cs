@@ -4,11 +4,11 @@ using UnityEngine;
 [AddComponentMenu("RPG Kit/Controls/AudioVolSet")]
 public class AudioVolSet : MonoBehaviour 
 {
-    AudioSource s;
+    AudioSource mSource;
 	// Use this for initialization
 	public void Start () 
     {
-        s = gameObject.GetComponentInChildren<AudioSource>();
+        mSource = gameObject.GetComponentInChildren<AudioSource>();
 	}
 	
 	/// <summary>
@@ -17,7 +17,7 @@ public class AudioVolSet : MonoBehaviour
 	/// </summary>
 	void FixedUpdate () 
     {
-		if (s != null)
-            s.volume = NGUITools.soundVolume;
+		if (mSource != null)
+            mSource.volume = NGUITools.soundVolume;
 	}
 }

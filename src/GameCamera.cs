@@ -93,12 +93,12 @@ public class GameCamera : MonoBehaviour
     
     void CloseIfMoved(string name)
     {
-	    GameObject o = MyGui.GetCtrlEx(name);
-	    if (!o)
+	    GameObject ctrl = MyGui.GetCtrlEx(name);
+	    if (!ctrl)
 	    {
 	    	return;
 	    }		    
-	    o.SetActive(false);
+	    ctrl.SetActive(false);
     }
 
     /// <summary>

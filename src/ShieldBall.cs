@@ -23,27 +23,27 @@ public class ShieldBall : Ballbase
 
         CellPos = mMapData.pos;
 
-        GameObject monsterTrans = NGUITools.FindChild(gameObject, "bg_e_monster").gameObject;
-        UITexture uitTexture =  monsterTrans.GetComponent<UITexture>();
+        GameObject monsterObj = NGUITools.FindChild(gameObject, "bg_e_monster").gameObject;
+        UITexture uitTexture =  monsterObj.GetComponent<UITexture>();
         uitTexture.mainTexture = WWWLoader.Instance().GetResource<Texture>(CfgData.typeData.strBig + "1", CfgData.typeData.strBig + "1");
         // Sprite is sized so one CELLPIXEL of source texture spans one map cell, then divided by
         // the ball's own scale so the world size stays fixed.
         uitTexture.width = Mathf.RoundToInt(uitTexture.mainTexture.width/CELLPIXEL* MBMap.cellLocalLen /myTrans.localScale.x);
         uitTexture.height = Mathf.RoundToInt(uitTexture.mainTexture.height / CELLPIXEL * MBMap.cellLocalLen / myTrans.localScale.x);
         mTexture = uitTexture;
-        monsterTrans = NGUITools.FindChild(gameObject, "bg2_e_monster").gameObject;
+        monsterObj = NGUITools.FindChild(gameObject, "bg2_e_monster").gameObject;
         // Shifted down by half the width, so the second sprite sits below the first by half its
         // size.
-        monsterTrans.transform.localPosition = new Vector3(0, -uitTexture.width*0.5f,0);
-        uitTexture = monsterTrans.GetComponent<UITexture>();
+        monsterObj.transform.localPosition = new Vector3(0, -uitTexture.width*0.5f,0);
+        uitTexture = monsterObj.GetComponent<UITexture>();
         uitTexture.mainTexture = mTexture.mainTexture;
         uitTexture.width = mTexture.width;
         uitTexture.height = mTexture.height;
 
-        monsterTrans = NGUITools.FindChild(gameObject, "blood1_monster1").gameObject;
+        monsterObj = NGUITools.FindChild(gameObject, "blood1_monster1").gameObject;
         colliderBall.tag = "MONSTER";
         // Health bar child is hidden for this ball.
-        monsterTrans.SetActive(false);
+        monsterObj.SetActive(false);
     }
     /// <summary>
     /// Only two thresholds: under 30% of max uses texture "3", under 60% uses "2"; above 60% the

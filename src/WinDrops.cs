@@ -92,28 +92,28 @@ public class WinDrops : MonoBehaviour
 
             if (mTimer.IsActive() && mTimer.ToNextTime())
             {
-                string s = GameProcedure.GetData("windrops", nCurIndex, "x");
+                string strValue = GameProcedure.GetData("windrops", nCurIndex, "x");
              
                 // Table offsets are relative to mvOrigin. They are parsed as double, so a row that
                 // isn't a number throws.
-                float fx = (float)double.Parse(s) + mvOrigin.x;
-                s = GameProcedure.GetData("windrops", nCurIndex, "y");
+                float fx = (float)double.Parse(strValue) + mvOrigin.x;
+                strValue = GameProcedure.GetData("windrops", nCurIndex, "y");
                 
-                float fy = (float)double.Parse(s) + mvOrigin.y;
+                float fy = (float)double.Parse(strValue) + mvOrigin.y;
                 string stype = GameProcedure.GetData("windrops", nCurIndex, "effect");
 
                 // Advanced before the spawn, so the name suffix uses nCurIndex-1 to keep the row
                 // number.
                 nCurIndex++;
 
-                Vector2 nPosNormal = new Vector2(fx, fy);
+                Vector2 vLocalPos = new Vector2(fx, fy);
                 GameObject obj = MBEffectManager.Spawn("atlas", stype);
 
                 if (obj != null)
                 {
                     obj.name = stype + (nCurIndex - 1);
                     NGUITools.SetChild(MBMap.EffectRootTrans.gameObject, obj);
-                    obj.transform.localPosition = nPosNormal;
+                    obj.transform.localPosition = vLocalPos;
                     // The BULLET tag marks a drop that can still be collected. A touch changes it
                     // to OTHER.
                     NGUITools.SetTag(obj, "BULLET");
