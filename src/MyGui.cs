@@ -9,9 +9,7 @@ public class MyGui
     /// </summary>
     public static GameObject GetCtrlEx(string name)
     {
-        GameObject obj = NGUIResourceMgr.GetCtrl(name);
-
-        return obj;
+        return NGUIResourceMgr.GetCtrl(name);
     }
 
     /// <summary>
@@ -60,13 +58,13 @@ public class MyGui
         {
             return null;
         }
-        UIWidget lab = obj.GetComponent<UIWidget>();
-        if (!lab)
+        UIWidget widget = obj.GetComponent<UIWidget>();
+        if (!widget)
         {
             Debug.LogWarning("GetWidget Failed!! Name:" + name);
         }
 
-        return lab;
+        return widget;
     }
 	public static UISprite GetSprite(string name)
 	{
@@ -132,13 +130,13 @@ public class MyGui
             return default(T);
         }
 
-		T label = obj.GetComponent<T>();
-		if (!label)
+		T comp = obj.GetComponent<T>();
+		if (!comp)
 		{
 			Debug.LogWarning("GetCtrl Failed!!Type:" + typeof(T).ToString() + " Name:" + name);
 		}
 		
-		return label;
+		return comp;
 	}
     public static UITexture GetTexture(string name)
     {
@@ -157,7 +155,7 @@ public class MyGui
         }
         UITexture tex = obj.GetComponent<UITexture>();
         if (tex == null)
-            tex = obj.AddComponent<UITexture>() as UITexture;
+            tex = obj.AddComponent<UITexture>();
 
         if (string.IsNullOrEmpty(strResourceName))
         {
@@ -210,7 +208,7 @@ public class MyGui
         }
         UITexture tex = obj.GetComponent<UITexture>();
         if (tex == null)
-            tex = obj.AddComponent<UITexture>() as UITexture;
+            tex = obj.AddComponent<UITexture>();
 
         if (string.IsNullOrEmpty(strResourceName))
         {
@@ -268,7 +266,7 @@ public class MyGui
         }
         UITexture tex = obj.GetComponent<UITexture>();
         if (tex == null)
-            tex = obj.AddComponent<UITexture>() as UITexture;
+            tex = obj.AddComponent<UITexture>();
 
         if (string.IsNullOrEmpty(strResourceName))
         {
@@ -375,13 +373,13 @@ public class MyGui
 	/// Does nothing when the button is missing; GetCtrl has already logged it.
 	/// </summary>
 	public static void EnableBtn(string objname, bool bEnable) {
-		UIButton obj = GetButton( objname );
+		UIButton btn = GetButton( objname );
 		
-		if ( !obj ) {
+		if ( !btn ) {
 			return;
 		}
 
-		obj.isEnabled = bEnable;
+		btn.isEnabled = bEnable;
 	}
     /// <summary>
     /// Logs an error and leaves the object unchanged when it has no UILabel.
@@ -443,13 +441,13 @@ public class MyGui
             return null;
         }
 
-        UIToggle sli = obj.GetComponent<UIToggle>();
-        if (!sli)
+        UIToggle toggle = obj.GetComponent<UIToggle>();
+        if (!toggle)
         {
             Debug.LogWarning("GetCheck Failed!! Name:" + name);
         }
 
-        return sli;
+        return toggle;
     }
     public static UIPanel GetPanel(string name)
     {
@@ -486,7 +484,7 @@ public class MyGui
 		UIMessage msg = obj.GetComponent<UIMessage>();
         if (msg == null)
         {
-            msg = obj.AddComponent<UIMessage>() as UIMessage;
+            msg = obj.AddComponent<UIMessage>();
         }
 		msg.functionLua = luaFunction;
 	}
@@ -510,15 +508,15 @@ public class MyGui
             return;
         }
 
-        UIPanel[] pt = obj.GetComponentsInChildren<UIPanel>();
-        if (pt == null || pt.Length <= 0)
+        UIPanel[] panels = obj.GetComponentsInChildren<UIPanel>();
+        if (panels == null || panels.Length <= 0)
         {
             return;
         }
 
-        for (int i = 0; i < pt.Length; i ++ )
+        for (int i = 0; i < panels.Length; i ++ )
         {
-            pt[i].Refresh();
+            panels[i].Refresh();
         }
     }
 
@@ -535,7 +533,7 @@ public class MyGui
         UIMessage msg = obj.GetComponent<UIMessage>();
         if (msg == null)
         {
-            msg = obj.AddComponent<UIMessage>() as UIMessage;
+            msg = obj.AddComponent<UIMessage>();
         }
         msg.functionLua = luaFunction;
         msg.trigger = (UIMessage.Trigger)trigger;
@@ -543,7 +541,7 @@ public class MyGui
     /// <summary>
     /// Sets only functionCSharp; a functionLua already on the same UIMessage is left as is.
     /// </summary>
-    public static void RegCSharp(GameObject obj, string luaCSharp, int trigger = (int)UIMessage.Trigger.OnClick)
+    public static void RegCSharp(GameObject obj, string csharpFunction, int trigger = (int)UIMessage.Trigger.OnClick)
     {
         if (!obj)
         {
@@ -552,9 +550,9 @@ public class MyGui
         UIMessage msg = obj.GetComponent<UIMessage>();
         if (msg == null)
         {
-            msg = obj.AddComponent<UIMessage>() as UIMessage;
+            msg = obj.AddComponent<UIMessage>();
         }
-        msg.functionCSharp = luaCSharp;
+        msg.functionCSharp = csharpFunction;
         msg.trigger = (UIMessage.Trigger)trigger;
     } 
 	/// <summary>
