@@ -525,9 +525,7 @@ public partial class NGuiPlusImport
 		// Too few parts falls back to opaque white rather than zero. A short or empty color
 		// attribute therefore leaves a widget fully visible instead of transparent.
 		if(_val.Length < 4) return  Color.white;
-		Color col = new Color(float.Parse(_val[0], CultureInfo.InvariantCulture),float.Parse(_val[1], CultureInfo.InvariantCulture),float.Parse(_val[2], CultureInfo.InvariantCulture),float.Parse(_val[3], CultureInfo.InvariantCulture));
-		
-		return col; 
+		return new Color(float.Parse(_val[0], CultureInfo.InvariantCulture),float.Parse(_val[1], CultureInfo.InvariantCulture),float.Parse(_val[2], CultureInfo.InvariantCulture),float.Parse(_val[3], CultureInfo.InvariantCulture));
 	}
 	
 	public static string TransformColor(Color color)
@@ -547,7 +545,7 @@ public partial class NGuiPlusImport
 	
 	public static string TransformVector3(Vector3 vec)
 	{
-		return string.Format("{0:f1},{1:f1},{2:f1}",vec.x,vec.y,vec.z);;
+		return string.Format("{0:f1},{1:f1},{2:f1}",vec.x,vec.y,vec.z);
 	}
 	
 	/// <summary>

@@ -53,7 +53,7 @@ namespace NGUIPlus
     public static GameObject GetCtrl(string name)
     {
       if (m_mapCtrls.ContainsKey(name))
-        return m_mapCtrls[name] as GameObject;
+        return m_mapCtrls[name];
       return null;
     }
 
@@ -106,9 +106,9 @@ namespace NGUIPlus
         if (!ht.ContainsKey(XMLHandler.NODES))
           continue;
         ArrayList nodes = ht[XMLHandler.NODES] as ArrayList;
-        foreach (Hashtable http in nodes)
+        foreach (Hashtable node in nodes)
         {
-          LoadXml(path + (string)http["File"]);
+          LoadXml(path + (string)node["File"]);
         }
       }
 
@@ -432,9 +432,9 @@ namespace NGUIPlus
         if (val.ContainsKey(XMLHandler.NODES))
         {
           ArrayList nodes = val[XMLHandler.NODES] as ArrayList;
-          foreach (Hashtable http in nodes)
+          foreach (Hashtable node in nodes)
           {
-            LoadPrefabsXmlNode(http, objChild);
+            LoadPrefabsXmlNode(node, objChild);
           }
         }
 
