@@ -25,7 +25,7 @@ public class UIMessageBox : MonoBehaviour
         if (!m_bInit)
         {
             // Includes inactive children, so hidden sprites get the atlas too.
-            UISprite[] sprites = base.gameObject.GetComponentsInChildren<UISprite>(true);
+            UISprite[] sprites = gameObject.GetComponentsInChildren<UISprite>(true);
             foreach (UISprite sprite in sprites)
             {
                 sprite.atlas = NGUIResourceMgr.GetAtlas("main");
@@ -57,17 +57,17 @@ public class UIMessageBox : MonoBehaviour
     {
         if (bVisiable)
         {
-            base.gameObject.SetActive(true);
+            gameObject.SetActive(true);
         }
         else
         {
-            base.gameObject.SetActive(false);
+            gameObject.SetActive(false);
         }
     }
 
     public bool IsVisiable()
     {
-        return base.gameObject.activeSelf;
+        return gameObject.activeSelf;
     }
 
     public void OnBtnConfirmClick()
@@ -117,7 +117,7 @@ public class UIMessageBox : MonoBehaviour
         }
 
         // Code 10: large box with only the middle button.
-        if (uType == 10)
+        if (uType == CMessageBox.SERVER_MAINTAIN)
         {
             m_smallObj.SetActive(false);
             m_bigObj.SetActive(true);
@@ -128,7 +128,7 @@ public class UIMessageBox : MonoBehaviour
 
         }
         //大窗口
-        else if (uType == 11)
+        else if (uType == CMessageBox.SERVER_UPDATE)
         {
             m_smallObj.SetActive(false);
             m_bigObj.SetActive(true);
