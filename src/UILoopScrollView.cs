@@ -151,13 +151,12 @@ public class UILoopScrollView : MonoBehaviour
         int firstOutSidePart = -1;              //移动的元素
         int secondOutSidePart = -1;             //相邻的元素
         int posDriect = 0;
-        // These are visibility flags despite the names: true means the edge cell is visible.
-        bool firstOutSide = itemList[0].isVisible;
-        bool secondOutSide = itemList[itemList.Count - 1].isVisible;
+        bool firstVisible = itemList[0].isVisible;
+        bool lastVisible = itemList[itemList.Count - 1].isVisible;
         //都在区域内
-        if (firstOutSide == secondOutSide)
+        if (firstVisible == lastVisible)
         {
-            if (firstOutSide == false)
+            if (firstVisible == false)
             {
                 scrollView.RestrictWithinBounds(false, true, true);
             }
@@ -170,7 +169,7 @@ public class UILoopScrollView : MonoBehaviour
             return;
         }
 
-        if (firstOutSide)
+        if (firstVisible)
         {
             if (Currentcount > MinNum)  //向右滚动
             {
@@ -179,7 +178,7 @@ public class UILoopScrollView : MonoBehaviour
                 posDriect = 1;
             }
         }
-        else if (secondOutSide)
+        else if (lastVisible)
         {
             if (Currentcount < MaxNum)    //向左滚动
             {
@@ -212,18 +211,18 @@ public class UILoopScrollView : MonoBehaviour
             }
             // The data index for the moved cell. Moving toward the front gives
             // Currentcount-MinNum; moving toward the back gives Currentcount-1.
-            int flag = secondOutSidePart < firstOutSidePart ? Currentcount - MinNum : Currentcount - 1;
+            int dataIndex = secondOutSidePart < firstOutSidePart ? Currentcount - MinNum : Currentcount - 1;
 
             string csharpFunction = string.Empty;          //c#
             string luaFunction = string.Empty;           //lua
 
             if (!string.IsNullOrEmpty(functionName))
             {
-                csharpFunction = string.Format("{0}({1},{2})", functionName, flag, secondOutSidePart);
+                csharpFunction = string.Format("{0}({1},{2})", functionName, dataIndex, secondOutSidePart);
             }
             if (!string.IsNullOrEmpty(functionLua))
             {
-                luaFunction = string.Format("{0}({1},{2})", functionLua, flag, secondOutSidePart);
+                luaFunction = string.Format("{0}({1},{2})", functionLua, dataIndex, secondOutSidePart);
             }
             //lua / cs / unity函数
             NGUIMessage.Send(null, null, csharpFunction, luaFunction, null, false, false, false);
