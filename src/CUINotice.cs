@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class CUINotice
 {
-    private HUDText mVecHudText;
+    private HUDText mHudText;
     private List<string> mListNoticeText = new List<string>();
 
     private CUINotice()
@@ -25,12 +25,12 @@ public class CUINotice
 
     public void Init()
     {
-        mVecHudText = Spawner.CreateNotice(Vector3.zero);
-        mVecHudText.GetComponent<UIFollowTarget>().isUIPos = true;
-        mVecHudText.transform.position = Vector3.zero;
-        mVecHudText.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+        mHudText = Spawner.CreateNotice(Vector3.zero);
+        mHudText.GetComponent<UIFollowTarget>().isUIPos = true;
+        mHudText.transform.position = Vector3.zero;
+        mHudText.transform.localScale = new Vector3(0.5f, 0.5f, 1);
         // Removing expired text keeps the duplicate check below in line with what is on screen.
-        mVecHudText.OnDelete = new HUDText.EventDelegate(OnTextDelete);
+        mHudText.OnDelete = new HUDText.EventDelegate(OnTextDelete);
     }
 
     public void OnTextDelete(string text)
@@ -40,7 +40,7 @@ public class CUINotice
 
     public void Add(string strNotice, Vector3 vPos)
     {
-        HUDText hudText = mVecHudText;
+        HUDText hudText = mHudText;
         // A repeat of the newest notice only extends its display time and adds no second copy.
         if (mListNoticeText.Count > 0 && mListNoticeText[mListNoticeText.Count- 1] == strNotice)
         {

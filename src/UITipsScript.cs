@@ -87,30 +87,30 @@ public class UITipsScript
             return;
         }
         
-        GameObject o = MyGui.GetCtrlEx(wndName);
+        GameObject objWnd = MyGui.GetCtrlEx(wndName);
 
-        if(!o)
+        if(!objWnd)
         {
             return;
         }
 
-        if(!o.activeInHierarchy)
+        if(!objWnd.activeInHierarchy)
         {
             return;
         }
 
-        if(objLast == o)
+        if(objLast == objWnd)
         {
             return;
         }
 
         // A tap on the popup or any of its children keeps it open.
-        if(NGUITools.IsChild(o.transform, objLast.transform))
+        if(NGUITools.IsChild(objWnd.transform, objLast.transform))
         {
             return;
         }
 
-        NGUITools.SetActive(o, false);
+        NGUITools.SetActive(objWnd, false);
     }
 
     /// <summary>
