@@ -587,8 +587,7 @@ public class NGUIResourceMgr
         }
         else
         {
-            MonoBehaviour mono = GameProcedure.Instance();
-            mono.StartCoroutine(LoadBigTextureCoroutine(tex, fullPath));
+            GameProcedure.Instance().StartCoroutine(LoadBigTextureCoroutine(tex, fullPath));
         }
     }
 
@@ -638,9 +637,9 @@ public class NGUIResourceMgr
 
     private IEnumerator LoadBigTextureCoroutine(UITexture tex, string fullPath)
     {
-        string randomPath = "file:///" + GameProcedure.PersistentPath() + "/StreamingAssets/Texture/";
+        string basePath = "file:///" + GameProcedure.PersistentPath() + "/StreamingAssets/Texture/";
         
-        WWW www = NGUITools.OpenURL(randomPath + fullPath);
+        WWW www = NGUITools.OpenURL(basePath + fullPath);
         while (!www.isDone)
         {
             yield return www;
@@ -664,34 +663,34 @@ public class NGUIResourceMgr
         }
     }
 
-    private IEnumerator PlaySoundCoroutine(string fullPath)
+    private IEnumerator PlaySoundCoroutine(string strName)
     {
         // Tries the packaged ".mp3" first. On failure it falls back to Resources/Audio/Sound.
         // Either way the clip is cached and played once.
-        string randomPath = "jar:file://" + Application.dataPath + "!/assets/Sound/";
+        string basePath = "jar:file://" + Application.dataPath + "!/assets/Sound/";
 
-        WWW www = NGUITools.OpenURL(randomPath + fullPath + ".mp3");
+        WWW www = NGUITools.OpenURL(basePath + strName + ".mp3");
 
            yield return www;
 
         AudioClip ObjClip = www.GetAudioClip(false);
         if (ObjClip != null && www.error == null)
         {
-            if (!mmapAudio.ContainsKey(fullPath))
+            if (!mmapAudio.ContainsKey(strName))
             {
-                mmapAudio.Add(fullPath, ObjClip);
+                mmapAudio.Add(strName, ObjClip);
             }
             NGUITools.PlaySound(ObjClip);
             yield break;
         }
         else
         {
-            ObjClip = (AudioClip)Resources.Load("Audio/Sound/" + fullPath, typeof(AudioClip));
+            ObjClip = (AudioClip)Resources.Load("Audio/Sound/" + strName, typeof(AudioClip));
             if (ObjClip != null)
             {
-                if (!mmapAudio.ContainsKey(fullPath))
+                if (!mmapAudio.ContainsKey(strName))
                 {
-                    mmapAudio.Add(fullPath, ObjClip);
+                    mmapAudio.Add(strName, ObjClip);
                 }
                 NGUITools.PlaySound(ObjClip);
             }

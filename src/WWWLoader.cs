@@ -192,8 +192,7 @@ public class WWWLoader : MonoBehaviour
         {
             return null;
         }
-        Object ResObj = m_mapAssetBundle[strAsset].Load(strResName, typeof(T)) as T;
-        return ResObj as T;
+        return m_mapAssetBundle[strAsset].Load(strResName, typeof(T)) as T;
 	}
 
     public T GetResource<T>(string strAsset, string strResName) where T : Object
