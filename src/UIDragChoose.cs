@@ -482,43 +482,43 @@ public class UIDragChoose : MonoBehaviour {
 			}
 			else
 			{
-				Vector3 vLocalScaleA = Vector3.zero;
+				Vector3 vLocalPos = Vector3.zero;
 				
 				mObjTargetA.localScale = mvMinScale;
 				
 				if(nCommonCurIndex < 2*TRACK_LENGTH + TRACK_LENGTH/2)
 				{
-					vLocalScaleA = mObjTargetA.localPosition;
+					vLocalPos = mObjTargetA.localPosition;
 					
-					vLocalScaleA.x = vtTrackC[0].x + (vtTrackC[1].x - vtTrackC[0].x)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH);
-					vLocalScaleA.y = vtTrackC[0].y + (vtTrackC[1].y - vtTrackC[0].y)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH);
+					vLocalPos.x = vtTrackC[0].x + (vtTrackC[1].x - vtTrackC[0].x)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH);
+					vLocalPos.y = vtTrackC[0].y + (vtTrackC[1].y - vtTrackC[0].y)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH);
 					
-					mObjTargetA.localPosition = vLocalScaleA;
+					mObjTargetA.localPosition = vLocalPos;
 				}
 				else
 				{
-					vLocalScaleA = mObjTargetA.localPosition;
+					vLocalPos = mObjTargetA.localPosition;
 					
-					vLocalScaleA.x = vtTrackC[1].x + (vtTrackC[2].x - vtTrackC[1].x)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH - TRACK_LENGTH/2);
-					vLocalScaleA.y = vtTrackC[1].y + (vtTrackC[2].y - vtTrackC[1].y)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH - TRACK_LENGTH/2);
+					vLocalPos.x = vtTrackC[1].x + (vtTrackC[2].x - vtTrackC[1].x)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH - TRACK_LENGTH/2);
+					vLocalPos.y = vtTrackC[1].y + (vtTrackC[2].y - vtTrackC[1].y)/TRACK_LENGTH*2.0f*(nCommonCurIndex - 2*TRACK_LENGTH - TRACK_LENGTH/2);
 					
-					mObjTargetA.localPosition = vLocalScaleA;
+					mObjTargetA.localPosition = vLocalPos;
 				}
 
 				
-				vLocalScaleA = mObjTargetB.localPosition;
+				vLocalPos = mObjTargetB.localPosition;
 				
-				vLocalScaleA.x = vtTrackA[0].x + (vtTrackA[1].x - vtTrackA[0].x)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
-				vLocalScaleA.y = vtTrackA[0].y + (vtTrackA[1].y - vtTrackA[0].y)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
+				vLocalPos.x = vtTrackA[0].x + (vtTrackA[1].x - vtTrackA[0].x)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
+				vLocalPos.y = vtTrackA[0].y + (vtTrackA[1].y - vtTrackA[0].y)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
 				
-				mObjTargetB.localPosition = vLocalScaleA;
+				mObjTargetB.localPosition = vLocalPos;
 				
-				vLocalScaleA = mObjTargetC.localPosition;
+				vLocalPos = mObjTargetC.localPosition;
 				
-				vLocalScaleA.x = vtTrackB[0].x + (vtTrackB[1].x - vtTrackB[0].x)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
-				vLocalScaleA.y = vtTrackB[0].y + (vtTrackB[1].y - vtTrackB[0].y)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
+				vLocalPos.x = vtTrackB[0].x + (vtTrackB[1].x - vtTrackB[0].x)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
+				vLocalPos.y = vtTrackB[0].y + (vtTrackB[1].y - vtTrackB[0].y)/TRACK_LENGTH*(nCommonCurIndex - 2*TRACK_LENGTH);
 				
-				mObjTargetC.localPosition = vLocalScaleA;
+				mObjTargetC.localPosition = vLocalPos;
 		
 
 				Vector3 vLocalScaleB = mObjTargetB.localScale;
