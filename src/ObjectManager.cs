@@ -140,7 +140,7 @@ private GameObject m_ObjAutoRoot;
     }
     public void OnEnterFight()
     {
-        GameHandler.GetMusicHandler().UnLoadMusic( 0 );
+        GameHandler.GetMusicHandler().UnLoadMusic( (int)MUSIC_SEQ.START );
         MyRoot().SetActive( false );
         if( m_ObjTargetRoot != null )
         {
@@ -163,7 +163,7 @@ private GameObject m_ObjAutoRoot;
 
     public void OnExitFight()
     {
-        GameHandler.GetMusicHandler().Play( 1 );
+        GameHandler.GetMusicHandler().Play( (int)MUSIC_SEQ.MENU );
         if ( GameCamera.Instance() )
         {
             GameCamera.Instance().gameObject.SetActive( true );
