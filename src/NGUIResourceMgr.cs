@@ -76,7 +76,7 @@ public class NGUIResourceMgr
         {
             int width = int.Parse(command.GetString("width"));
             int height = int.Parse(command.GetString("height"));
-            GameObject obj = (GameObject)command.GetObject("object");
+            GameObject obj = command.GetObject("object");
             if (obj != null)
             {
                 // With no Lua name the texture is set directly. Otherwise the Lua callback is
@@ -95,7 +95,7 @@ public class NGUIResourceMgr
         {
             int width = int.Parse(command.GetString("width"));
             int height = int.Parse(command.GetString("height"));
-            GameObject obj = (GameObject)command.GetObject("object");
+            GameObject obj = command.GetObject("object");
             if (obj != null)
             {
                 MyGui.SetTextureFromLocal(obj, command.strResName, width, height);
