@@ -30,19 +30,19 @@ public class UICommonLogic : MonoBehaviour
     private void OnBagItem1Click()
     {
         // The control name is looked up globally; if it is missing, nothing happens.
-        GameObject messageCtrl = GameObject.Find("bagitem-2");
-        if (messageCtrl == null)
+        GameObject itemCtrl = GameObject.Find("bagitem-2");
+        if (itemCtrl == null)
         {
             return;
         }
         UIAtlas atlas = (UIAtlas)Resources.Load("Atlases/Main/MainAtlas", typeof(UIAtlas));
-        UISprite us = NGUITools.AddSprite(messageCtrl, atlas, "face");
+        UISprite sprite = NGUITools.AddSprite(itemCtrl, atlas, "face");
         // NGUITools.AddSprite places the sprite under the control; the scale and position are
         // reset so it sits at the parent's origin before it is sized pixel-perfect.
-        us.transform.localScale = new Vector3(1, 1, 1);
-        us.transform.localPosition = new Vector3(0, 0, 0);
+        sprite.transform.localScale = new Vector3(1, 1, 1);
+        sprite.transform.localPosition = new Vector3(0, 0, 0);
 
-        us.MakePixelPerfect();
+        sprite.MakePixelPerfect();
     }
 
     /// <summary>
