@@ -142,10 +142,12 @@ public class MiscTests
                 "lua luanet.import_type('ErrorHandle').Instance():HandleException('boom two')", "wait 0.5",
                 Game + "G.SendJALVEDORStep(20) G.SendJALVEDORStep(20) G.SendJALVEDORStep(19) G.SendJALVEDORStep(21)");
             run.WaitForServer("log=boom two");
+            run.WaitForServer("stats step=20");
             run.WaitForServer("stats step=21");
             run.Quit();
             Assert.Contains("logerror account=local", run.ServerLog);
-            Assert.Equal(new[] { "1", "20", "21" }, Regex.Matches(run.ServerLog, "stats step=(\\d+)").Select(m => m.Groups[1].Value));
+            // The requests are not awaited, so they may reach the server in any order.
+            Assert.Equal(new[] { 1, 20, 21 }, Regex.Matches(run.ServerLog, "stats step=(\\d+)").Select(m => int.Parse(m.Groups[1].Value)).Order());
         }
     }
 
